@@ -1,0 +1,12 @@
+using Script;
+using Script.Data;
+using UnityEngine;
+
+namespace Assets.Script.Services
+{
+    public struct AvatarData
+    {
+        public AvatarCostDataStruct Cost;
+        public Sprite Sprite;
+    }
+}

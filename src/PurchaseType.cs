@@ -1,0 +1,4 @@
+/// <summary>
+/// Lists the currencies a bundle can use, Coins or Notes.
+/// </summary>
+public enum PurchaseType { Coins, Notes }

@@ -1,0 +1,10 @@
+/*
+ * Wraps a single integer record in a serializable struct.
+ */
+using System;
+
+[Serializable]
+public struct RecordsDataStruct
+{
+    public int Record;
+}

@@ -1,0 +1,39 @@
+namespace Script.Data.Challenges
+{
+	public enum Tier1
+	{
+		Earn5Bonuses,                     
+		Explode1ConcreteMixer,           
+		BuyACar,                         
+		Drive500French,            
+		Drive500German,            
+		Drive500American,          
+		Drive500English,           
+		Drive500Italian,           
+		Jump50m,                        
+		Fly100m,                        
+		Explode20Cars,                 
+		Use10Nitro,                    
+		Get10StarsItalian,            
+		Get10StarsGerman,            
+		Get10StarsFrench,            
+		Get10StarsEnglish,           
+		Get10StarsAmerican,          
+		Get100perAmerican,           
+		Get100perFrench,            
+		Get100perGerman,            
+		Get100perEnglish,          
+		Get100perItalian,          
+		Get3HappyLanding,                   
+		Get1Purist,                        
+		Get1FullHouse,                    
+		Get1MegaRotation,                 
+		Get1AwesomeRotation,              
+		Get1WickedRotation,              
+		Get1OnFire,                         
+		Get1TyreOnFire,                    
+		Get100WithExplosions,          
+		Destroy50StackCars,          
+
+	}
+}

@@ -1,0 +1,39 @@
+namespace Script.Data.Challenges
+{
+	public enum Tier2
+	{
+		Earn7Bonuses,                     
+		Explode3ConcreteMixer,           
+		Buy2Cars,                         
+		Drive750French,            
+		Drive750German,            
+		Drive750American,          
+		Drive750English,           
+		Drive750Italian,           
+		Jump75m,                        
+		Fly150m,                        
+		Explode35Cars,                 
+		Use15Nitro,                    
+		Get15StarsItalian,            
+		Get15StarsGerman,            
+		Get15StarsFrench,            
+		Get15StarsEnglish,           
+		Get15StarsAmerican,          
+		Get100per2American,           
+		Get100per2French,            
+		Get100per2German,            
+		Get100per2English,          
+		Get100per2Italian,          
+		Get5HappyLanding,                    
+		Get5Purist,                          
+		Get5FullHouse,                     
+		Get5MegaRotation,                   
+		Get5AwesomeRotation,                
+		Get5WickedRotation,                
+		Get5OnFire,                       
+		Get5TyreOnFire,                 
+		Get100With2Explosions,        
+		Destroy75StackCars,         
+
+	}
+}

@@ -1,0 +1,38 @@
+namespace Script.Data.Challenges
+{
+	public enum Tier3
+	{
+		Earn10Bonuses,                    
+		Explode5ConcreteMixer,           
+		Buy3Cars,                        
+		Drive1000French,           
+		Drive1000German,           
+		Drive1000American,         
+		Drive1000English,          
+		Drive1000Italian,          
+		Jump100m,                      
+		Fly200m,                       
+		Explode50Cars,                 
+		Use20Nitro,                    
+		Get20StarsItalian,            
+		Get20StarsGerman,            
+		Get20StarsFrench,            
+		Get20StarsEnglish,           
+		Get20StarsAmerican,          
+		Get100per3American,           
+		Get100per3French,            
+		Get100per3German,            
+		Get100per3English,          
+		Get100per3Italian,          
+		Get10HappyLanding,                   
+		Get10Purist,                      
+		Get10FullHouse,                    
+		Get10MegaRotation,                
+		Get10AwesomeRotation,            
+		Get10WickedRotation,            
+		Get10OnFire,                     
+		Get10TyreOnFire,                 
+		Get100With3Explosions,        
+		Destroy100StackCars,         
+	}
+}

@@ -1,0 +1,11 @@
+namespace Script.Data.Challenges
+{
+    public enum TierS
+    {
+        ChangeName,
+        ChangeAvatar,
+        ShareReplay,
+        LikeOnFacebook,
+        ConnectToFacebook
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Script.Data
+{
+    public interface IAvatarDataProvider 
+    {
+        Sprite GetSprite(int index);
+    }
+}

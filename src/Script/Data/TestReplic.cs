@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace Script.Data
+{
+	public struct TestReplic
+	{
+		public AudioClip Replic;
+		public string AnnouncerName;
+	}
+}

@@ -1,0 +1,43 @@
+using Script.GamePlay.GameWorld;
+using UnityEngine;
+
+namespace Script.GamePlay.Ramp
+{
+    public class RampTrigger : MonoBehaviour
+    {
+        private BoxCollider2D _trigger;
+        private bool flying = false;
+
+        private void Awake()
+        {
+            _trigger = GetComponent<BoxCollider2D>();
+        }
+
+        private void OnEnable()
+        {
+            LevelPlotter.OnAllStackCarsPlotted += reset;
+        }
+
+        private void OnDisable()
+        {
+            LevelPlotter.OnAllStackCarsPlotted -= reset;
+        }
+
+        private void reset()
+        {
+            _trigger.enabled = true;
+            flying = true;
+        }
+
+        private void OnTriggerEnter2D(Collider2D other)
+        {
+            if (flying)
+            {
+                flying = false;
+                GameController.Instance.PlayerLaunchedOffRamp();
+                Debug.Log("Hit Trigger");
+                _trigger.enabled = false;
+            }
+        }
+    }
+}

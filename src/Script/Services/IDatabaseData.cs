@@ -1,0 +1,9 @@
+namespace Script.Services
+{
+    public interface IDatabaseData
+    {
+        void LoadDataFromJson(string json);
+        string SaveDataToJson();
+    }
+
+}

@@ -1,0 +1,10 @@
+using Script.Services;
+using UnityEngine.UI;
+
+namespace Script.Services
+{
+    public class ScoreboardHightScoreLine : ScoreboardLine
+    {
+        
+    }
+}

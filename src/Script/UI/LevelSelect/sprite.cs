@@ -1,0 +1,7 @@
+namespace Script.UI.LevelSelect
+{
+    public class sprite
+    {
+        public string Sprite { get; internal set; }
+    }
+}

@@ -1,0 +1,12 @@
+using Script.Extensions;
+
+namespace Script.UI.PlayerXPBar
+{
+    
+
+    public class RankIncreaseEvent : EventSender
+    {
+       public int rank;
+    }
+    public class RankIncreaseReceiver : EventReceiver<RankIncreaseEvent> { }
+}

@@ -1,0 +1,20 @@
+using Script.Base;
+using Script.UI.Common;
+using UnityEngine;
+
+namespace Script.UI.Settings
+{
+    public class LanguageButton : MonoBehaviour
+    {
+        public DataManager.CountryCodes CountryCode;
+
+        public void OnClick()
+        {
+            AnalyticsHandler.Instance.Log("LanguageChanged", CountryCode.ToString(), "1");
+            
+            Context.Instance.EventShell.Broadcast(new LanguageChangeEvent());
+
+            DataManager.Data.CountryCode = CountryCode;
+        }
+    }
+}

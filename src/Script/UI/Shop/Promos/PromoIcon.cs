@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Script.UI.Shop.Promos
+{
+	public class PromoIcon : MonoBehaviour
+	{
+	}
+}

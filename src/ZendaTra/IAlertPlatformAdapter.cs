@@ -1,0 +1,12 @@
+using System;
+
+namespace ZendaTra
+{
+    public interface IAlertPlatformAdapter
+    {
+        void SetOnDismiss(Action action);
+        void Show(Alert alert);
+        void Dismiss();
+        void HandleEvent(string name, string value);
+    }
+}
