@@ -3,7 +3,6 @@
  */
 using System;
 using Newtonsoft.Json;
-using Script.Game.Enums;
 using Sirenix.OdinInspector;
 using UnityEngine;
 

@@ -6,7 +6,6 @@ using Newtonsoft.Json;
 using Script;
 using Script.Data;
 using UnityEngine;
-using static Script.GameManager;
 
 /// <summary>
 /// The struct that is read from the BoostsData Excel Sheet

@@ -3,19 +3,13 @@ using System.Collections.Generic;
 using Script.Base;
 using Script.Data;
 using Script.Data.Challenges;
-using Script.Data.InputMessanger;
 using Script.Services;
-using Assets.Script.Utils.Systems;
-using DB;
 using I2.Loc;
 using Sirenix.OdinInspector;
 using UnityEngine;
 using UnityEngine.Audio;
 using PlayerPrefs = UnityEngine.PlayerPrefs;
 using Random = System.Random;
-using Script.Observers;
-using AppsFlyerSDK;
-using Services.Logout;
 
 [ExecuteAfter(typeof(GameSaveManager))]
 public class DataManager : Manager<DataManager>
@@ -305,22 +299,19 @@ public class DataManager : Manager<DataManager>
             {
                 MaxPossibleSpeed = vehicle.TopSpeed;
             }
-            else
-                if (vehicle.TopSpeed < MinPossibleSpeed) MinPossibleSpeed = vehicle.TopSpeed;
+            if (vehicle.TopSpeed < MinPossibleSpeed) MinPossibleSpeed = vehicle.TopSpeed;
 
             if (vehicle.Acceleration > MaxPossibleAccel)
             {
                 MaxPossibleAccel = vehicle.Acceleration;
             }
-            else
-                if (vehicle.Acceleration < MinPossibleAccel) MinPossibleAccel = vehicle.Acceleration;
+            if (vehicle.Acceleration < MinPossibleAccel) MinPossibleAccel = vehicle.Acceleration;
 
             if (vehicle.Weight > MaxPossibleWeight)
             {
                 MaxPossibleWeight = vehicle.Weight;
             }
-            else
-                if (vehicle.Weight < MinPossibleWeight) MinPossibleWeight = vehicle.Weight;
+            if (vehicle.Weight < MinPossibleWeight) MinPossibleWeight = vehicle.Weight;
         }
 
         foreach (VehicleStyleDataStruct VehcileStyle in VehicleStyleData.List)
@@ -329,7 +320,6 @@ public class DataManager : Manager<DataManager>
             {
                 MaxStyle = VehcileStyle.Mulitpliers[3];
             }
-            else
             if(VehcileStyle.Mulitpliers[0] < MinStyle)
             {
                 MinStyle = VehcileStyle.Mulitpliers[0];

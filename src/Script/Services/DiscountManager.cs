@@ -50,7 +50,7 @@ namespace Script.Services
         public bool GetCarDiscount(CarDiscount carDiscount, out float modifier)
         {
             modifier = 0;
-            if (!CheckDiscount(DiscountType.CarDiscounts) || (CurrentDiscount.DiscountDataStruct.CarDiscount != carDiscount && CurrentDiscount.DiscountDataStruct.CarDiscount != CarDiscount.Any))
+            if (!CheckDiscount(DiscountType.CarDiscounts) || (CurrentDiscount.DiscountDataStruct.CarDiscount != carDiscount && CurrentDiscount.DiscountDataStruct.CarDiscount != CarDiscount.All))
                 return false;
             modifier = CurrentDiscount.DiscountDataStruct.Value;
             return true;

@@ -6,7 +6,6 @@ using Script.Base;
 using Script.Data;
 using Script.UI;
 using TMPro;
-using UI;
 using UnityEngine;
 using UnityEngine.UI;
 using Random = UnityEngine.Random;

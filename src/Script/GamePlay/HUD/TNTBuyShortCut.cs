@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using DG.Tweening;
 using Script.Data;
 using TMPro;
-using Script.Data.Save;
 
 namespace Script.GamePlay.HUD
 {

@@ -1,5 +1,4 @@
 using Script.Base;
-using Script.UI.Common;
 using UnityEngine;
 
 namespace Script.UI.Settings

@@ -2,7 +2,6 @@ using DG.Tweening;
 using I2.Loc;
 using Script.Data;
 using Script.UI.Garage;
-using Script.UI.Home;
 using Script.UI.Shop.Arena;
 using TMPro;
 using UnityEngine;

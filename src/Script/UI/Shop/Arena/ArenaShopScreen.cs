@@ -2,7 +2,6 @@ using System.Linq;
 using DG.Tweening;
 using Script.Base;
 using Script.Data;
-using Script.UI.Charts.Generic;
 using UnityEngine;
 
 namespace Script.UI.Shop.Arena

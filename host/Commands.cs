@@ -1,0 +1,134 @@
+// The player's input, one typed line at a time: tap Type.Method [args] (a finger on a button,
+// slider or field: calls that method on the active component of that class; Type#2 is the third
+// one), wait S (let S seconds of game time run), screen (print what is on screen), load Scene
+// (open a scene as in the editor), quit.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace GameHost
+{
+    public static class Commands
+    {
+        /// <summary>Runs one command; false when the player quits.</summary>
+        public static bool Run(string line)
+        {
+            var words = Regex.Matches(line, "\"([^\"]*)\"|(\\S+)").Select(m => m.Groups[1].Success ? m.Groups[1].Value : m.Value).ToList();
+            if (words.Count == 0)
+            {
+                return true;
+            }
+
+            try
+            {
+                switch (words[0])
+                {
+                    case "tap":
+                        Tap(words[1], words.Skip(2).ToArray());
+                        Engine.Frame();
+                        break;
+                    case "wait":
+                        Engine.Run(float.Parse(words[1], CultureInfo.InvariantCulture));
+                        break;
+                    case "screen":
+                        Console.Write(UnityEngine.UI.ScreenDump.Render());
+                        break;
+                    case "load":
+                        SceneManager.LoadScene(words[1]);
+                        Engine.Frame();
+                        break;
+                    case "quit":
+                        return false;
+                    default:
+                        Console.WriteLine($"Unknown command '{words[0]}'");
+                        break;
+                }
+            }
+            catch (Exception e) when (!(e is OutOfMemoryException))
+            {
+                Console.WriteLine($"Command failed: {(e as TargetInvocationException)?.InnerException ?? e}");
+            }
+
+            return true;
+        }
+
+        public static object Tap(string target, params string[] args)
+        {
+            var match = Regex.Match(target, @"^([\w.]+?)(?:#(\d+))?\.(\w+)$");
+            if (!match.Success)
+            {
+                throw new ArgumentException($"tap takes Type.Method or Type#n.Method, not '{target}'");
+            }
+
+            var component = Find(match.Groups[1].Value, match.Groups[2].Success ? int.Parse(match.Groups[2].Value) : 0);
+            var method = Methods(component.GetType(), match.Groups[3].Value).FirstOrDefault(m => m.GetParameters().Length >= args.Length)
+                         ?? throw new MissingMethodException(component.GetType().Name, match.Groups[3].Value);
+            var parameters = method.GetParameters();
+            var values = parameters.Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.IsOptional ? p.DefaultValue : Blank(p.ParameterType)).ToArray();
+            return method.Invoke(component, values);
+        }
+
+        private static Component Find(string typeName, int index)
+        {
+            var type = AppDomain.CurrentDomain.GetAssemblies()
+                           .SelectMany(a => a.GetTypes())
+                           .FirstOrDefault(t => typeof(Component).IsAssignableFrom(t) && (t.Name == typeName || t.FullName == typeName))
+                       ?? throw new ArgumentException($"No component class '{typeName}'");
+            var found = UnityEngine.Object.FindObjectsOfType(type).Cast<Component>().Where(c => !(c is Behaviour b) || b.enabled).ToList();
+            if (index >= found.Count)
+            {
+                throw new ArgumentException($"No active {typeName} #{index} (there are {found.Count})");
+            }
+
+            return found[index];
+        }
+
+        private static IEnumerable<MethodInfo> Methods(Type type, string name)
+        {
+            for (var t = type; t != null; t = t.BaseType)
+            {
+                foreach (var m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Where(m => m.Name == name))
+                {
+                    yield return m;
+                }
+            }
+        }
+
+        private static object Convert(string text, Type type)
+        {
+            if (type == typeof(string))
+            {
+                return text;
+            }
+
+            if (type.IsEnum)
+            {
+                return Enum.Parse(type, text, true);
+            }
+
+            if (type == typeof(bool) || type.IsPrimitive)
+            {
+                return System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+            }
+
+            return Blank(type);
+        }
+
+        // A blank argument of the asked type: what a pointer event handler receives from a tap.
+        private static object Blank(Type type)
+        {
+            if (type.IsValueType)
+            {
+                return Activator.CreateInstance(type);
+            }
+
+            var constructor = type.GetConstructors().OrderBy(c => c.GetParameters().Length).FirstOrDefault();
+            return constructor?.Invoke(new object[constructor.GetParameters().Length]);
+        }
+    }
+}

@@ -1,0 +1,28 @@
+// Boots the game as the player would start it: a fresh engine whose saved data live in the given
+// folder, the scenes registered, the first scene ("Start") loaded.
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace GameHost
+{
+    public static class Game
+    {
+        public const string DataFolderVariable = "GAME_DATA_DIR";
+
+        public static string DataFolderFromEnvironment() =>
+            Environment.GetEnvironmentVariable(DataFolderVariable) is string folder && folder != ""
+                ? folder
+                : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "junk-car-launch");
+
+        public static void Boot(string dataFolder)
+        {
+            Engine.Reset(dataFolder);
+            Engine.ExecutionOrder = ExecutionOrder.Of;
+            Scenes.RegisterAll();
+            SceneManager.LoadScene(Scenes.First);
+            Engine.Frame();
+        }
+    }
+}
