@@ -5,6 +5,7 @@ using Script.Data.Challenges;
 using Script.GamePlay.HUD;
 using Script.UI.PlayerXPBar;
 using Script.UI;
+using Script.GamePlay;
 using TMPro;
 
 namespace Script
@@ -389,7 +390,7 @@ namespace Script
                 _monitoring_100Percentages = true;
             }
 
-            _monitoring_Bonuses = CurrentTier1 == Tier1.Earn3Bonuses || CurrentTier2 == Tier2.Earn5Bonuses || CurrentTier3 == Tier3.Earn10Bonuses;
+            _monitoring_Bonuses = CurrentTier1 == Tier1.Earn5Bonuses || CurrentTier2 == Tier2.Earn7Bonuses || CurrentTier3 == Tier3.Earn10Bonuses;
 
             _monitoring_JumpHeight = CurrentTier1 == Tier1.Jump50m || CurrentTier2 == Tier2.Jump75m || CurrentTier3 == Tier3.Jump100m;
 

@@ -71,6 +71,13 @@ namespace UnityEngine
         /// <summary>Forgets every object and scene and starts the clock again (a fresh start of the program).</summary>
         public static void Reset(string dataFolder)
         {
+            // Objects of the previous run read as destroyed (null) to whatever still holds them.
+            foreach (var go in Objects)
+            {
+                go.Destroyed = true;
+                go.Components.ForEach(c => c.Destroyed = true);
+            }
+
             Objects.Clear();
             Behaviours.Clear();
             _sorted = null;

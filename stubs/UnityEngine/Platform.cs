@@ -256,6 +256,7 @@ namespace UnityEngine
             var file = TextExtensions.Select(e => Path.Combine(Root, path + e)).FirstOrDefault(File.Exists);
             if (file != null && type.IsAssignableFrom(typeof(TextAsset)))
             {
+                Debug.Log("[resources] loaded " + path);
                 return new TextAsset(File.ReadAllText(file)) {name = Path.GetFileName(path)};
             }
 

@@ -704,7 +704,7 @@ namespace Script.GamePlay
 
         IEnumerator pauseAfterHittingEndOfLevel()
         {
-            if (Player.CurrentMode != Mode.AtEnd)
+            if (Player.CurrentMode != Script.GamePlay.Player.Player.Mode.AtEnd)
             {
                 Debug.Log("RESET");
             }

@@ -78,7 +78,7 @@ namespace Script.GamePlay.Camera
             _vcamTransposer.m_LookaheadTime = _targetLookAhead;
 
 #region Tutorial First Levle
-            if (DataManager.Data.TutorialSeen == false && DataManager.Data.CurrentTutorialStage == TutorialGuide.MoveTrick)
+            if (DataManager.Data.TutorialSeen == false && DataManager.Data.CurrentTutorialStage == DataManager.TutorialStages.Level1)
             {
                 ChangeToCrashCam();
 

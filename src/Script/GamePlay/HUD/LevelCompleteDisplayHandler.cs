@@ -321,7 +321,7 @@ namespace Script.GamePlay.HUD
 				else
 				{
 					TimeLocked.SetActive(false);
-					TryAgainButton.gameObject.SetActive(DataManager.Data.TutorialSeen || DataManager.Data.CurrentTutorialStage !=  TutorialStage.Off);
+					TryAgainButton.gameObject.SetActive(DataManager.Data.TutorialSeen || DataManager.Data.CurrentTutorialStage !=  DataManager.TutorialStages.None);
 				}
 			}
 			

@@ -12,9 +12,9 @@ namespace Script.GamePlay.HUD
     public  RenderTexture     CarRT;
     public  PiPWindow         RampMonitor;
     public  PiPWindow         StackMonitor;
-    public  Camera            CameraRamp;
-    public  Camera            CameraStack;
-    public  Camera            CameraPlayer;
+    public  UnityEngine.Camera CameraRamp;
+    public  UnityEngine.Camera CameraStack;
+    public  UnityEngine.Camera CameraPlayer;
     public  GameObject        RampTutorialText;
     public  GameObject        StackTutorialText;
     public  Button            GarageButton;

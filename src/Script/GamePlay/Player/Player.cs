@@ -307,7 +307,8 @@ namespace Script.GamePlay.Player
             OnRamp,
             OnMidRamp,
             LeavingRamp,
-            PlayerSelecting
+            PlayerSelecting,
+            AtEnd
         };
 
         public enum SpeedType

@@ -3,11 +3,6 @@ using System.Collections.Generic;
 
 namespace Script.GamePlay.Player
 {
-	public interface IPlayerCommand
-	{
-		void Execute(Player player);
-	}
-
 	public class PlayerController
 	{
 		private Player _player;

@@ -1,4 +1,5 @@
 using Script.Base;
+using Script.Data;
 using Assets.Script.UI.Profile;
 using DG.Tweening;
 using TMPro;

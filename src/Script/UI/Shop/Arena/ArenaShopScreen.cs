@@ -8,7 +8,7 @@ namespace Script.UI.Shop.Arena
 {
     public class ArenaShopScreen : MonoBehaviour
     {
-        public SavedData.ArenaItemBank ArenaItemBank = new SavedData.ArenaItemBank();
+        public Script.Data.SavedData.ArenaItemBank ArenaItemBank = new Script.Data.SavedData.ArenaItemBank();
 
         public ArenaIcon MasterArenaIcon;
 

@@ -1,0 +1,683 @@
+// Stand-in for Unity's 2D physics (Rigidbody2D, Collider2D, BoxCollider2D, CircleCollider2D,
+// Collision2D, ContactPoint2D, PhysicsMaterial2D, Joint2D, WheelJoint2D, HingeJoint2D, JointMotor2D,
+// JointSuspension2D, Physics2D), written for this project. Bodies hold their values; a step moves
+// dynamic bodies by their forces, gravity and velocity and kinematic ones to their MovePosition
+// target, then reports trigger and collision enter/exit for colliders whose world bounding boxes
+// start or stop overlapping. There is no contact solver and no joint solver: bodies pass through
+// each other, joints hold their settings and never break.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum RigidbodyType2D
+    {
+        Dynamic = 0,
+        Kinematic = 1,
+        Static = 2
+    }
+
+    public enum ForceMode2D
+    {
+        Force = 0,
+        Impulse = 1
+    }
+
+    public class PhysicsMaterial2D : Object
+    {
+    }
+
+    public sealed class Rigidbody2D : Component
+    {
+        private const float LinearSleepTolerance = 0.01f;
+        private const float AngularSleepTolerance = 2f;
+        private const float TimeToSleep = 0.5f;
+
+        [SerializeField] private RigidbodyType2D m_BodyType = RigidbodyType2D.Dynamic;
+        [SerializeField] private bool m_Simulated = true;
+        [SerializeField] private float m_Mass = 1f;
+        [SerializeField] private float m_LinearDrag;
+        [SerializeField] private float m_AngularDrag = 0.05f;
+        [SerializeField] private float m_GravityScale = 1f;
+
+        private Vector2 _velocity;
+        private float _angularVelocity;
+        private Vector2 _force;
+        private float _torque;
+        private Vector2? _moveTarget;
+        private float _sleepTime;
+
+        // The velocity the last step moved the body with (a kinematic body moved by MovePosition included).
+        internal Vector2 StepVelocity;
+
+        public Rigidbody2D()
+        {
+            Physics2D.Hook();
+        }
+
+        public RigidbodyType2D bodyType
+        {
+            get => m_BodyType;
+            set
+            {
+                m_BodyType = value;
+                WakeUp();
+            }
+        }
+
+        public bool simulated
+        {
+            get => m_Simulated;
+            set
+            {
+                m_Simulated = value;
+                WakeUp();
+            }
+        }
+
+        public float mass
+        {
+            get => m_Mass;
+            set => m_Mass = Math.Max(value, 0.0001f);
+        }
+
+        public float drag
+        {
+            get => m_LinearDrag;
+            set => m_LinearDrag = Math.Max(value, 0f);
+        }
+
+        public float gravityScale
+        {
+            get => m_GravityScale;
+            set => m_GravityScale = value;
+        }
+
+        public Vector2 velocity
+        {
+            get => _velocity;
+            set
+            {
+                _velocity = value;
+                WakeUp();
+            }
+        }
+
+        /// <summary>Degrees per second.</summary>
+        public float angularVelocity
+        {
+            get => _angularVelocity;
+            set
+            {
+                _angularVelocity = value;
+                WakeUp();
+            }
+        }
+
+        public Vector2 position
+        {
+            get => transform.position;
+            set
+            {
+                transform.position = new Vector3(value.x, value.y, transform.position.z);
+                WakeUp();
+            }
+        }
+
+        public float rotation
+        {
+            get => transform.eulerAngles.z;
+            set
+            {
+                var e = transform.eulerAngles;
+                transform.eulerAngles = new Vector3(e.x, e.y, value);
+                WakeUp();
+            }
+        }
+
+        public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
+        {
+            if (m_BodyType != RigidbodyType2D.Dynamic || !m_Simulated)
+            {
+                return;
+            }
+
+            if (mode == ForceMode2D.Impulse)
+            {
+                _velocity += force / m_Mass;
+            }
+            else
+            {
+                _force += force;
+            }
+
+            WakeUp();
+        }
+
+        public void AddForceAtPosition(Vector2 force, Vector2 position, ForceMode2D mode = ForceMode2D.Force)
+        {
+            AddForce(force, mode);
+            var r = position - this.position;
+            AddTorqueRadians(r.x * force.y - r.y * force.x, mode);
+        }
+
+        public void AddTorque(float torque, ForceMode2D mode = ForceMode2D.Force) => AddTorqueRadians(torque, mode);
+
+        private void AddTorqueRadians(float torque, ForceMode2D mode)
+        {
+            if (m_BodyType != RigidbodyType2D.Dynamic || !m_Simulated)
+            {
+                return;
+            }
+
+            if (mode == ForceMode2D.Impulse)
+            {
+                _angularVelocity += torque / Inertia() * Mathf.Rad2Deg;
+            }
+            else
+            {
+                _torque += torque;
+            }
+
+            WakeUp();
+        }
+
+        // Rotational inertia of a box with the extent of the body's colliders (a unit radius when it has none).
+        private float Inertia()
+        {
+            var extent = Physics2D.ExtentOf(this);
+            float inertia = m_Mass * (extent.x * extent.x + extent.y * extent.y) / 12f;
+            return inertia > 1e-6f ? inertia : m_Mass;
+        }
+
+        /// <summary>Takes effect at the next simulation step.</summary>
+        public void MovePosition(Vector2 position)
+        {
+            _moveTarget = position;
+            WakeUp();
+        }
+
+        public bool IsSleeping() => !m_Simulated || m_BodyType == RigidbodyType2D.Static || _sleepTime >= TimeToSleep;
+
+        internal void WakeUp() => _sleepTime = 0f;
+
+        internal void Step(float dt, Vector2 gravity)
+        {
+            var start = position;
+            var target = _moveTarget;
+            _moveTarget = null;
+            if (!m_Simulated || m_BodyType == RigidbodyType2D.Static)
+            {
+                _force = Vector2.zero;
+                _torque = 0f;
+                StepVelocity = Vector2.zero;
+                return;
+            }
+
+            if (m_BodyType == RigidbodyType2D.Dynamic)
+            {
+                _velocity += (gravity * m_GravityScale + _force / m_Mass) * dt;
+                _velocity *= 1f / (1f + dt * m_LinearDrag);
+                _angularVelocity += _torque / Inertia() * Mathf.Rad2Deg * dt;
+                _angularVelocity *= 1f / (1f + dt * m_AngularDrag);
+            }
+
+            _force = Vector2.zero;
+            _torque = 0f;
+            var end = target ?? start + _velocity * dt;
+            if (end != start)
+            {
+                transform.position = new Vector3(end.x, end.y, transform.position.z);
+            }
+
+            if (_angularVelocity != 0f)
+            {
+                transform.Rotate(new Vector3(0f, 0f, _angularVelocity * dt), Space.World);
+            }
+
+            StepVelocity = dt > 0f ? (end - start) / dt : _velocity;
+            bool slow = _velocity.sqrMagnitude < LinearSleepTolerance * LinearSleepTolerance && StepVelocity.sqrMagnitude < LinearSleepTolerance * LinearSleepTolerance &&
+                        Math.Abs(_angularVelocity) < AngularSleepTolerance;
+            _sleepTime = slow ? _sleepTime + dt : 0f;
+        }
+    }
+
+    public abstract class Collider2D : Behaviour
+    {
+        [SerializeField] private bool m_IsTrigger;
+        [SerializeField] private Vector2 m_Offset;
+        [SerializeField] private PhysicsMaterial2D m_Material;
+
+        protected Collider2D()
+        {
+            Physics2D.Hook();
+        }
+
+        public bool isTrigger
+        {
+            get => m_IsTrigger;
+            set => m_IsTrigger = value;
+        }
+
+        public Vector2 offset
+        {
+            get => m_Offset;
+            set => m_Offset = value;
+        }
+
+        public PhysicsMaterial2D sharedMaterial
+        {
+            get => m_Material;
+            set => m_Material = value;
+        }
+
+        // The body the collider belongs to: on its own object or the nearest parent.
+        internal Rigidbody2D Body
+        {
+            get
+            {
+                for (var t = transform; t != null; t = t.parent)
+                {
+                    var body = t.gameObject.GetComponent<Rigidbody2D>();
+                    if (body != null)
+                    {
+                        return body;
+                    }
+                }
+
+                return null;
+            }
+        }
+
+        /// <summary>World-space axis-aligned box (min, max) of the shape.</summary>
+        internal abstract (Vector2 min, Vector2 max) WorldBox();
+
+        internal (Vector2 min, Vector2 max) BoxOfLocalRect(Vector2 center, Vector2 size)
+        {
+            var half = size / 2f;
+            var min = new Vector2(float.MaxValue, float.MaxValue);
+            var max = new Vector2(float.MinValue, float.MinValue);
+            foreach (var corner in new[] {new Vector2(-1f, -1f), new Vector2(1f, -1f), new Vector2(-1f, 1f), new Vector2(1f, 1f)})
+            {
+                Vector2 p = transform.TransformPoint(new Vector3(center.x + corner.x * half.x, center.y + corner.y * half.y, 0f));
+                min = new Vector2(Math.Min(min.x, p.x), Math.Min(min.y, p.y));
+                max = new Vector2(Math.Max(max.x, p.x), Math.Max(max.y, p.y));
+            }
+
+            return (min, max);
+        }
+    }
+
+    public class BoxCollider2D : Collider2D
+    {
+        [SerializeField] private Vector2 m_Size = Vector2.one;
+
+        public Vector2 size
+        {
+            get => m_Size;
+            set => m_Size = value;
+        }
+
+        internal override (Vector2 min, Vector2 max) WorldBox() => BoxOfLocalRect(offset, m_Size);
+    }
+
+    public class CircleCollider2D : Collider2D
+    {
+        [SerializeField] private float m_Radius = 0.5f;
+
+        public float radius
+        {
+            get => m_Radius;
+            set => m_Radius = value;
+        }
+
+        internal override (Vector2 min, Vector2 max) WorldBox()
+        {
+            Vector2 center = transform.TransformPoint(offset);
+            var scale = transform.lossyScale;
+            float r = m_Radius * Math.Max(Math.Abs(scale.x), Math.Abs(scale.y));
+            return (center - new Vector2(r, r), center + new Vector2(r, r));
+        }
+    }
+
+    public struct ContactPoint2D
+    {
+        internal Vector2 Point;
+        internal Rigidbody2D OwnBody;
+
+        public Vector2 point => Point;
+
+        /// <summary>The body of the collider receiving the callback.</summary>
+        public Rigidbody2D otherRigidbody => OwnBody;
+    }
+
+    /// <summary>What a collider receives: collider is the other one, otherCollider/otherRigidbody its own (Unity's naming).</summary>
+    public class Collision2D
+    {
+        internal Collider2D Other;
+        internal Collider2D Own;
+        internal Vector2 RelativeVelocity;
+        internal ContactPoint2D[] Contacts = Array.Empty<ContactPoint2D>();
+
+        public Collider2D collider => Other;
+        public Vector2 relativeVelocity => RelativeVelocity;
+        public ContactPoint2D[] contacts => Contacts;
+    }
+
+    public struct JointMotor2D
+    {
+        [SerializeField] private float m_MotorSpeed;
+
+        public float motorSpeed
+        {
+            get => m_MotorSpeed;
+            set => m_MotorSpeed = value;
+        }
+    }
+
+    public struct JointSuspension2D
+    {
+        [SerializeField] private float m_DampingRatio;
+        [SerializeField] private float m_Frequency;
+
+        public float dampingRatio
+        {
+            get => m_DampingRatio;
+            set => m_DampingRatio = value;
+        }
+
+        public float frequency
+        {
+            get => m_Frequency;
+            set => m_Frequency = value;
+        }
+    }
+
+    // Joints hold their settings only: nothing constrains the bodies, so they never break and
+    // OnJointBreak2D is never sent.
+    public class Joint2D : Behaviour
+    {
+        [SerializeField] private float m_BreakForce = float.PositiveInfinity;
+        [SerializeField] private float m_BreakTorque = float.PositiveInfinity;
+
+        public float breakForce
+        {
+            get => m_BreakForce;
+            set => m_BreakForce = value;
+        }
+
+        public float breakTorque
+        {
+            get => m_BreakTorque;
+            set => m_BreakTorque = value;
+        }
+    }
+
+    public class AnchoredJoint2D : Joint2D
+    {
+        [SerializeField] private Vector2 m_ConnectedAnchor;
+
+        public Vector2 connectedAnchor
+        {
+            get => m_ConnectedAnchor;
+            set => m_ConnectedAnchor = value;
+        }
+    }
+
+    public class HingeJoint2D : AnchoredJoint2D
+    {
+    }
+
+    public class WheelJoint2D : AnchoredJoint2D
+    {
+        [SerializeField] private bool m_UseMotor;
+        [SerializeField] private JointMotor2D m_Motor;
+        [SerializeField] private JointSuspension2D m_Suspension = new JointSuspension2D {dampingRatio = 0.7f, frequency = 2f};
+
+        public bool useMotor
+        {
+            get => m_UseMotor;
+            set => m_UseMotor = value;
+        }
+
+        public JointMotor2D motor
+        {
+            get => m_Motor;
+            set => m_Motor = value;
+        }
+
+        public JointSuspension2D suspension
+        {
+            get => m_Suspension;
+            set => m_Suspension = value;
+        }
+    }
+
+    public static class Physics2D
+    {
+        private sealed class Contact
+        {
+            public Collider2D A;
+            public Collider2D B;
+            public bool Trigger;
+        }
+
+        private static bool _hooked;
+        private static bool _stepping;
+        private static readonly Dictionary<(int, int, bool), Contact> Touching = new Dictionary<(int, int, bool), Contact>();
+
+        public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
+
+        /// <summary>While true, the engine steps the simulation every frame after FixedUpdate.</summary>
+        public static bool autoSimulation { get; set; } = true;
+
+        internal static void Hook()
+        {
+            if (_hooked)
+            {
+                return;
+            }
+
+            _hooked = true;
+            Engine.FixedStep += () =>
+            {
+                if (autoSimulation)
+                {
+                    Simulate(Time.fixedDeltaTime);
+                }
+            };
+            Engine.Resetting += () =>
+            {
+                Touching.Clear();
+                gravity = new Vector2(0f, -9.81f);
+                autoSimulation = true;
+            };
+        }
+
+        public static bool Simulate(float step)
+        {
+            if (step < 0f || _stepping)
+            {
+                return false;
+            }
+
+            _stepping = true;
+            try
+            {
+                foreach (var body in Engine.FindObjects(typeof(Rigidbody2D), false).Cast<Rigidbody2D>().ToList())
+                {
+                    if (body)
+                    {
+                        body.Step(step, gravity);
+                    }
+                }
+
+                ReportContacts();
+            }
+            finally
+            {
+                _stepping = false;
+            }
+
+            return true;
+        }
+
+        internal static Vector2 ExtentOf(Rigidbody2D body)
+        {
+            var boxes = body.gameObject.GetComponentsInChildren<Collider2D>()
+                .Where(c => c.Body == body && !c.isTrigger).Select(c => c.WorldBox()).ToList();
+            if (boxes.Count == 0)
+            {
+                return Vector2.zero;
+            }
+
+            return new Vector2(boxes.Max(b => b.max.x) - boxes.Min(b => b.min.x), boxes.Max(b => b.max.y) - boxes.Min(b => b.min.y));
+        }
+
+        private static bool Takes(Collider2D c, out Rigidbody2D body)
+        {
+            body = null;
+            if (!c || !c.enabled || !c.gameObject.activeInHierarchy)
+            {
+                return false;
+            }
+
+            body = c.Body;
+            return body == null || body.simulated;
+        }
+
+        private static RigidbodyType2D TypeOf(Rigidbody2D body) => body == null ? RigidbodyType2D.Static : body.bodyType;
+
+        private static Vector2 VelocityOf(Rigidbody2D body) => body == null || !body ? Vector2.zero : body.StepVelocity;
+
+        private static void ReportContacts()
+        {
+            var shapes = new List<(Collider2D collider, Rigidbody2D body, Vector2 min, Vector2 max)>();
+            foreach (Collider2D c in Engine.FindObjects(typeof(Collider2D), false))
+            {
+                if (Takes(c, out var body))
+                {
+                    var box = c.WorldBox();
+                    shapes.Add((c, body, box.min, box.max));
+                }
+            }
+
+            // Sweep along x: only boxes whose x ranges overlap are compared.
+            shapes.Sort((p, q) => p.min.x.CompareTo(q.min.x));
+            var now = new Dictionary<(int, int, bool), Contact>();
+            for (int i = 0; i < shapes.Count; i++)
+            {
+                var a = shapes[i];
+                for (int j = i + 1; j < shapes.Count && shapes[j].min.x <= a.max.x; j++)
+                {
+                    var b = shapes[j];
+                    if (b.min.y > a.max.y || a.min.y > b.max.y || (a.body != null && a.body == b.body))
+                    {
+                        continue;
+                    }
+
+                    bool trigger = a.collider.isTrigger || b.collider.isTrigger;
+                    var typeA = TypeOf(a.body);
+                    var typeB = TypeOf(b.body);
+                    bool reported = trigger
+                        ? typeA != RigidbodyType2D.Static || typeB != RigidbodyType2D.Static
+                        : typeA == RigidbodyType2D.Dynamic || typeB == RigidbodyType2D.Dynamic;
+                    if (!reported)
+                    {
+                        continue;
+                    }
+
+                    var (first, second) = a.collider.GetInstanceID() < b.collider.GetInstanceID() ? (a.collider, b.collider) : (b.collider, a.collider);
+                    now[(first.GetInstanceID(), second.GetInstanceID(), trigger)] = new Contact {A = first, B = second, Trigger = trigger};
+                }
+            }
+
+            var ended = Touching.Where(p => !now.ContainsKey(p.Key)).Select(p => p.Value).ToList();
+            var began = now.Where(p => !Touching.ContainsKey(p.Key)).Select(p => p.Value).ToList();
+            Touching.Clear();
+            foreach (var pair in now)
+            {
+                Touching[pair.Key] = pair.Value;
+            }
+
+            foreach (var contact in ended)
+            {
+                Report(contact, enter: false);
+            }
+
+            foreach (var contact in began)
+            {
+                Report(contact, enter: true);
+            }
+        }
+
+        private static void Report(Contact contact, bool enter)
+        {
+            if (enter && !contact.Trigger)
+            {
+                foreach (var c in new[] {contact.A, contact.B})
+                {
+                    var body = c ? c.Body : null;
+                    if (body != null)
+                    {
+                        body.WakeUp();
+                    }
+                }
+            }
+
+            Deliver(contact.A, contact.B, contact.Trigger, enter);
+            Deliver(contact.B, contact.A, contact.Trigger, enter);
+        }
+
+        // Sends the callback to every MonoBehaviour on the receiving collider's object and on its body's object.
+        private static void Deliver(Collider2D own, Collider2D other, bool trigger, bool enter)
+        {
+            if (!own || !own.gameObject.activeInHierarchy)
+            {
+                return;
+            }
+
+            var ownBody = own.Body;
+            var objects = new List<GameObject> {own.gameObject};
+            if (ownBody != null && ownBody.gameObject != own.gameObject)
+            {
+                objects.Add(ownBody.gameObject);
+            }
+
+            string message = (trigger ? "OnTrigger" : "OnCollision") + (enter ? "Enter2D" : "Exit2D");
+            object argument = other;
+            if (!trigger)
+            {
+                var otherBody = other ? other.Body : null;
+                var collision = new Collision2D
+                {
+                    Other = other,
+                    Own = own,
+                    RelativeVelocity = VelocityOf(ownBody) - VelocityOf(otherBody)
+                };
+                if (enter)
+                {
+                    var a = own.WorldBox();
+                    var b = other.WorldBox();
+                    var overlapMin = new Vector2(Math.Max(a.min.x, b.min.x), Math.Max(a.min.y, b.min.y));
+                    var overlapMax = new Vector2(Math.Min(a.max.x, b.max.x), Math.Min(a.max.y, b.max.y));
+                    collision.Contacts = new[] {new ContactPoint2D {Point = (overlapMin + overlapMax) / 2f, OwnBody = ownBody}};
+                }
+
+                argument = collision;
+            }
+
+            foreach (var go in objects)
+            {
+                foreach (var behaviour in go.GetComponents<MonoBehaviour>())
+                {
+                    if (behaviour && go.activeInHierarchy)
+                    {
+                        Engine.SendMessage(behaviour, message, argument);
+                    }
+                }
+            }
+        }
+    }
+}
