@@ -615,12 +615,6 @@ namespace UnityEngine
             }
         }
 
-        internal static object Call(object target, string name, object[] args)
-        {
-            var method = FindMethod(target.GetType(), name) ?? throw new MissingMethodException(target.GetType().Name, name);
-            return method.Invoke(target, args);
-        }
-
         // ---- coroutines ----
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)

@@ -268,14 +268,9 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
 
-        public Coroutine StartCoroutine(string methodName, object value = null) =>
-            StartCoroutine((IEnumerator)Engine.Call(this, methodName, value == null ? Array.Empty<object>() : new[] {value}));
-
         public void StopCoroutine(Coroutine routine) => Engine.StopCoroutine(this, c => c == routine);
 
         public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutine(this, c => c.Routine == routine);
-
-        public void StopCoroutine(string methodName) => Engine.StopCoroutine(this, c => c.MethodName == methodName);
 
         public void StopAllCoroutines() => Engine.StopCoroutine(this, c => true);
 
@@ -302,7 +297,6 @@ namespace UnityEngine
     {
         internal MonoBehaviour Owner;
         internal IEnumerator Routine;
-        internal string MethodName;
         internal readonly Stack<IEnumerator> Stack = new Stack<IEnumerator>();
         internal object Waiting;
         internal float WaitUntilTime;
