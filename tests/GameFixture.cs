@@ -1,5 +1,6 @@
 // Starts the game through the host's own scenes in a fresh save folder, as the player would.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using GameHost;
 using UnityEngine;
@@ -12,6 +13,14 @@ namespace GameTests
     public abstract class GameTest : IDisposable
     {
         protected readonly string SaveFolder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+        protected readonly List<string> Log = new List<string>();
+
+        protected GameTest()
+        {
+            Debug.Logged += OnLogged;
+        }
+
+        private void OnLogged(string text, LogType type) => Log.Add(text);
 
         /// <summary>Boots the game (first start, or a restart on the same save) and lets it run.</summary>
         protected void Start(float seconds = 2f)
@@ -23,8 +32,22 @@ namespace GameTests
         /// <summary>Quits as the player does: OnApplicationQuit reaches every component.</summary>
         protected void Quit() => Engine.Quit();
 
+        /// <summary>The player's input, as typed to the host: "Type.Method args".</summary>
+        protected static void Tap(string target, params string[] args)
+        {
+            Commands.Tap(target, args);
+            Engine.Frame();
+        }
+
+        protected static void Wait(float seconds) => Engine.Run(seconds);
+
+        protected static string Screen() => UnityEngine.UI.ScreenDump.Render();
+
+        protected static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
+
         public void Dispose()
         {
+            Debug.Logged -= OnLogged;
             if (Directory.Exists(SaveFolder))
             {
                 Directory.Delete(SaveFolder, true);

@@ -71,11 +71,11 @@ namespace UnityEngine
         /// <summary>Forgets every object and scene and starts the clock again (a fresh start of the program).</summary>
         public static void Reset(string dataFolder)
         {
-            // Objects of the previous run read as destroyed (null) to whatever still holds them.
-            foreach (var go in Objects)
+            // The previous run's objects are torn down as at the end of a run (OnDisable, OnDestroy),
+            // so that nothing of theirs stays subscribed to static events.
+            foreach (var go in AllGameObjects().Where(g => g.transform.parent == null).ToList())
             {
-                go.Destroyed = true;
-                go.Components.ForEach(c => c.Destroyed = true);
+                DestroyNow(go);
             }
 
             Objects.Clear();
@@ -265,10 +265,15 @@ namespace UnityEngine
 
         // ---- scenes (SceneManager calls these) ----
 
-        internal static SceneData BuildScene(string name, int buildIndex, Action builder)
+        internal static SceneData BuildScene(string name, int buildIndex, Action builder, bool makeActive)
         {
             var scene = new SceneData {Name = name, BuildIndex = buildIndex};
             Scenes.Add(scene);
+            if (makeActive)
+            {
+                ActiveScene = scene;
+            }
+
             _sceneBeingBuilt = scene;
             _suspendActivation++;
             try

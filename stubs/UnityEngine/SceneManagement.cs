@@ -192,11 +192,8 @@ namespace UnityEngine.SceneManagement
                 }
             }
 
-            var data = Engine.BuildScene(name, index, Registered[index].build);
-            if (mode == LoadSceneMode.Single || Engine.ActiveScene == null)
-            {
-                Engine.ActiveScene = data;
-            }
+            // A single load's scene is the active one while its objects wake.
+            var data = Engine.BuildScene(name, index, Registered[index].build, mode == LoadSceneMode.Single || Engine.ActiveScene == null);
 
             LastLoadTime = Time.time;
             sceneLoaded?.Invoke(new Scene(data), mode);

@@ -73,7 +73,7 @@ namespace Script.UI
             string tip = Random.Range(0, 35).ToString();
             if (tip.Length < 2)
             {
-                tip.Insert(0, "0");
+                tip = tip.Insert(0, "0");
             }
             _tipLocalization.Term = "Top Tip " + tip;
         }

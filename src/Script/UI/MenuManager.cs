@@ -222,7 +222,7 @@ namespace Script.UI
 
 
             LoadSceneMode loadingMode = LoadSceneMode.Single;
-            if (_selectedScreen == UIScreens.Multiplayer)
+            if (_selectedScreen == UIScreens.Multiplayer || _selectedScreen == UIScreens.Settings)
             {
                 loadingMode = LoadSceneMode.Additive;
             }

@@ -11,9 +11,9 @@ namespace Script.UI.Settings
         {
             AnalyticsHandler.Instance.Log("LanguageChanged", CountryCode.ToString(), "1");
             
-            Context.Instance.EventShell.Broadcast(new LanguageChangeEvent());
-
             DataManager.Data.CountryCode = CountryCode;
+
+            Context.Instance.EventShell.Broadcast(new LanguageChangeEvent());
         }
     }
 }
