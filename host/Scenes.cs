@@ -16,7 +16,7 @@ using UnityEngine.SceneManagement;
 
 namespace GameHost
 {
-    public static class Scenes
+    public static partial class Scenes
     {
         public const string First = "Start";
 
@@ -30,6 +30,16 @@ namespace GameHost
             SceneManager.Register("TitleScreen", TitleScreen);
             SceneManager.Register("SettingsScreen", SettingsScreen);
             SceneManager.Register("Loader", Loader);
+            SceneManager.Register("LevelSelectScreen", LevelSelectScreen);
+            SceneManager.Register("GarageScreen", GarageScreen);
+            SceneManager.Register("ShopScreen", ShopScreen);
+            SceneManager.Register("ProfilePage", ProfilePage);
+            SceneManager.Register("AvatarScreen", AvatarScreen);
+            SceneManager.Register("ScoreboardScreen", ScoreboardScreen);
+            SceneManager.Register("GamePlay", GamePlay);
+            SceneManager.Register("SpotLightScreen", SpotLightScreen);
+            SceneManager.Register("Test", Test);
+            SceneManager.Register("LicenceScreen", LicenceScreen);
         }
 
         // The boot scene: Context with the managers, and the singletons that live across scenes.

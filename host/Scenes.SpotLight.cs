@@ -1,0 +1,10 @@
+// The star car prize screen, loaded over the game.
+namespace GameHost
+{
+    public static partial class Scenes
+    {
+        private static void SpotLightScreen()
+        {
+        }
+    }
+}
