@@ -53,14 +53,15 @@ namespace GameHost
             context.AddComponent<DiscountManager>();
             context.AddComponent<StartScene>();
             context.AddComponent<QuitHandler>();
-            Wire.Object("TimeHandler").AddComponent<TimeHandler>();
             Wire.Object("SoftPurchaseHandler").AddComponent<SoftPurchaseHandler>();
+            Wire.Object("ChallengeHandler").AddComponent<ChallengeHandler>();
         }
 
         private static void TitleScreen()
         {
             Wire.Object("MenuManager").AddComponent<MenuManager>();
             Wire.Object("ScreenHistory").AddComponent<ScreenHistory>();
+            Wire.Object("TimeHandler").AddComponent<TimeHandler>();
             CoverAll();
             Music();
             Notifications();

@@ -23,7 +23,7 @@ namespace GameTests
             Start();
             Tap("TitleScreen.OnSinglePlayerPressed");
             Wait(0.6f);
-            Assert.Contains(Log, l => l.Contains("'GamePlay'"));
+            Assert.Contains(Log, l => l == "[scene] loading GamePlay (Single)");
             Assert.True(CoverAllCanvas.Instance.SplashScreen.enabled);
 
             DataManager.Data.AwardedStars = 1;
@@ -31,7 +31,7 @@ namespace GameTests
             Start();
             Tap("TitleScreen.OnSinglePlayerPressed");
             Wait(0.6f);
-            Assert.Contains(Log, l => l.Contains("'LevelSelectScreen'"));
+            Assert.Contains(Log, l => l == "[scene] loading LevelSelectScreen (Single)");
         }
 
         [Fact]
@@ -104,7 +104,7 @@ namespace GameTests
             Tap("SettingsScreen.OnShopPressed");
             Wait(0.6f);
             Assert.True(MenuManager.Instance.IsShopShortCut);
-            Assert.Contains(Log, l => l.Contains("'ShopScreen'"));
+            Assert.Contains(Log, l => l == "[scene] loading ShopScreen (Additive)");
         }
 
         [Fact]

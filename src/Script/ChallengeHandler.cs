@@ -818,6 +818,7 @@ namespace Script
         {
             int XP = DataManager.Data.XP;
             XP += amount;
+            DataManager.Data.XP = XP;
             Debug.Log("XP is = " + XP + " + " + amount);
             int currRank = DataManager.Data.Rank;
             int nextRankXP = DataManager.Data.RankData.GetNextRankXP(currRank);

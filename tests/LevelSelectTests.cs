@@ -1,0 +1,198 @@
+// J9 XP bar and rank-up, J10 Daily reward, J11 Currency display, J12 Daily challenges,
+// J13 Level list, J14 Level popup and play, J15 Locked buttons and tooltips, J16 Discounts.
+using System.Linq;
+using Script;
+using Script.Base;
+using Script.Data;
+using Script.Data.Challenges;
+using Script.Services;
+using Script.UI;
+using Script.UI.Challenges;
+using Script.UI.LevelSelect;
+using Script.UI.PlayerCurrencyBar;
+using Script.UI.PlayerXPBar;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace GameTests
+{
+    public class LevelSelectTests : GameTest
+    {
+        private void OpenLevelSelect(float seconds = 3f)
+        {
+            SceneManager.LoadScene("LevelSelectScreen");
+            Wait(seconds);
+        }
+
+        private static LevelSelectButton Level(int number) =>
+            Object.FindObjectsOfType<LevelSelectButton>().Single(b => b.LevelNumberText.text == number.ToString());
+
+        [Fact]
+        public void EnoughXPRaisesTheRankPaysNotesAndUnlocksTheShop()
+        {
+            Start();
+            var data = DataManager.Data;
+            data.XP = 600;
+            OpenLevelSelect(12f);
+
+            Assert.Equal(1, data.Rank);
+            Assert.Equal(2, data.Currency2);
+            Assert.True(data.CanViewShop);
+            Assert.False(Find<LevelSelectScreen>().ShopButtonLock.gameObject.activeSelf);
+            Assert.Contains(Log, l => l == "starting increaseRank");
+            Assert.Equal("1", Find<XPBarHandler>().RankNumber.text);
+        }
+
+        [Fact]
+        public void TheDailyRewardIsPaidOnceADay()
+        {
+            Start();
+            OpenLevelSelect(0.5f);
+            Assert.True(RankNotification.Instance.DailyCanvas.enabled);
+            Assert.Equal("CoinDailyReward", RankNotification.Instance.DailyLocalize.Term);
+            Assert.Equal(100, DataManager.Data.Currency1);
+            Quit();
+
+            Start();
+            OpenLevelSelect();
+            Assert.Equal(100, DataManager.Data.Currency1);
+            Assert.Equal(1, new DailyRewardTimer().Combo);
+        }
+
+        [Fact]
+        public void CurrencyDisplaysFollowEveryGainAndSpend()
+        {
+            Start();
+            OpenLevelSelect();
+            var bar = Find<CurrencyDisplayHandler>();
+            var wallet = Find<SelfMoneyDisplay>();
+            SoftPurchaseHandler.Instance.IncreaseCurrency1(400);
+            SoftPurchaseHandler.Instance.IncreaseCurrency2(7);
+            Assert.Equal("500", bar.Currency1Amount.text);
+            Assert.Equal("500", wallet.CashText.text);
+            Assert.Equal("7", bar.Currency2Amount.text);
+            SoftPurchaseHandler.Instance.BoughtItem(150);
+            SoftPurchaseHandler.Instance.BoughtItem(5, false);
+            Assert.Equal("350", bar.Currency1Amount.text);
+            Assert.Equal("350", wallet.CashText.text);
+            Assert.Equal("2", wallet.NoteText.text);
+        }
+
+        [Fact]
+        public void TodaysChallengesShowAndACompletedOneIsAnnouncedWithItsXP()
+        {
+            Start();
+            var data = DataManager.Data;
+            data.Rank = 2;
+            data.CanViewChallenges = true;
+            data.ChallengeMaster.ChallengeData.Challenge1 = Tier1.BuyACar;
+            data.ChallengeMaster.ChallengeData.Challenge1Progress = 0;
+            Quit();
+            Start();
+            data = DataManager.Data;
+            OpenLevelSelect();
+            Tap("LevelSelectScreen.OnChallengesButtonPressed");
+            Wait(0.5f);
+            var popUp = Find<ChallengesPopUp>();
+            Assert.Equal(1f, popUp.GetComponent<CanvasGroup>().alpha);
+            Assert.Equal("Buy a new car", popUp.Challenge1Text.text);
+            Assert.Equal(ChallengeHandler.Instance.Tier2Description, popUp.Challenge2Text.text);
+            Assert.Equal(data.ChallengeMaster.Tier1XP + " XP", popUp.Challenge1XPRewardText.text);
+            Assert.Equal(0f, popUp.Challenge1Progress.fillAmount);
+
+            int xp = data.XP;
+            SoftPurchaseHandler.Instance.vehicleBoughtButtonPressed(Vehicles.BWN_3M, 1, 0, true);
+            Assert.Equal(xp + data.ChallengeMaster.Tier1XP, data.XP);
+            Assert.Equal(1, data.ChallengeMaster.ChallengeData.Challenge1Progress);
+            OpenLevelSelect(0.5f);
+            var bar = ChallengeNotificationBar.Instance;
+            Assert.True(bar.Canvas.enabled);
+            Assert.Equal("Buy a new car", bar.NotificationText.text);
+            Assert.Equal(data.ChallengeMaster.Tier1XP + " XP", bar.XPAmount.text);
+        }
+
+        [Fact]
+        public void LevelsShowTheirLocksStarsTimersAndTheCursor()
+        {
+            Start();
+            var data = DataManager.Data;
+            data.AwardedStars = 3;
+            data.RecordsData.SetNewRecord(1, 100);
+            data.RecordsData.SetNewRecord(2, data.LevelTargets.GetLevelTargets(2)[0]);
+            TimeHandler.Instance.SetTimeStamp(2);
+            OpenLevelSelect();
+
+            Assert.True(Level(1).ThreeStars.activeSelf);
+            Assert.True(Level(2).OneStar.activeSelf && !Level(2).TwoStars.activeSelf && !Level(2).NoStars.activeSelf);
+            Assert.False(Level(3).PadLock.enabled);
+            Assert.True(Level(3).TimerText.enabled);
+            Assert.StartsWith("29:", Level(3).TimerText.text);
+            int firstLocked = Enumerable.Range(1, data.MaxLevel).First(n => data.UnlockStars.GetStarTarget(n) > 3);
+            Assert.True(Level(firstLocked).PadLock.enabled);
+            Assert.Equal(data.MaxLevel, Object.FindObjectsOfType<LevelSelectButton>().Count(b => b.LevelNumberText.alpha > 0));
+            Assert.Equal(firstLocked, PlayerPrefs.GetInt("_lastOpenedLevel"));
+        }
+
+        [Fact]
+        public void ALevelOpensItsDetailsAndPlayLoadsTheGameThroughTheLoader()
+        {
+            Start();
+            DataManager.Data.RecordsData.SetNewRecord(1, 42);
+            OpenLevelSelect();
+            Tap("LevelSelectButton#0.OnLevelSelectButtonPressed");
+            Wait(0.5f);
+            var popUp = Find<LevelDetailsPopUp>();
+            Assert.Equal(1f, popUp.GetComponent<CanvasGroup>().alpha);
+            Assert.Equal("42%", popUp.RecordText.text);
+
+            Tap("LevelDetailsPopUp.OnPlayButtonPressed");
+            Wait(0.5f);
+            Assert.Equal(1, DataManager.Data.Level);
+            Assert.Contains(Log, l => l == "[scene] loading Loader (Single)");
+            Assert.Contains(Log, l => l == "[scene] loading GamePlay (Single)");
+        }
+
+        [Fact]
+        public void ALockedButtonShakesAndTellsWhyAnOpenOneOpensItsScreen()
+        {
+            Start();
+            OpenLevelSelect(1f);
+            var screen = Find<LevelSelectScreen>();
+            Tap("LevelSelectScreen.OnShopButtonPressed");
+            Wait(0.25f);
+            Assert.NotEqual(Vector3.one, screen.ShopButtonLock.transform.localScale);
+            Wait(0.6f);
+            Assert.Equal("Earn 100 coins to unlock the shop", Find<Script.UI.ToolTip.ToolTip>().GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
+            Assert.DoesNotContain(Log, l => l.Contains("ShopScreen"));
+
+            DataManager.Data.CanViewGarage = true;
+            Quit();
+            Start();
+            OpenLevelSelect(1f);
+            Tap("LevelSelectScreen.OnGarageButtonPressed");
+            Wait(0.6f);
+            Assert.Contains(Log, l => l == "[scene] loading GarageScreen (Additive)");
+        }
+
+        [Fact]
+        public void TheOpenSaleShowsOnTheBannerWithItsCountdownAndOpensTheGarage()
+        {
+            Start();
+            var discount = Context.Instance.Get<DiscountManager>();
+            Assert.True(discount.GetCarDiscount(CarDiscount.UK, out var modifier));
+            Assert.Equal(0.2f, modifier);
+            Assert.False(discount.GetCarDiscount(CarDiscount.IT, out _));
+            DataManager.Data.CanViewGarage = true;
+            OpenLevelSelect();
+
+            Assert.Contains("[image: UKCarSale]", Screen());
+            Assert.Contains("\"20% off British cars\"", Screen());
+            var remaining = discount.CurrentDiscount.EndOfDiscount - System.DateTime.UtcNow;
+            Assert.Contains($"\"{(int)remaining.TotalHours}:", Screen());
+            Tap("DiscountBanner.BannerClick");
+            Wait(0.6f);
+            Assert.Contains(Log, l => l == "[scene] loading GarageScreen (Additive)");
+        }
+    }
+}
