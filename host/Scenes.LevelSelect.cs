@@ -1,5 +1,6 @@
 // The level select screen with the menu progress: XP bar, daily reward, currencies, challenges, discounts.
 using Script.UI;
+using Script.UI.Ads;
 using Script.UI.Challenges;
 using Script.UI.LevelSelect;
 using Script.UI.PlayerCurrencyBar;
@@ -56,6 +57,11 @@ namespace GameHost
             Challenges(t);
             ToolTip(t);
             Ui.Node("LevelSelectTutorial", t).AddComponent<LevelSelectTutorial>();
+
+            var ad = Ui.Canvas("RewardAdPopUp", t).gameObject.AddComponent<RewardAdPopUpHandler>();
+            Ui.Label(ad.transform, "Text", "Watch a video to skip the timer");
+            ad.AdWatchButton = Ui.Button(ad.transform, "Watch", ad.OnAdButtonPressed);
+            Ui.Button(ad.transform, "Close", ad.OnCloseButtonPressed);
         }
 
         private static void XPBar(Transform parent)

@@ -1,5 +1,6 @@
 using System;
 using DG.Tweening;
+using Script.UI.Ads;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -39,6 +40,7 @@ namespace Script.UI.LevelSelect
             this._levelNumber = levelNumberArg;
             LevelNumberText.text = _levelNumber.ToString();
             _button = GetComponentInChildren<Button>();
+            RewardAdPopUpHandler.OnRewardAdViewed += rewardAdViewed;
 
             if (_levelNumber > DataManager.Data.MaxLevel)
             {
@@ -105,6 +107,7 @@ namespace Script.UI.LevelSelect
 
         private void OnDestroy()
         {
+            RewardAdPopUpHandler.OnRewardAdViewed -= rewardAdViewed;
             StopAllCoroutines();
         }
 
@@ -137,6 +140,7 @@ namespace Script.UI.LevelSelect
 
             if (_isTimeLocked)
             {
+                RewardAdPopUpHandler.Instance.DisplayAdPopUp(_levelNumber);
                 return;
             }
 
