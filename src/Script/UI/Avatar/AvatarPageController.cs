@@ -59,6 +59,20 @@ namespace Script.UI.Avatar
 
         private void SetupData()
         {
+            if (!_deckSetuped)
+            {
+                foreach (var avatarData in _avatarDataManager.AvatarDatas.Values)
+                {
+                    int index = avatarData.Cost.SkinID;
+                    var button = Instantiate(_source, _holder);
+                    button.Init(avatarData.Sprite, () => OnAvatarPressed(index));
+                    _avatarButtons.Add(index, button);
+                }
+
+                SetupPrice();
+            }
+
+            StartCoroutine(SetupSizeAwaiter());
         }
 
         private void OnAvatarPressed(int index)
