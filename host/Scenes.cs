@@ -51,10 +51,12 @@ namespace GameHost
             context.AddComponent<DataManager>().masterMixer = _masterMixer;
             context.AddComponent<AuthenticationManager>();
             context.AddComponent<DiscountManager>();
+            context.AddComponent<AvatarDataManager>().Set("_avatarSprites", Enumerable.Range(0, 16).Select(i => Ui.Art("Avatar" + i)).ToArray());
             context.AddComponent<StartScene>();
             context.AddComponent<QuitHandler>();
             Wire.Object("TimeHandler").AddComponent<TimeHandler>();
             Wire.Object("SoftPurchaseHandler").AddComponent<SoftPurchaseHandler>();
+            Wire.Object("ChallengeHandler").AddComponent<ChallengeHandler>();
         }
 
         private static void TitleScreen()
