@@ -51,6 +51,7 @@ namespace GameHost
             context.AddComponent<DataManager>().masterMixer = _masterMixer;
             context.AddComponent<AuthenticationManager>();
             context.AddComponent<DiscountManager>();
+            context.AddComponent<AvatarDataManager>().Set("_avatarSprites", Enumerable.Range(0, 16).Select(i => Ui.Art("Avatar" + i)).ToArray());
             context.AddComponent<StartScene>();
             context.AddComponent<QuitHandler>();
             Wire.Object("SoftPurchaseHandler").AddComponent<SoftPurchaseHandler>();
