@@ -25,7 +25,10 @@ namespace GameTests
             Start();
             DataManager.Data.Stats.SetStat(Stats_SO.StatOffsets.TotalCost, 12345);
             DataManager.Data.Stats.SetStat(Stats_SO.StatOffsets.HighestSpeed, 88);
-            Open(UIScreens.ProfilePage);
+            UnityEngine.SceneManagement.SceneManager.LoadScene("LevelSelectScreen");
+            Wait(3f);
+            Tap("LevelSelectScreen.OnProfileButtonPressed");
+            Wait(1.5f);
             var generated = DataManager.Data.DefaultGeneratedName;
             Assert.Matches("^Driver[0-9]{5}$", generated);
             Assert.Contains($"\"{generated}\"\n  \"Change your name\"", Screen());
@@ -38,6 +41,9 @@ namespace GameTests
             Tap("ProfilePage.OnEndEdit");
             Assert.Equal("Racer7", DataManager.Data.PlayerName);
             Assert.Contains("[analytics] PlayerSetName", Log);
+            Assert.Equal("Racer7", Find<Script.UI.PlayerXPBar.XPBarHandler>().PlayerName.text);
+            Assert.Equal(1, ChallengeHandler.Instance.SocialMessage);
+            Assert.True(DataManager.Data.HasChangedName);
 
             Quit();
             Start();
