@@ -122,6 +122,7 @@ namespace Script.UI.Shop.Arena
 				case "arenaTop":
 					{
 						CurrentProductType = ArenaIcon.ProductType.ArenaTop;
+						_id = ownerRef.ArenaTopOffset;
 						ImageIcon.sprite = _arenaShopScreen.GetArenaTopSection(_priceData.Quantity);
 					}
 					break;
