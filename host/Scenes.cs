@@ -55,6 +55,7 @@ namespace GameHost
             context.AddComponent<QuitHandler>();
             Wire.Object("TimeHandler").AddComponent<TimeHandler>();
             Wire.Object("SoftPurchaseHandler").AddComponent<SoftPurchaseHandler>();
+            Wire.Object("ChallengeHandler").AddComponent<ChallengeHandler>();
         }
 
         private static void TitleScreen()
