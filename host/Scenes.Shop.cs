@@ -280,19 +280,10 @@ namespace GameHost
         private static AudioClip[] AnnouncerLines() =>
             Enumerable.Range(1, 6).Select(n => AudioClip.Create("Crash cars stadium " + n, 2 * 44100, 1, 44100, false)).ToArray();
 
-        private static readonly Dictionary<Type, ScriptableObject> RunAssets = new Dictionary<Type, ScriptableObject>();
-        private static AudioMixer _runAssetsMixer;
-
-        // A project asset that several scenes reference: one a run (RegisterAll makes each run's mixer),
+        // A project asset that several scenes reference: one a run (RegisterAll forgets the last run's),
         // keeping its runtime changes until the game quits.
         private static T RunAsset<T>(Action<T> fill) where T : ScriptableObject
         {
-            if (_runAssetsMixer != _masterMixer)
-            {
-                RunAssets.Clear();
-                _runAssetsMixer = _masterMixer;
-            }
-
             if (!RunAssets.TryGetValue(typeof(T), out var asset))
             {
                 var made = ScriptableObject.CreateInstance<T>();

@@ -1,5 +1,7 @@
 // The scenes of the game, as their scene files would hold them: which objects and components
 // each has and the references between them. Art is a blank placeholder.
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using Script;
 using Script.Base;
@@ -23,9 +25,13 @@ namespace GameHost
         // The project's mixer asset, shared by every scene that routes sound through it.
         private static AudioMixer _masterMixer;
 
+        // The other project assets several scenes share, made on first use in a run.
+        private static readonly Dictionary<Type, ScriptableObject> RunAssets = new Dictionary<Type, ScriptableObject>();
+
         public static void RegisterAll()
         {
             _masterMixer = new AudioMixer {name = "MasterMixer"};
+            RunAssets.Clear();
             SceneManager.Register(First, Start);
             SceneManager.Register("TitleScreen", TitleScreen);
             SceneManager.Register("SettingsScreen", SettingsScreen);
