@@ -1,6 +1,9 @@
 // Stand-in for Unity's UnityEngine.UI LayoutGroup and GridLayoutGroup, written for this project.
-// Child positions are not computed: the text renderer (ScreenDump) lists children in hierarchy
-// order, which is all a layout changes on screen here.
+// A layout is done at once when it is set dirty (on enable and when asked): a grid places its
+// active children in cells from the upper left, row by row, as many to a row as its width holds.
+// The text renderer (ScreenDump) lists children in hierarchy order, whatever their positions.
+using System;
+using System.Linq;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -14,10 +17,32 @@ namespace UnityEngine.UI
 
         protected void SetDirty()
         {
+            Layout();
+        }
+
+        internal virtual void Layout()
+        {
         }
     }
 
     public class GridLayoutGroup : LayoutGroup
     {
+        [SerializeField] private Vector2 m_CellSize = new Vector2(100f, 100f);
+        [SerializeField] private Vector2 m_Spacing = Vector2.zero;
+
+        internal override void Layout()
+        {
+            var width = ((RectTransform)transform).rect.width;
+            int columns = Math.Max(1, (int)((width + m_Spacing.x) / (m_CellSize.x + m_Spacing.x)));
+            var children = transform.Cast<Transform>().Where(c => c.gameObject.activeSelf).OfType<RectTransform>().ToList();
+            for (int i = 0; i < children.Count; i++)
+            {
+                var child = children[i];
+                child.anchorMin = child.anchorMax = new Vector2(0f, 1f);
+                child.sizeDelta = m_CellSize;
+                child.anchoredPosition = new Vector2((i % columns) * (m_CellSize.x + m_Spacing.x) + m_CellSize.x * child.pivot.x,
+                    -((i / columns) * (m_CellSize.y + m_Spacing.y) + m_CellSize.y * (1f - child.pivot.y)));
+            }
+        }
     }
 }
