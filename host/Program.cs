@@ -1,5 +1,6 @@
 // The start of the game: boots the first scene, then turns each typed line into the player's
-// input (see README.md): tap Type.Method [args], wait S, screen, load Scene, quit.
+// input (see README.md): tap Type.Method [args], set Type.Field value, press Button [x y], wait S,
+// screen, load Scene, quit.
 using System;
 using UnityEngine;
 
@@ -9,8 +10,8 @@ namespace GameHost
     {
         public static int Main(string[] args)
         {
-            Game.Boot(Game.DataFolderFromEnvironment());
-            Console.WriteLine("Ready. Commands: tap Type.Method [args] | wait S | screen | load Scene | quit");
+            Game.Boot(Game.DataFolderFromEnvironment(), Environment.GetEnvironmentVariable(Game.AssetsFolderVariable));
+            Console.WriteLine("Ready. Commands: tap Type.Method [args] | set Type.Field value | press Button [x y] | wait S | screen | load Scene | quit");
             string line;
             while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
             {

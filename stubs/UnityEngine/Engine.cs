@@ -21,6 +21,9 @@ namespace UnityEngine
         /// <summary>Where Application.persistentDataPath points; the host sets it.</summary>
         public static string DataFolder;
 
+        /// <summary>Where Application.dataPath points (Resources and StreamingAssets inside); the host sets it, the program's folder when null.</summary>
+        public static string AssetsFolder;
+
         /// <summary>Exceptions thrown by game code inside a message, logged as Unity does.</summary>
         public static int ErrorCount;
 
@@ -69,7 +72,7 @@ namespace UnityEngine
         private static int _sequence;
 
         /// <summary>Forgets every object and scene and starts the clock again (a fresh start of the program).</summary>
-        public static void Reset(string dataFolder)
+        public static void Reset(string dataFolder, string assetsFolder = null)
         {
             // The previous run's objects are torn down as at the end of a run (OnDisable, OnDestroy),
             // so that nothing of theirs stays subscribed to static events.
@@ -91,6 +94,7 @@ namespace UnityEngine
             ErrorCount = 0;
             QuitRequested = false;
             DataFolder = dataFolder;
+            AssetsFolder = assetsFolder;
             PlayerPrefs.Reload();
             Time.Reset();
             ActiveScene = null;

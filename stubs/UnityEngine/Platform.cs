@@ -1,8 +1,8 @@
 // Stand-in for Unity's platform services, written for this project: Time (fixed 0.02 s frames),
-// Debug (to standard output), Application (persistentDataPath from Engine.DataFolder, set by the
-// host), PlayerPrefs (kept in PlayerPrefs.json under persistentDataPath), Resources (files under
-// Resources/ beside the program; art is a blank placeholder), JsonUtility (through
-// Newtonsoft.Json), SystemInfo and Screen.
+// Debug (to standard output), Application (persistentDataPath from Engine.DataFolder and dataPath
+// from Engine.AssetsFolder, set by the host), PlayerPrefs (kept in PlayerPrefs.json under
+// persistentDataPath), Resources (files under Resources/ in dataPath; art is a blank placeholder),
+// JsonUtility (through Newtonsoft.Json), SystemInfo and Screen.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -126,8 +126,8 @@ namespace UnityEngine
         public static int targetFrameRate { get; set; } = 50;
 
         public static string persistentDataPath => Engine.DataFolder ?? Path.Combine(AppContext.BaseDirectory, "save");
-        public static string dataPath => AppContext.BaseDirectory.TrimEnd('/');
-        public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+        public static string dataPath => Engine.AssetsFolder ?? AppContext.BaseDirectory.TrimEnd('/');
+        public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
 
         /// <summary>URLs are not opened here; the request is logged.</summary>
         public static void OpenURL(string url) => Debug.Log("Application.OpenURL: " + url);
@@ -245,7 +245,7 @@ namespace UnityEngine
     {
         private static readonly string[] TextExtensions = {".json", ".txt", ".bytes", ".csv", ".xml"};
 
-        private static string Root => Path.Combine(AppContext.BaseDirectory, "Resources");
+        private static string Root => Path.Combine(Application.dataPath, "Resources");
 
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
 
