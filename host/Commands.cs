@@ -1,7 +1,9 @@
 // The player's input, one typed line at a time: tap Type.Method [args] (a finger on a button,
 // slider or field: calls that method on the active component of that class; Type#2 is the third
-// one), wait S (let S seconds of game time run), screen (print what is on screen), load Scene
-// (open a scene as in the editor), quit.
+// one), set Type.Field value (the inspector: sets the field and runs its [OnValueChanged] method),
+// press Button [x y] (a virtual input button such as Fire1, the pointer at x y), wait S (let S
+// seconds of game time run), screen (print what is on screen), load Scene (open a scene as in the
+// editor), quit.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -32,6 +34,13 @@ namespace GameHost
                         Tap(words[1], words.Skip(2).ToArray());
                         Engine.Frame();
                         break;
+                    case "set":
+                        Set(words[1], words[2]);
+                        Engine.Frame();
+                        break;
+                    case "press":
+                        Press(words[1], words.Skip(2).Select(w => float.Parse(w, CultureInfo.InvariantCulture)).ToArray());
+                        break;
                     case "wait":
                         Engine.Run(float.Parse(words[1], CultureInfo.InvariantCulture));
                         break;
@@ -59,18 +68,60 @@ namespace GameHost
 
         public static object Tap(string target, params string[] args)
         {
-            var match = Regex.Match(target, @"^([\w.]+?)(?:#(\d+))?\.(\w+)$");
-            if (!match.Success)
-            {
-                throw new ArgumentException($"tap takes Type.Method or Type#n.Method, not '{target}'");
-            }
-
-            var component = Find(match.Groups[1].Value, match.Groups[2].Success ? int.Parse(match.Groups[2].Value) : 0);
-            var method = Methods(component.GetType(), match.Groups[3].Value).FirstOrDefault(m => m.GetParameters().Length >= args.Length)
-                         ?? throw new MissingMethodException(component.GetType().Name, match.Groups[3].Value);
+            var component = Find(target, out var member);
+            var method = Methods(component.GetType(), member).FirstOrDefault(m => m.GetParameters().Length >= args.Length)
+                         ?? throw new MissingMethodException(component.GetType().Name, member);
             var parameters = method.GetParameters();
             var values = parameters.Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.IsOptional ? p.DefaultValue : Blank(p.ParameterType)).ToArray();
             return method.Invoke(component, values);
+        }
+
+        /// <summary>Sets a field as the inspector would, then runs the method its [OnValueChanged] names.</summary>
+        public static void Set(string target, string value)
+        {
+            var component = Find(target, out var member);
+            FieldInfo field = null;
+            for (var t = component.GetType(); t != null && field == null; t = t.BaseType)
+            {
+                field = t.GetField(member, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            }
+
+            if (field == null)
+            {
+                throw new MissingFieldException(component.GetType().Name, member);
+            }
+
+            field.SetValue(component, Convert(value, field.FieldType));
+            var changed = field.GetCustomAttribute<Sirenix.OdinInspector.OnValueChangedAttribute>();
+            if (changed != null)
+            {
+                Methods(component.GetType(), changed.Action).First(m => m.GetParameters().Length == 0).Invoke(component, null);
+            }
+        }
+
+        /// <summary>Holds a virtual input button down for one frame, the pointer at the given pixels if any.</summary>
+        public static void Press(string button, params float[] pointer)
+        {
+            if (pointer.Length == 2)
+            {
+                Input.mousePosition = new Vector3(pointer[0], pointer[1], 0f);
+            }
+
+            Input.SetButton(button, true);
+            Engine.Frame();
+            Input.SetButton(button, false);
+        }
+
+        private static Component Find(string target, out string member)
+        {
+            var match = Regex.Match(target, @"^([\w.]+?)(?:#(\d+))?\.(\w+)$");
+            if (!match.Success)
+            {
+                throw new ArgumentException($"expected Type.Member or Type#n.Member, not '{target}'");
+            }
+
+            member = match.Groups[3].Value;
+            return Find(match.Groups[1].Value, match.Groups[2].Success ? int.Parse(match.Groups[2].Value) : 0);
         }
 
         private static Component Find(string typeName, int index)
