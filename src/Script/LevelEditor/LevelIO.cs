@@ -68,7 +68,7 @@ namespace Script.LevelEditor
             }
 
             string data = JsonUtility.ToJson(jsonData);
-            saveJSON(path + "levelTargets", data);
+            saveJSON(path + "LevelTargets", data);
         }
 
         public int[][] LoadLevelTargets()

@@ -46,10 +46,14 @@ namespace Script.LevelEditor
 
         private void OnEnable()
         {
+            LevelEditor.OnStackCarSelected += vehicleSelected;
+            LevelEditor.OnStarCarSelected += starCarSelected;
         }
 
         private void OnDisable()
         {
+            LevelEditor.OnStackCarSelected -= vehicleSelected;
+            LevelEditor.OnStarCarSelected -= starCarSelected;
         }
 
         public Junker[] GetAllVehicles()
