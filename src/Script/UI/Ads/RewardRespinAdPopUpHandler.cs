@@ -65,6 +65,7 @@ namespace Script.UI.Ads
         public void OnAdButtonPressed()
         {
             AdWatchButton.enabled = false;
+            Advertising.RewardedAdService.Show(rewardGranted, OnRewardDeclined, OnRewardUnavailable);
         }
 
         public void OnCloseButtonPressed()

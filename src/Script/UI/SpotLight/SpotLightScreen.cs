@@ -1,5 +1,6 @@
 using System.Collections;
 using DG.Tweening;
+using Script.UI.Ads;
 using Script.UI.Garage;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -57,6 +58,8 @@ namespace Script.UI.SpotLight
             }
 
             _hasHadRespin = false;
+            RewardRespinAdPopUpHandler.OnRewardAdViewed += respin;
+            RewardRespinAdPopUpHandler.OnRewardAdSkipped += sequenceComplete;
 
             if (i < 4)
             {
@@ -67,6 +70,12 @@ namespace Script.UI.SpotLight
             }
 
             DOVirtual.DelayedCall(1f, startSpotlightSequence);
+        }
+
+        void OnDestroy()
+        {
+            RewardRespinAdPopUpHandler.OnRewardAdViewed -= respin;
+            RewardRespinAdPopUpHandler.OnRewardAdSkipped -= sequenceComplete;
         }
 
         private void respin()
@@ -112,6 +121,12 @@ namespace Script.UI.SpotLight
             if (DataManager.Data.OwnedVehicles.IsUnlocked(_unlockedVehicleType, _currentOffset)) 
             {
                 //already owened the car
+                if (!_hasHadRespin)
+                {
+                    _hasHadRespin = true;
+                    RewardRespinAdPopUpHandler.Instance.DisplayAdPopUp();
+                    return;
+                }
                 ScrapPopUp.Display(_unlockedVehicleType, _currentOffset);
             }
             else
