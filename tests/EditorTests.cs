@@ -104,8 +104,9 @@ namespace GameTests
         {
             StartWithAssets();
             OpenTestScene();
-            Set("LevelEnum.CurrentLevel", "L2");
-            Assert.False(File.Exists(LevelFile(1)));
+            string shipped = File.ReadAllText(LevelFile(1));
+            Set("LevelEnum.CurrentLevel", "L7");
+            Assert.Equal(shipped, File.ReadAllText(LevelFile(1)));
 
             Set("LevelEditor.SelectedStarCar", "Testa");
             Tap("LevelEditor.StarCarButton");
@@ -113,14 +114,14 @@ namespace GameTests
             Assert.Equal(Vehicles.Testa, Assert.IsType<StarCar>(Assert.Single(plotter.GetAllVehicles())).StarCarType);
 
             Set("LevelEditor.SaveWhenChangingLevels", "true");
-            Set("LevelEnum.CurrentLevel", "L3");
+            Set("LevelEnum.CurrentLevel", "L8");
             Assert.Empty(plotter.GetAllVehicles());
-            Assert.Equal(3, Find<LevelEnum>().CurrentlyEditingLevel);
-            Assert.Contains("\"StarCarType\":" + (int)Vehicles.Testa, File.ReadAllText(LevelFile(2)));
+            Assert.Equal(8, Find<LevelEnum>().CurrentlyEditingLevel);
+            Assert.Contains("\"StarCarType\":" + (int)Vehicles.Testa, File.ReadAllText(LevelFile(7)));
 
             Set("LevelEditor.SaveWhenChangingLevels", "false");
-            Set("LevelEnum.CurrentLevel", "L2");
-            Assert.False(File.Exists(LevelFile(3)));
+            Set("LevelEnum.CurrentLevel", "L7");
+            Assert.False(File.Exists(LevelFile(8)));
             Assert.True(Assert.Single(plotter.GetAllVehicles()).IsStarCar);
         }
 

@@ -75,8 +75,9 @@ namespace UnityEngine
         public static void Reset(string dataFolder, string assetsFolder = null)
         {
             // The previous run's objects are torn down as at the end of a run (OnDisable, OnDestroy),
-            // so that nothing of theirs stays subscribed to static events.
-            foreach (var go in AllGameObjects().Where(g => g.transform.parent == null).ToList())
+            // so that nothing of theirs stays subscribed to static events: the loaded scenes' first,
+            // then those kept across scenes (which the scenes' objects may still reach on the way out).
+            foreach (var go in AllGameObjects().Where(g => g.transform.parent == null).OrderBy(g => g.OwnScene == PersistentScene).ToList())
             {
                 DestroyNow(go);
             }

@@ -2,9 +2,11 @@
 // Collision2D, ContactPoint2D, PhysicsMaterial2D, Joint2D, WheelJoint2D, HingeJoint2D, JointMotor2D,
 // JointSuspension2D, Physics2D), written for this project. Bodies hold their values; a step moves
 // dynamic bodies by their forces, gravity and velocity and kinematic ones to their MovePosition
-// target, then reports trigger and collision enter/exit for colliders whose world bounding boxes
-// start or stop overlapping. There is no contact solver and no joint solver: bodies pass through
-// each other, joints hold their settings and never break.
+// target, holds each body on an enabled joint at its anchor on the connected body, pushes dynamic
+// bodies (with what is jointed to them) out of the solid (static or kinematic) colliders they
+// overlap, taking away their velocity into the surface, then reports trigger and collision
+// enter/exit for colliders whose world bounding boxes start or stop overlapping. Dynamic bodies
+// pass through each other; joints never break.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -202,6 +204,9 @@ namespace UnityEngine
 
         internal void WakeUp() => _sleepTime = 0f;
 
+        // The velocity a joint or a contact leaves the body with (it does not wake the body).
+        internal void Carry(Vector2 velocity) => _velocity = velocity;
+
         internal void Step(float dt, Vector2 gravity)
         {
             var start = position;
@@ -237,6 +242,11 @@ namespace UnityEngine
             }
 
             StepVelocity = dt > 0f ? (end - start) / dt : _velocity;
+        }
+
+        // After the contacts are solved: a body that stays slow long enough falls asleep.
+        internal void Settle(float dt)
+        {
             bool slow = _velocity.sqrMagnitude < LinearSleepTolerance * LinearSleepTolerance && StepVelocity.sqrMagnitude < LinearSleepTolerance * LinearSleepTolerance &&
                         Math.Abs(_angularVelocity) < AngularSleepTolerance;
             _sleepTime = slow ? _sleepTime + dt : 0f;
@@ -293,6 +303,9 @@ namespace UnityEngine
         /// <summary>World-space axis-aligned box (min, max) of the shape.</summary>
         internal abstract (Vector2 min, Vector2 max) WorldBox();
 
+        /// <summary>The shape in world space: a turned box (center, axes, half sizes) or a circle (center, radius).</summary>
+        internal abstract Physics2D.Shape WorldShape();
+
         internal (Vector2 min, Vector2 max) BoxOfLocalRect(Vector2 center, Vector2 size)
         {
             var half = size / 2f;
@@ -320,6 +333,16 @@ namespace UnityEngine
         }
 
         internal override (Vector2 min, Vector2 max) WorldBox() => BoxOfLocalRect(offset, m_Size);
+
+        internal override Physics2D.Shape WorldShape()
+        {
+            var scale = transform.lossyScale;
+            return new Physics2D.Shape
+            {
+                Center = transform.TransformPoint(offset), AxisX = ((Vector2)transform.right).normalized, AxisY = ((Vector2)transform.up).normalized,
+                Half = new Vector2(m_Size.x * Math.Abs(scale.x), m_Size.y * Math.Abs(scale.y)) / 2f
+            };
+        }
     }
 
     public class CircleCollider2D : Collider2D
@@ -338,6 +361,12 @@ namespace UnityEngine
             var scale = transform.lossyScale;
             float r = m_Radius * Math.Max(Math.Abs(scale.x), Math.Abs(scale.y));
             return (center - new Vector2(r, r), center + new Vector2(r, r));
+        }
+
+        internal override Physics2D.Shape WorldShape()
+        {
+            var box = WorldBox();
+            return new Physics2D.Shape {Center = (box.min + box.max) / 2f, Radius = (box.max.x - box.min.x) / 2f, IsCircle = true};
         }
     }
 
@@ -398,6 +427,7 @@ namespace UnityEngine
     // OnJointBreak2D is never sent.
     public class Joint2D : Behaviour
     {
+        [SerializeField] private Rigidbody2D m_ConnectedRigidBody;
         [SerializeField] private float m_BreakForce = float.PositiveInfinity;
         [SerializeField] private float m_BreakTorque = float.PositiveInfinity;
 
@@ -412,6 +442,23 @@ namespace UnityEngine
             get => m_BreakTorque;
             set => m_BreakTorque = value;
         }
+
+        // Holds the body on this object with its origin at the connected anchor, moving as the connected body does.
+        internal void Hold()
+        {
+            var body = GetComponent<Rigidbody2D>();
+            var anchor = this is AnchoredJoint2D anchored ? anchored.connectedAnchor : Vector2.zero;
+            if (!enabled || !gameObject.activeInHierarchy || body == null || !body.simulated || m_ConnectedRigidBody == null || !m_ConnectedRigidBody)
+            {
+                return;
+            }
+
+            body.transform.position = m_ConnectedRigidBody.transform.TransformPoint(anchor);
+            body.Carry(m_ConnectedRigidBody.velocity);
+        }
+
+        // The body this joint's body hangs on, while the joint holds.
+        internal Rigidbody2D Holder => enabled && m_ConnectedRigidBody ? m_ConnectedRigidBody : null;
     }
 
     public class AnchoredJoint2D : Joint2D
@@ -456,6 +503,18 @@ namespace UnityEngine
 
     public static class Physics2D
     {
+        internal struct Shape
+        {
+            public Vector2 Center;
+            public Vector2 AxisX;
+            public Vector2 AxisY;
+            public Vector2 Half;
+            public float Radius;
+            public bool IsCircle;
+        }
+
+        // How far contacts are left overlapping, so that touching shapes keep reporting their contact.
+        private const float Slop = 0.01f;
         private sealed class Contact
         {
             public Collider2D A;
@@ -505,11 +564,24 @@ namespace UnityEngine
             _stepping = true;
             try
             {
-                foreach (var body in Engine.FindObjects(typeof(Rigidbody2D), false).Cast<Rigidbody2D>().ToList())
+                var bodies = Engine.FindObjects(typeof(Rigidbody2D), false).Cast<Rigidbody2D>().ToList();
+                foreach (var body in bodies)
                 {
                     if (body)
                     {
                         body.Step(step, gravity);
+                    }
+                }
+
+                var joints = Engine.FindObjects(typeof(Joint2D), false).Cast<Joint2D>().ToList();
+                joints.ForEach(j => j.Hold());
+                Separate(bodies, joints);
+                joints.ForEach(j => j.Hold());
+                foreach (var body in bodies)
+                {
+                    if (body)
+                    {
+                        body.Settle(step);
                     }
                 }
 
@@ -518,6 +590,150 @@ namespace UnityEngine
             finally
             {
                 _stepping = false;
+            }
+
+            return true;
+        }
+
+        // Pushes each dynamic body, with the bodies jointed to it, out of the solid colliders it overlaps (deepest first).
+        private static void Separate(List<Rigidbody2D> bodies, List<Joint2D> joints)
+        {
+            var holders = new Dictionary<Rigidbody2D, Rigidbody2D>();
+            foreach (var joint in joints)
+            {
+                var body = joint ? joint.GetComponent<Rigidbody2D>() : null;
+                if (body != null && joint.gameObject.activeInHierarchy && joint.Holder != null)
+                {
+                    holders[body] = joint.Holder;
+                }
+            }
+
+            var solids = new List<Collider2D>();
+            var moving = new Dictionary<Rigidbody2D, List<Collider2D>>();
+            foreach (Collider2D c in Engine.FindObjects(typeof(Collider2D), false))
+            {
+                if (!Takes(c, out var body) || c.isTrigger)
+                {
+                    continue;
+                }
+
+                if (TypeOf(body) != RigidbodyType2D.Dynamic)
+                {
+                    solids.Add(c);
+                    continue;
+                }
+
+                var root = body;
+                for (int i = 0; i < 8 && holders.TryGetValue(root, out var holder); i++)
+                {
+                    root = holder;
+                }
+
+                if (root.simulated && root.bodyType == RigidbodyType2D.Dynamic)
+                {
+                    if (!moving.TryGetValue(root, out var group))
+                    {
+                        moving[root] = group = new List<Collider2D>();
+                    }
+
+                    group.Add(c);
+                }
+            }
+
+            foreach (var pair in moving)
+            {
+                for (int pass = 0; pass < 4; pass++)
+                {
+                    float deepest = Slop;
+                    var normal = Vector2.zero;
+                    foreach (var c in pair.Value)
+                    {
+                        var shape = c.WorldShape();
+                        foreach (var solid in solids)
+                        {
+                            if (Penetration(shape, solid.WorldShape(), out var n, out var depth) && depth > deepest)
+                            {
+                                (deepest, normal) = (depth, n);
+                            }
+                        }
+                    }
+
+                    if (normal == Vector2.zero)
+                    {
+                        break;
+                    }
+
+                    var root = pair.Key;
+                    root.transform.position += (Vector3)(normal * (deepest - Slop));
+                    float into = Dot(root.velocity, normal);
+                    if (into < 0f)
+                    {
+                        root.Carry(root.velocity - normal * into);
+                    }
+
+                    joints.ForEach(j => j.Hold());
+                }
+            }
+        }
+
+        private static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
+
+        // Whether shape a overlaps shape b; if so, the direction to push a out along and how deep it is in.
+        private static bool Penetration(Shape a, Shape b, out Vector2 normal, out float depth)
+        {
+            normal = Vector2.zero;
+            depth = 0f;
+            if (a.IsCircle && b.IsCircle)
+            {
+                var d = a.Center - b.Center;
+                float distance = d.magnitude;
+                depth = a.Radius + b.Radius - distance;
+                normal = distance > 1e-6f ? d / distance : Vector2.up;
+                return depth > 0f;
+            }
+
+            if (a.IsCircle || b.IsCircle)
+            {
+                var (circle, box, sign) = a.IsCircle ? (a, b, 1f) : (b, a, -1f);
+                var rel = circle.Center - box.Center;
+                var local = new Vector2(Dot(rel, box.AxisX), Dot(rel, box.AxisY));
+                var closest = new Vector2(Mathf.Clamp(local.x, -box.Half.x, box.Half.x), Mathf.Clamp(local.y, -box.Half.y, box.Half.y));
+                if (closest == local)
+                {
+                    float dx = box.Half.x - Math.Abs(local.x), dy = box.Half.y - Math.Abs(local.y);
+                    normal = dx < dy ? box.AxisX * Math.Sign(local.x == 0f ? 1f : local.x) : box.AxisY * Math.Sign(local.y == 0f ? 1f : local.y);
+                    depth = Math.Min(dx, dy) + circle.Radius;
+                }
+                else
+                {
+                    var away = local - closest;
+                    float distance = away.magnitude;
+                    depth = circle.Radius - distance;
+                    normal = (box.AxisX * away.x + box.AxisY * away.y) / distance;
+                }
+
+                normal *= sign;
+                return depth > 0f;
+            }
+
+            depth = float.MaxValue;
+            var between = a.Center - b.Center;
+            foreach (var axis in new[] {a.AxisX, a.AxisY, b.AxisX, b.AxisY})
+            {
+                float reach = a.Half.x * Math.Abs(Dot(a.AxisX, axis)) + a.Half.y * Math.Abs(Dot(a.AxisY, axis)) +
+                              b.Half.x * Math.Abs(Dot(b.AxisX, axis)) + b.Half.y * Math.Abs(Dot(b.AxisY, axis));
+                float distance = Dot(between, axis);
+                float overlap = reach - Math.Abs(distance);
+                if (overlap <= 0f)
+                {
+                    return false;
+                }
+
+                if (overlap < depth)
+                {
+                    depth = overlap;
+                    normal = distance < 0f ? -axis : axis;
+                }
             }
 
             return true;

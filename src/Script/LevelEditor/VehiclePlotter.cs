@@ -58,7 +58,7 @@ namespace Script.LevelEditor
 
         public Junker[] GetAllVehicles()
         {
-            return transform.GetComponentsInChildren<Junker>();
+            return GroundHolder.GetComponentsInChildren<Junker>();
         }
 
         public void DeleteAll()
