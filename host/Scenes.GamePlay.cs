@@ -78,7 +78,7 @@ namespace GameHost
         {
             var root = Wire.Object(type.ToString(), prefabs);
             var car = root.AddComponent<VehicleReferences>();
-            car.VehicleType = type;
+            (car.VehicleType, car.MaxNitroBoost) = (type, 2f);
             var chassis = Wire.Object("Chassis", root.transform);
             car.Chassis = chassis.transform;
             var body = chassis.AddComponent<Rigidbody2D>();
@@ -197,7 +197,7 @@ namespace GameHost
         }
 
         // Where the level's parts stand before the level file moves them, and the ramp's length.
-        private const float RampX = 60f, StackX = 150f, WallX = 230f, WallHeight = 30f, RampLength = 24f;
+        private const float RampX = 60f, StackX = 150f, WallX = 135f, WallHeight = 24f, RampLength = 24f;
 
         private static T Trigger<T>(Transform parent, string name, Vector2 position, Vector2 size) where T : Component
         {
@@ -288,8 +288,10 @@ namespace GameHost
                 speedo.SpeedDisplay = Ui.Text(speedo.transform, "Speed");
                 return speedo;
             }).ToArray();
-            Fill(hud.gameObject.AddComponent<NitroTutorialController>().Set("_nitroButton", hud.NitroButton));
-            Fill(hud.gameObject.AddComponent<TNTTutorialController>().Set("_TNTButton", hud.TNTButton));
+            hud.gameObject.AddComponent<NitroTutorialController>().Set("_nitroButton", hud.NitroButton)
+                .Set("_useNitroArrow", Ui.Image(t, "UseNitroArrow", "UseNitroArrow").gameObject);
+            hud.gameObject.AddComponent<TNTTutorialController>().Set("_TNTButton", hud.TNTButton)
+                .Set("_useNitroArrow", Ui.Image(t, "UseTNTArrow", "UseTNTArrow").gameObject);
 
             var lights = Wire.Object("CountDownLights").AddComponent<CountDownLights>();
             Fill(lights);
@@ -318,9 +320,9 @@ namespace GameHost
             var tutorial = Ui.Canvas("TutorialTextBox").gameObject.AddComponent<TutorialTextBoxHandler>();
             tutorial.Holder = (RectTransform)Ui.Node("Holder", tutorial.transform).transform;
             tutorial.TutorialText = Ui.Label(tutorial.Holder, "TutorialText", "").GetComponent<TextMeshProUGUI>();
-            tutorial.SurroundWithArrow = Ui.Image(tutorial.transform, "SurroundWithArrow", "SurroundWithArrow").gameObject;
-            tutorial.SurroundWithArrowStarCar = Ui.Image(tutorial.transform, "SurroundWithArrowStarCar", "SurroundWithArrow").gameObject;
-            tutorial.SurroundWithArrowPeddle = Ui.Image(tutorial.transform, "SurroundWithArrowPeddle", "SurroundWithArrow").gameObject;
+            tutorial.SurroundWithArrow = Ui.Image(tutorial.transform, "SurroundWithArrow", "RampArrow").gameObject;
+            tutorial.SurroundWithArrowStarCar = Ui.Image(tutorial.transform, "SurroundWithArrowStarCar", "StarCarArrow").gameObject;
+            tutorial.SurroundWithArrowPeddle = Ui.Image(tutorial.transform, "SurroundWithArrowPeddle", "PedalArrow").gameObject;
             tutorial.Tutorial = tutorial.Holder.gameObject;
 
             QuickBuy<NitroBuyShortCut>("NitroBuyShortCut", "Nitro");

@@ -72,6 +72,12 @@ namespace UnityEngine
                 return;
             }
 
+            if (newParent != null && newParent.IsChildOf(this))
+            {
+                Debug.LogError("Transform.SetParent: a transform cannot be put under itself or one of its children");
+                return;
+            }
+
             var worldPosition = position;
             var worldRotation = rotation;
             var worldScale = lossyScale;

@@ -45,6 +45,7 @@ namespace Script.GamePlay
         [HideInInspector] public TutorialTextBoxHandler      TutorialTextBoxHandler;
         [HideInInspector] public BonusTextPlotter            BonusTextPlotter;
         [HideInInspector] public NitroBuyShortCut            NitroBuyShortCut;
+        [HideInInspector] public TNTBuyShortCut              TNTBuyShortCut;
         [HideInInspector] public SocialShare                 SocialShare;
 
         public Player.Player Player             { get; private set; }
@@ -128,6 +129,7 @@ namespace Script.GamePlay
             TutorialTextBoxHandler     = FindObjectOfType<TutorialTextBoxHandler>();
             BonusTextPlotter           = FindObjectOfType<BonusTextPlotter>();
             NitroBuyShortCut           = FindObjectOfType<NitroBuyShortCut>();
+            TNTBuyShortCut             = FindObjectOfType<TNTBuyShortCut>();
             SocialShare                = FindObjectOfType<SocialShare>();
             _scroller                  = FindObjectOfType<Scroller>();
 
@@ -280,6 +282,7 @@ namespace Script.GamePlay
             PiPHandler.Init();
             HUD.Init();
             NitroBuyShortCut.Display();
+            TNTBuyShortCut.Display();
 
             AnalyticsHandler.Instance.LogLevelStart(_dataManager.Level);
 
@@ -301,6 +304,7 @@ namespace Script.GamePlay
             Player.PlayerStartDriving();
             PiPHandler.Dispose();
             NitroBuyShortCut.Hide();
+            TNTBuyShortCut.Hide();
             
             if (CountDownLights != null)
             {
@@ -648,7 +652,7 @@ namespace Script.GamePlay
             Debug.Log($"GameController::nextLevel - TempStars[{_dataManager.TempStars}] Awarded Stars[{_dataManager.AwardedStars}]");
             _dataManager.Stats.SetStat(Stats_SO.StatOffsets.StarsWon, _dataManager.AwardedStars);
 
-            if (IsSinglePlayerGame && !_dataManager.TutorialSeen && _dataManager.CurrentTutorialStage == DataManager.TutorialStages.None)
+            if (IsSinglePlayerGame && !_dataManager.TutorialSeen && _dataManager.CurrentTutorialStage == DataManager.TutorialStages.Level1)
             {
                 _dataManager.CurrentTutorialStage = DataManager.TutorialStages.Level2;
 
@@ -684,6 +688,7 @@ namespace Script.GamePlay
             PiPHandler.Init();
             HUD.Init();
             NitroBuyShortCut.Display();
+            TNTBuyShortCut.Display();
             StartCoroutine(waitForReset());
         }
 

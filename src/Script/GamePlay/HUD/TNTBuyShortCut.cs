@@ -131,7 +131,7 @@ namespace Script.GamePlay.HUD
         private void TNTBought(int amount, int cost)
         {
             Data.SoftPurchaseHandler.Instance.BoughtItem(cost, true);
-            _dataManager.NumberOfNitros += amount;
+            _dataManager.NumberOfTNTs += amount;
             Hide();
         }
 

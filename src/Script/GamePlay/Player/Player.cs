@@ -910,6 +910,7 @@ namespace Script.GamePlay.Player
         public void TriggerTNT()
         {
             Debug.Log("BOOOOOOOOM!!");
+            pos = _chassisBody.position;
             _hasExploded = true;
             _pfxHandler.RequestPlayerExplosion(pos);
             _pfxHandler.RequestPlayerFire(Vector2.zero, _chassisBody.transform);

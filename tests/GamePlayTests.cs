@@ -1,0 +1,257 @@
+// J25 Run, J26 Ramp tuning, J27 Result, J28 Failed run, J30 Quick buys, J31 Tutorial, J32 Garage from the game.
+using System;
+using System.Linq;
+using Script.GamePlay;
+using Script.GamePlay.HUD;
+using Script.GamePlay.Player;
+using Script.GamePlay.Ramp;
+using Script.GamePlay.StackCars;
+using Script.UI;
+using Script.UI.Garage;
+using Script.UI.LevelSelect;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace GameTests
+{
+    public class GamePlayTests : GameTest
+    {
+        private static DataManager Data => DataManager.Data;
+
+        // A player past the tutorial opens level n, as the level select's play button does.
+        private void Play(int level = 1, Action<DataManager> before = null)
+        {
+            Start();
+            (Data.TutorialSeen, Data.CurrentTutorialStage, Data.Level) = (true, DataManager.TutorialStages.None, level);
+            before?.Invoke(Data);
+            SceneManager.LoadScene("GamePlay");
+            Wait(1f);
+        }
+
+        // Start, then the pedal pressed so that the revs meet the target as the lights turn green.
+        private static void Drive()
+        {
+            Tap("HUD.OnStartButtonPress");
+            Wait(1.6f);
+            Tap("Pedal.OnPointerDown");
+        }
+
+        private static void WaitUntil(Func<bool> done, float seconds = 20f)
+        {
+            for (float t = 0f; t < seconds && !done(); t += 0.1f)
+            {
+                Wait(0.1f);
+            }
+        }
+
+        private static StackCarHandler Stack => Find<StackCarHandler>();
+
+        private static bool ResultShown() => Find<LevelCompleteDisplayHandler>().GetComponent<Canvas>().enabled;
+
+        [Fact]
+        public void ARunSetsUpTheCarGradesTheStartDrivesSpendsNitroAndTNTLaunchesAndWrecksTheStack()
+        {
+            Play(1, data => (data.CurrentVehicle, data.NumberOfNitros, data.NumberOfTNTs) = (Vehicles.BWN_3M, 2, 1));
+            Assert.Equal(Vehicles.BWN_3M, Find<VehicleReferences>().VehicleType);
+            Assert.Equal(18, Stack.NumberOfCarsInStack);
+
+            Drive();
+            Wait(1.5f);
+            Assert.Contains(Log, l => l.StartsWith("Target= 0.7Revs= 0.72"));
+            Assert.True(Find<Player>().PerfectStartSurround.activeSelf);
+            Wait(2.2f);
+            Tap("HUD.OnNitroButtonPressed");
+            Assert.Equal(1, Data.NumberOfNitros);
+            WaitUntil(() => Find<HUD>().TNTButton.gameObject.activeSelf, 5f);
+            Assert.NotEqual("0", Find<Speedo>().SpeedDisplay.text);
+            Assert.True(GameObject.Find("GroundHolder").transform.position.x < -5f);
+            Tap("HUD.OnTNTButtonPressed");
+            Assert.Equal(0, Data.NumberOfTNTs);
+            WaitUntil(() => Stack.NumberOfCarsDestroyed > 0, 5f);
+            Assert.Contains("Hit Trigger", Log);
+            Assert.Equal(Player.Mode.LeavingRamp, Find<Player>().CurrentMode);
+            Wait(1f);
+            Assert.True(Stack.NumberOfCarsExploded > 0);
+            Assert.Contains(UnityEngine.Object.FindObjectsOfType<Junker>(), j => !j.Door.GetComponent<Joint2D>().enabled);
+            Assert.Contains("\"500\"", Screen());
+        }
+
+        [Fact]
+        public void TheHydraulicSliderReshapesTheRampTheRampWindowPansTo()
+        {
+            Play();
+            var ramps = Find<RampHandler>();
+            float lip = ramps.Ramp1Holder.GetComponentInChildren<RampTrigger>().transform.position.y;
+            Tap("PiPWindow.OnPress");
+            Wait(2.5f);
+            Assert.Equal(15, Find<Script.GamePlay.Camera.CameraHandler>().vcam_Ramp.Priority);
+            Assert.Equal(1f, Find<RampUIHandler>().GetComponent<CanvasGroup>().alpha);
+
+            Tap("Slider#0.set_value", "1");
+            Assert.Equal(30f, ramps.Ramp1Holder.localEulerAngles.z, 3);
+            Assert.Equal(1f, Data.HydraulicSlider1);
+            Assert.True(ramps.Ramp1Holder.GetComponentInChildren<RampTrigger>().transform.position.y > lip + 5f);
+        }
+
+        [Fact]
+        public void TheFinishedRunIsCountedPaidStarredAndKeptAndNextOpensTheNextLevel()
+        {
+            Play();
+            int coins = Data.Currency1, crowd = Data.CrowdLevel;
+            Drive();
+            WaitUntil(ResultShown);
+            Wait(6f);
+            coins += Find<GameController>().GameResult.CashEarned;
+
+            var result = Find<GameController>().GameResult;
+            Assert.Equal(18, result.NumberOfCarsInStack);
+            Assert.Equal(Stack.NumberOfCarsDestroyed, result.NumberOfCarsDestroyed);
+            Assert.Equal(result.NumberOfCarsDestroyed * 100 / 18, result.CompletePercentage);
+            Assert.True(result.CompletePercentage >= 80);
+            Assert.Equal((result.Score + result.BonusScore) / 100, result.CashEarned);
+            Assert.Equal(coins, Data.Currency1);
+            Assert.Equal(3, Data.TempStars);
+            Assert.Equal(crowd + 1, Data.CrowdLevel);
+            Assert.Equal(result.CompletePercentage, Data.RecordsData.GetRecord(1));
+            string screen = Screen();
+            Assert.Contains($"\"{result.CompletePercentage}%\"", screen);
+            Assert.Contains("\"Purist Bonus\"", screen);
+            Assert.Contains($"\"{result.CashEarned}\"", screen);
+            Assert.Equal(3, screen.Split("[image: Star]").Length - 1);
+
+            Tap("LevelCompleteDisplayHandler.OnNextPressed");
+            Wait(3f);
+            Assert.NotNull(Find<LevelSelectScreen>());
+            Assert.False(UnityEngine.Object.FindObjectsOfType<LevelSelectButton>().Single(b => b.LevelNumberText.text == "2").PadLock.enabled);
+            coins = Data.Currency1;
+            Quit();
+
+            Start();
+            Assert.Equal(3, Data.AwardedStars);
+            Assert.Equal(coins, Data.Currency1);
+            Assert.Equal(result.CompletePercentage, Data.RecordsData.GetRecord(1));
+            Assert.True(Data.XP > 0);
+        }
+
+        [Fact]
+        public void ARampSetSoSteepThatTheCarOverfliesTheStackRestartsTheLevelByItself()
+        {
+            Play();
+            int failed = 0;
+            Find<GameController>().OnFailedRun += () => failed++;
+            Tap("PiPWindow.OnPress");
+            Wait(2.5f);
+            Tap("Slider#0.set_value", "1");
+            Tap("PiPWindow.OnPress");
+            Drive();
+            WaitUntil(() => failed > 0);
+            Wait(2f);
+
+            Assert.Equal(1, failed);
+            Assert.False(ResultShown());
+            Assert.Equal(0, Stack.NumberOfCarsDestroyed);
+            Assert.Equal(Player.Mode.Waiting, Find<Player>().CurrentMode);
+            Assert.Equal(0f, Find<Player>().Chassis.position.x, 0);
+            Assert.True(Find<HUD>().StartButton.gameObject.activeSelf);
+            Assert.All(UnityEngine.Object.FindObjectsOfType<Junker>(), j => Assert.Equal(RigidbodyType2D.Kinematic, j.Body.bodyType));
+        }
+
+        [Fact]
+        public void WithNoNitroOrTNTLeftAPackIsOfferedAndBoughtWithCoins()
+        {
+            Play(4, data => (data.Rank, data.Currency1, data.NumberOfNitros, data.NumberOfTNTs) = (1, 1000, 0, 1));
+            Assert.Contains("\"Nitro x10\"", Screen());
+            Tap("NitroBuyShortCut.OnNitrox10Bought");
+            Assert.Equal((10, 250), (Data.NumberOfNitros, Data.Currency1));
+
+            Drive();
+            WaitUntil(() => Find<HUD>().TNTButton.gameObject.activeSelf, 10f);
+            Find<HUD>().TNTButton.onClick.Invoke();
+            WaitUntil(ResultShown);
+            Data.Currency1 = 1000;
+            Tap("LevelCompleteDisplayHandler.OnRestartPressed");
+            Wait(1f);
+            Assert.Contains("\"TNT x5\"", Screen());
+            Tap("TNTBuyShortCut.OnTNTx5Bought");
+            Assert.Equal((5, 10, 500), (Data.NumberOfTNTs, Data.NumberOfNitros, Data.Currency1));
+        }
+
+        [Fact]
+        public void ANewPlayersFirstLevelsRunTheTutorialStages()
+        {
+            Start();
+            Tap("TitleScreen.OnSinglePlayerPressed");
+            Wait(1.5f);
+            Assert.Contains("\"Welcome to CrashCars.\"", Screen());
+            Assert.False(Find<HUD>().StartButton.gameObject.activeSelf);
+            Wait(8f);
+            Assert.Contains("[image: PedalArrow]", Screen());
+            Tap("Pedal.OnPointerDown");
+            Assert.Contains("\"Keep your foot down, we need SPEED!\"", Screen());
+            Assert.Contains("[image: UseNitroArrow]", Screen());
+            WaitUntil(ResultShown);
+            Tap("LevelCompleteDisplayHandler.OnNextPressed");
+            Wait(3f);
+            Assert.Equal(DataManager.TutorialStages.Level2, Data.CurrentTutorialStage);
+
+            Data.Level = 2;
+            SceneManager.LoadScene("GamePlay");
+            Wait(1f);
+            Assert.Contains("\"Check out your STACK\"", Screen());
+            Tap("PiPWindow#1.OnPress");
+            Wait(3f);
+            Assert.Contains("\"This is your stack. You will cause the most damage if you aim at the top!\"", Screen());
+            Wait(3.5f);
+            Tap("PiPWindow#0.OnPress");
+            Wait(3f);
+            Assert.Contains("[image: RampArrow]", Screen());
+            Tap("Slider#0.set_value", "0.5");
+            Wait(3f);
+            Assert.Equal(DataManager.TutorialStages.Level3, Data.CurrentTutorialStage);
+
+            Data.Level = 3;
+            SceneManager.LoadScene("GamePlay");
+            Wait(1f);
+            Tap("PiPWindow#1.OnPress");
+            Wait(3f);
+            Assert.Contains("[image: StarCarArrow]", Screen());
+            Wait(4f);
+            Assert.Equal((DataManager.TutorialStages.None, true), (Data.CurrentTutorialStage, Data.TutorialSeen));
+        }
+
+        [Fact]
+        public void TheGarageOpensFromTheGameAndItsBackButtonReturnsToTheGame()
+        {
+            Play(4, data => data.CanViewGarage = true);
+            Assert.Contains("\"Garage\"", Screen());
+            Tap("GameController.OnGarageSelected");
+            Wait(2f);
+            Assert.NotNull(Find<GarageScreen>());
+            Tap("BackButton.OnPress");
+            Wait(2f);
+            Assert.Null(Find<GarageScreen>());
+            Assert.NotNull(Find<GameController>());
+            Assert.Equal(4, Data.Level);
+        }
+
+        [Fact]
+        public void DoorsOffCountDuringTheRunTheirBonusIsDroppedOnceCarsExplodedAndTryAgainStartsAfresh()
+        {
+            Play();
+            Drive();
+            WaitUntil(() => Stack.NumberOfCarsDestroyed > 0, 12f);
+            Assert.True(Data.BonusScores.GetBonusDataStruct("Only Blow the Doors Off Bonus").Amount > 0f);
+            WaitUntil(ResultShown);
+            Assert.Equal(0f, Data.BonusScores.GetBonusDataStruct("Only Blow the Doors Off Bonus").Amount);
+            Assert.DoesNotContain("Only Blow the Doors Off Bonus", Screen());
+            Tap("LevelCompleteDisplayHandler.OnRestartPressed");
+            Wait(1f);
+
+            Assert.All(new[] {"Purist Bonus", "Shock and Awe Bonus", "100% Bonus"}, b => Assert.Equal(0f, Data.BonusScores.GetBonusDataStruct(b).Amount));
+            Assert.Equal((18, 0, 0), (Stack.NumberOfCarsInStack, Stack.NumberOfCarsDestroyed, Stack.NumberOfCarsExploded));
+            Assert.Equal(18, UnityEngine.Object.FindObjectsOfType<Junker>().Length);
+            Assert.True(Find<HUD>().StartButton.gameObject.activeSelf);
+        }
+    }
+}
