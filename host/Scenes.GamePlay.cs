@@ -28,6 +28,7 @@ namespace GameHost
             gc.MasterMixer = _masterMixer;
             gc.gameObject.AddComponent<BonusChecks>();
             var prefabs = Wire.Object("Prefabs", active: false).transform;
+            Music();
 
             var camera = Wire.Object("Main Camera");
             camera.tag = "MainCamera";
@@ -251,6 +252,8 @@ namespace GameHost
                 var effect = Wire.Object(field.Name, pfx.transform).AddComponent<PFX>();
                 effect.PFXType = (PFX.Type)Enum.Parse(typeof(PFX.Type), field.Name);
                 Wire.Object("Particles", effect.transform).AddComponent<ParticleSystem>();
+                if (effect.PFXType == PFX.Type.Fire)
+                    (effect.gameObject.AddComponent<CircleCollider2D>().isTrigger, effect.GetComponent<CircleCollider2D>().radius) = (true, 1.5f);
                 field.SetValue(pfx, effect);
             }
 
@@ -289,9 +292,9 @@ namespace GameHost
                 return speedo;
             }).ToArray();
             hud.gameObject.AddComponent<NitroTutorialController>().Set("_nitroButton", hud.NitroButton)
-                .Set("_useNitroArrow", Ui.Image(t, "UseNitroArrow", "UseNitroArrow").gameObject);
+                .Set("_useNitroArrow", Ui.Image(hud.NitroButton.transform, "UseNitroArrow", "UseNitroArrow").gameObject);
             hud.gameObject.AddComponent<TNTTutorialController>().Set("_TNTButton", hud.TNTButton)
-                .Set("_useNitroArrow", Ui.Image(t, "UseTNTArrow", "UseTNTArrow").gameObject);
+                .Set("_useNitroArrow", Ui.Image(hud.TNTButton.transform, "UseTNTArrow", "UseTNTArrow").gameObject);
 
             var lights = Wire.Object("CountDownLights").AddComponent<CountDownLights>();
             Fill(lights);
@@ -368,7 +371,12 @@ namespace GameHost
             foreach (int size in PackSizes)
             {
                 var buy = typeof(T).GetMethod($"On{boost}x{size}Bought");
-                var button = Ui.Button(panel.transform, $"{boost} x{size}", () => buy.Invoke(shortCut, null));
+                var go = Ui.Node($"{boost}x{size}", panel.transform);
+                go.AddComponent<Image>();
+                var button = go.AddComponent<Button>();
+                button.onClick.AddListener(() => buy.Invoke(shortCut, null));
+                Ui.Text(go.transform, "Price");
+                Ui.Label(go.transform, "Label", $"{boost} x{size}");
                 shortCut.Set($"{boost}x{size}", button);
             }
         }

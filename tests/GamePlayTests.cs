@@ -161,7 +161,7 @@ namespace GameTests
         public void WithNoNitroOrTNTLeftAPackIsOfferedAndBoughtWithCoins()
         {
             Play(4, data => (data.Rank, data.Currency1, data.NumberOfNitros, data.NumberOfTNTs) = (1, 1000, 0, 1));
-            Assert.Contains("\"Nitro x10\"", Screen());
+            Assert.Contains("\"750\"\n  \"Nitro x10\"", Screen());
             Tap("NitroBuyShortCut.OnNitrox10Bought");
             Assert.Equal((10, 250), (Data.NumberOfNitros, Data.Currency1));
 
@@ -181,6 +181,7 @@ namespace GameTests
         public void ANewPlayersFirstLevelsRunTheTutorialStages()
         {
             Start();
+            Data.NumberOfNitros = 1;
             Tap("TitleScreen.OnSinglePlayerPressed");
             Wait(1.5f);
             Assert.Contains("\"Welcome to CrashCars.\"", Screen());
@@ -190,6 +191,8 @@ namespace GameTests
             Tap("Pedal.OnPointerDown");
             Assert.Contains("\"Keep your foot down, we need SPEED!\"", Screen());
             Assert.Contains("[image: UseNitroArrow]", Screen());
+            Find<HUD>().NitroButton.onClick.Invoke();
+            Assert.DoesNotContain("[image: UseNitroArrow]", Screen());
             WaitUntil(ResultShown);
             Tap("LevelCompleteDisplayHandler.OnNextPressed");
             Wait(3f);

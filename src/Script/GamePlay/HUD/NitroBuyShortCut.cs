@@ -48,10 +48,10 @@ namespace Script.GamePlay.HUD
             _pricesInCoins[2] = rawPrices[i++].Coins;
             _pricesInCoins[3] = rawPrices[i].Coins;
             
-            Nitrox1.GetComponentInChildren<TextMeshProUGUI>().text = _pricesInCoins[0].ToString();
-            Nitrox3.GetComponentInChildren<TextMeshProUGUI>().text = _pricesInCoins[1].ToString();
-            Nitrox5.GetComponentInChildren<TextMeshProUGUI>().text = _pricesInCoins[2].ToString();
-            Nitrox10.GetComponentInChildren<TextMeshProUGUI>().text = _pricesInCoins[3].ToString();
+            Nitrox1.GetComponentInChildren<TextMeshProUGUI>(true).text = _pricesInCoins[0].ToString();
+            Nitrox3.GetComponentInChildren<TextMeshProUGUI>(true).text = _pricesInCoins[1].ToString();
+            Nitrox5.GetComponentInChildren<TextMeshProUGUI>(true).text = _pricesInCoins[2].ToString();
+            Nitrox10.GetComponentInChildren<TextMeshProUGUI>(true).text = _pricesInCoins[3].ToString();
         }
 
         public void Display()

@@ -56,10 +56,10 @@ namespace Script.GamePlay.HUD
             _pricesInCoins[3] = boostP[n].Coins;
             
             
-            TNTx1.GetComponentInChildren<TextMeshProUGUI>().text = _pricesInCoins[0].ToString();
-            TNTx3.GetComponentInChildren<TextMeshProUGUI>().text = _pricesInCoins[1].ToString();
-            TNTx5.GetComponentInChildren<TextMeshProUGUI>().text = _pricesInCoins[2].ToString();
-            TNTx10.GetComponentInChildren<TextMeshProUGUI>().text = _pricesInCoins[3].ToString();
+            TNTx1.GetComponentInChildren<TextMeshProUGUI>(true).text = _pricesInCoins[0].ToString();
+            TNTx3.GetComponentInChildren<TextMeshProUGUI>(true).text = _pricesInCoins[1].ToString();
+            TNTx5.GetComponentInChildren<TextMeshProUGUI>(true).text = _pricesInCoins[2].ToString();
+            TNTx10.GetComponentInChildren<TextMeshProUGUI>(true).text = _pricesInCoins[3].ToString();
         }
 
         // ------------------------------ METHODS ---------------------------
