@@ -28,7 +28,6 @@ namespace GameHost
             gc.MasterMixer = _masterMixer;
             gc.gameObject.AddComponent<BonusChecks>();
             var prefabs = Wire.Object("Prefabs", active: false).transform;
-            Music();
 
             var camera = Wire.Object("Main Camera");
             camera.tag = "MainCamera";

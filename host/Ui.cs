@@ -65,8 +65,7 @@ namespace GameHost
         public static Button Button(Transform parent, string term, UnityAction onClick)
         {
             var go = Node(term + "Button", parent);
-            go.AddComponent<Image>();
-            var button = go.AddComponent<Button>();
+            var button = go.AddComponent<Button>().Set("m_TargetGraphic", go.AddComponent<Image>());
             button.onClick.AddListener(onClick);
             Label(go.transform, "Label", term);
             return button;

@@ -54,7 +54,7 @@ namespace GameTests
         {
             Play(1, data => (data.CurrentVehicle, data.NumberOfNitros, data.NumberOfTNTs) = (Vehicles.BWN_3M, 2, 1));
             Assert.Equal(Vehicles.BWN_3M, Find<VehicleReferences>().VehicleType);
-            Assert.Equal(18, Stack.NumberOfCarsInStack);
+            Assert.Equal(24, Stack.NumberOfCarsInStack);
 
             Drive();
             Wait(1.5f);
@@ -105,9 +105,9 @@ namespace GameTests
             coins += Find<GameController>().GameResult.CashEarned;
 
             var result = Find<GameController>().GameResult;
-            Assert.Equal(18, result.NumberOfCarsInStack);
+            Assert.Equal(24, result.NumberOfCarsInStack);
             Assert.Equal(Stack.NumberOfCarsDestroyed, result.NumberOfCarsDestroyed);
-            Assert.Equal(result.NumberOfCarsDestroyed * 100 / 18, result.CompletePercentage);
+            Assert.Equal(result.NumberOfCarsDestroyed * 100 / 24, result.CompletePercentage);
             Assert.True(result.CompletePercentage >= 80);
             Assert.Equal((result.Score + result.BonusScore) / 100, result.CashEarned);
             Assert.Equal(coins, Data.Currency1);
@@ -252,8 +252,8 @@ namespace GameTests
             Wait(1f);
 
             Assert.All(new[] {"Purist Bonus", "Shock and Awe Bonus", "100% Bonus"}, b => Assert.Equal(0f, Data.BonusScores.GetBonusDataStruct(b).Amount));
-            Assert.Equal((18, 0, 0), (Stack.NumberOfCarsInStack, Stack.NumberOfCarsDestroyed, Stack.NumberOfCarsExploded));
-            Assert.Equal(18, UnityEngine.Object.FindObjectsOfType<Junker>().Length);
+            Assert.Equal((24, 0, 0), (Stack.NumberOfCarsInStack, Stack.NumberOfCarsDestroyed, Stack.NumberOfCarsExploded));
+            Assert.Equal(24, UnityEngine.Object.FindObjectsOfType<Junker>().Length);
             Assert.True(Find<HUD>().StartButton.gameObject.activeSelf);
         }
     }
