@@ -1,5 +1,6 @@
 // The game: the car, the ramp, the stack of junk cars, the HUD and the level result.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Cinemachine;
@@ -424,7 +425,8 @@ namespace GameHost
             result.FireWorksPopSFXHolder.AddComponent<AudioSource>();
         }
 
-        private static readonly System.Collections.Generic.Dictionary<string, string> BonusNames = new System.Collections.Generic.Dictionary<string, string>
+        // The bonus each result row shows, as the result screen looks its rows up.
+        private static readonly Dictionary<string, string> BonusNames = new Dictionary<string, string>
         {
             {"Amount_100", "100% Bonus"}, {"Amount_OnFire", "On Fire Bonus"}, {"Amount_WickedRot", "Wicked Rotation Bonus"},
             {"Amount_AwesomeRot", "Awesome Rotation Bonus"}, {"Amount_MegaRot", "Mega Rotation Bonus"}, {"Amount_RocketMan", "Rocket Man Bonus"},

@@ -423,8 +423,8 @@ namespace UnityEngine
         }
     }
 
-    // Joints hold their settings only: nothing constrains the bodies, so they never break and
-    // OnJointBreak2D is never sent.
+    // A joint holds its body at the connected anchor of the connected body while it is enabled (no
+    // motor, suspension or limits act); joints never break, so OnJointBreak2D is never sent.
     public class Joint2D : Behaviour
     {
         [SerializeField] private Rigidbody2D m_ConnectedRigidBody;
@@ -447,12 +447,12 @@ namespace UnityEngine
         internal void Hold()
         {
             var body = GetComponent<Rigidbody2D>();
-            var anchor = this is AnchoredJoint2D anchored ? anchored.connectedAnchor : Vector2.zero;
-            if (!enabled || !gameObject.activeInHierarchy || body == null || !body.simulated || m_ConnectedRigidBody == null || !m_ConnectedRigidBody)
+            if (!enabled || !gameObject.activeInHierarchy || body == null || !body.simulated || !m_ConnectedRigidBody)
             {
                 return;
             }
 
+            var anchor = this is AnchoredJoint2D anchored ? anchored.connectedAnchor : Vector2.zero;
             body.transform.position = m_ConnectedRigidBody.transform.TransformPoint(anchor);
             body.Carry(m_ConnectedRigidBody.velocity);
         }
@@ -515,6 +515,7 @@ namespace UnityEngine
 
         // How far contacts are left overlapping, so that touching shapes keep reporting their contact.
         private const float Slop = 0.01f;
+
         private sealed class Contact
         {
             public Collider2D A;
@@ -575,7 +576,7 @@ namespace UnityEngine
 
                 var joints = Engine.FindObjects(typeof(Joint2D), false).Cast<Joint2D>().ToList();
                 joints.ForEach(j => j.Hold());
-                Separate(bodies, joints);
+                Separate(joints);
                 joints.ForEach(j => j.Hold());
                 foreach (var body in bodies)
                 {
@@ -596,7 +597,7 @@ namespace UnityEngine
         }
 
         // Pushes each dynamic body, with the bodies jointed to it, out of the solid colliders it overlaps (deepest first).
-        private static void Separate(List<Rigidbody2D> bodies, List<Joint2D> joints)
+        private static void Separate(List<Joint2D> joints)
         {
             var holders = new Dictionary<Rigidbody2D, Rigidbody2D>();
             foreach (var joint in joints)
