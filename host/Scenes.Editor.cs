@@ -42,27 +42,34 @@ namespace GameHost
             stack.CameraStack = Wire.Object("CameraStack", world).transform;
 
             var prefabs = Wire.Object("Prefabs", active: false).transform;
-            var plotter = Wire.Object("VehiclePlotter", stackHolder).AddComponent<VehiclePlotter>();
-            plotter.GroundHolder = stackHolder;
-            plotter.StackCar1 = Car<Junker>(prefabs, "StackCar1", Junker_Enum.Stack1);
-            plotter.StackCar2 = Car<Junker>(prefabs, "StackCar2", Junker_Enum.Stack2);
-            plotter.StackCar3 = Car<Junker>(prefabs, "StackCar3", Junker_Enum.Stack3);
-            plotter.StackCar4 = Car<Junker>(prefabs, "StackCar4", Junker_Enum.Stack4);
-            plotter.StackVan = Car<Junker>(prefabs, "StackVan", Junker_Enum.StackVan);
-            plotter.StackConcreteMixer = Car<Junker>(prefabs, "StackConcreteMixer", Junker_Enum.ConcreteMixer);
-            plotter.StarCars = ((Vehicles[])Enum.GetValues(typeof(Vehicles))).Select(v =>
-            {
-                var car = Car<StarCar>(prefabs, "StarCar_" + v, Junker_Enum.None);
-                car.IsStarCar = true;
-                car.StarCarType = v;
-                return car;
-            }).ToArray();
+            Plotter(stackHolder, (name, type, star) => star ? Car<StarCar>(prefabs, name, type) : Car<Junker>(prefabs, name, type));
 
             var camera = Wire.Object("Main Camera");
             camera.tag = "MainCamera";
             camera.transform.position = new Vector3(0f, 0f, -10f);
             camera.AddComponent<Camera>();
             DebugTools(camera, prefabs);
+        }
+
+        // The plotter under the stack holder, with a prefab for each kind of stack car and a star car
+        // for each vehicle, as the given builder makes them.
+        private static void Plotter(Transform stackHolder, Func<string, Junker_Enum, bool, Junker> car)
+        {
+            var plotter = Wire.Object("VehiclePlotter", stackHolder).AddComponent<VehiclePlotter>();
+            plotter.GroundHolder = stackHolder;
+            plotter.StackCar1 = car("StackCar1", Junker_Enum.Stack1, false);
+            plotter.StackCar2 = car("StackCar2", Junker_Enum.Stack2, false);
+            plotter.StackCar3 = car("StackCar3", Junker_Enum.Stack3, false);
+            plotter.StackCar4 = car("StackCar4", Junker_Enum.Stack4, false);
+            plotter.StackVan = car("StackVan", Junker_Enum.StackVan, false);
+            plotter.StackConcreteMixer = car("StackConcreteMixer", Junker_Enum.ConcreteMixer, false);
+            plotter.StarCars = ((Vehicles[])Enum.GetValues(typeof(Vehicles))).Select(v =>
+            {
+                var star = (StarCar)car("StarCar_" + v, Junker_Enum.None, true);
+                star.IsStarCar = true;
+                star.StarCarType = v;
+                return star;
+            }).ToArray();
         }
 
         // The ramp handler's three ramps, each holding its own parts, and the hydraulics.

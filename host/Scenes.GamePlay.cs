@@ -158,20 +158,7 @@ namespace GameHost
             stack.CrashZoneCameraPoint = Wire.Object("CrashZoneCameraPoint", groundHolder.transform).transform;
             stack.CameraStack = Wire.Object("CameraStack", groundHolder.transform).transform;
 
-            var plotter = Wire.Object("VehiclePlotter", stackHolder).AddComponent<VehiclePlotter>();
-            plotter.GroundHolder = stackHolder;
-            plotter.StackCar1 = Junker<Junker>(prefabs, "StackCar1", Junker_Enum.Stack1);
-            plotter.StackCar2 = Junker<Junker>(prefabs, "StackCar2", Junker_Enum.Stack2);
-            plotter.StackCar3 = Junker<Junker>(prefabs, "StackCar3", Junker_Enum.Stack3);
-            plotter.StackCar4 = Junker<Junker>(prefabs, "StackCar4", Junker_Enum.Stack4);
-            plotter.StackVan = Junker<Junker>(prefabs, "StackVan", Junker_Enum.StackVan);
-            plotter.StackConcreteMixer = Junker<Junker>(prefabs, "StackConcreteMixer", Junker_Enum.ConcreteMixer);
-            plotter.StarCars = ((Vehicles[])Enum.GetValues(typeof(Vehicles))).Select(v =>
-            {
-                var car = Junker<StarCar>(prefabs, "StarCar_" + v, Junker_Enum.None);
-                (car.IsStarCar, car.StarCarType, car.XP, car.Points) = (true, v, 50, 1000);
-                return car;
-            }).ToArray();
+            Plotter(stackHolder, (name, type, star) => Junker(star ? Car<StarCar>(prefabs, name, type) : Car<Junker>(prefabs, name, type)));
 
             var wall = Wire.Object("EndWall", groundHolder.transform);
             wall.transform.localPosition = new Vector3(WallX, 0f, 0f);
@@ -211,9 +198,8 @@ namespace GameHost
 
         // A stack car as the editor has it, with its kinematic body, collider, neighbour trigger,
         // hinged door and damage settings.
-        private static T Junker<T>(Transform prefabs, string name, Junker_Enum type) where T : Junker
+        private static Junker Junker(Junker car)
         {
-            var car = Car<T>(prefabs, name, type);
             car.tag = "Metal";
             var body = car.GetComponent<Rigidbody2D>();
             (body.bodyType, body.mass) = (RigidbodyType2D.Kinematic, 3f);
