@@ -1,4 +1,5 @@
-// J25 Run, J26 Ramp tuning, J27 Result, J28 Failed run, J30 Quick buys, J31 Tutorial, J32 Garage from the game.
+// J25 Run, J26 Ramp tuning, J27 Result, J28 Failed run, J29 Star car (the run), J30 Quick buys, J31 Tutorial,
+// J32 Garage from the game.
 using System;
 using System.Linq;
 using Script.GamePlay;
@@ -9,6 +10,7 @@ using Script.GamePlay.StackCars;
 using Script.UI;
 using Script.UI.Garage;
 using Script.UI.LevelSelect;
+using Script.UI.SpotLight;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -255,6 +257,37 @@ namespace GameTests
             Assert.Equal((24, 0, 0), (Stack.NumberOfCarsInStack, Stack.NumberOfCarsDestroyed, Stack.NumberOfCarsExploded));
             Assert.Equal(24, UnityEngine.Object.FindObjectsOfType<Junker>().Length);
             Assert.True(Find<HUD>().StartButton.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void DestroyingTheStarCarUnlocksItInTheSpotlightAndLocksTheLevelForHalfAnHour()
+        {
+            Play(3);
+            Drive();
+            WaitUntil(() => Find<VehicleUnlockedPopUp>().GetComponent<Canvas>().enabled, 30f);
+            Assert.Contains("[image: Dumb_V_0]", Screen());
+            Tap("VehicleUnlockedPopUp.OnClosePressed");
+            Wait(10f);
+            Assert.True(SceneManager.GetSceneByName("SpotLightScreen").isLoaded);
+            Assert.Equal(1f, Find<SpotLightPopUp>().GetComponent<CanvasGroup>().alpha);
+            Assert.True(Data.OwnedVehicles.IsOwned(Vehicles.Dumb_V, 0));
+
+            Tap("SpotLightPopUp.OnCarBought");
+            Wait(7f);
+            var result = Find<LevelCompleteDisplayHandler>();
+            Assert.False(SceneManager.GetSceneByName("SpotLightScreen").isLoaded);
+            Assert.True(ResultShown());
+            Assert.False(result.TryAgainButton.gameObject.activeSelf);
+            Assert.True(result.TimeLocked.activeSelf);
+            Assert.Contains("\"29:5", Screen());
+            Tap("LevelCompleteDisplayHandler.OnNextPressed");
+            Wait(3f);
+            Assert.True(UnityEngine.Object.FindObjectsOfType<LevelSelectButton>().Single(b => b.LevelNumberText.text == "3").TimerText.enabled);
+            Quit();
+
+            Start();
+            Assert.True(Data.OwnedVehicles.IsOwned(Vehicles.Dumb_V, 0));
+            Assert.True(TimeHandler.Instance.GetTimeStamp(2).TotalMinutes > 29);
         }
     }
 }
