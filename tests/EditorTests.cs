@@ -94,9 +94,12 @@ namespace GameTests
 
             StartWithAssets();
             Assert.Equal(new[] {50, 70, 90}, DataManager.Data.LevelTargets.GetLevelTargets(1));
-            var level = new GameObject("LevelIO").AddComponent<LevelIO>().LoadInGame(1);
-            Assert.Equal((12f, 3, 30f), (level.TruckPosition, level.RampType, level.StackPosition));
-            Assert.Equal(new[] {Junker_Enum.StackVan, Junker_Enum.Stack1}, level.Vehicles.Select(v => v.JunkerType));
+            (DataManager.Data.TutorialSeen, DataManager.Data.CurrentTutorialStage, DataManager.Data.Level) = (true, DataManager.TutorialStages.None, 1);
+            SceneManager.LoadScene("GamePlay");
+            Wait(1f);
+            Assert.Equal(new[] {Junker_Enum.StackVan, Junker_Enum.Stack1}, Find<VehiclePlotter>().GetAllVehicles().Select(v => v.JunkerType));
+            Assert.Equal(2, Find<StackCarHandler>().NumberOfCarsInStack);
+            Assert.Equal(12f, Find<RampPositioner>().Truck.localPosition.x);
         }
 
         [Fact]
