@@ -25,30 +25,35 @@ namespace GameHost
             editor.AddComponent<LevelEditor>().SaveWhenChangingLevels = false;
             editor.AddComponent<LevelIO>();
 
-            var world = Wire.Object("World").transform;
-            var truck = Wire.Object("Truck", world).transform;
-            var rampHolder = Wire.Object("RampHolder", world).transform;
-            var stackHolder = Wire.Object("StackHolder", world).transform;
-            Ramps(rampHolder);
-            var positioner = world.gameObject.AddComponent<RampPositioner>();
-            positioner.Truck = truck;
-            positioner.RampHolder = rampHolder;
-            positioner.StackHolder = stackHolder;
-            positioner.CameraPiPStack = Wire.Object("CameraPiPStack", world).transform;
-            positioner.CameraPiPRamp = Wire.Object("CameraPiPRamp", world).transform;
-            var stack = stackHolder.gameObject.AddComponent<StackHolderPositioner>();
-            stack.StackHolder = stackHolder;
-            stack.CrashZoneCameraPoint = Wire.Object("CrashZoneCameraPoint", world).transform;
-            stack.CameraStack = Wire.Object("CameraStack", world).transform;
+            var (positioner, _) = Layout(Wire.Object("World").transform);
 
             var prefabs = Wire.Object("Prefabs", active: false).transform;
-            Plotter(stackHolder, (name, type, star) => star ? Car<StarCar>(prefabs, name, type) : Car<Junker>(prefabs, name, type));
+            Plotter(positioner.StackHolder, (name, type, star) => star ? Car<StarCar>(prefabs, name, type) : Car<Junker>(prefabs, name, type));
 
             var camera = Wire.Object("Main Camera");
             camera.tag = "MainCamera";
             camera.transform.position = new Vector3(0f, 0f, -10f);
             camera.AddComponent<Camera>();
             DebugTools(camera, prefabs);
+        }
+
+        // The truck, the ramps and the stack holder under the given parent, with the positioners that
+        // move them and the points the PiP and crash cameras follow.
+        private static (RampPositioner, StackHolderPositioner) Layout(Transform parent)
+        {
+            var truck = Wire.Object("Truck", parent).transform;
+            var rampHolder = Wire.Object("RampHolder", parent).transform;
+            var stackHolder = Wire.Object("StackHolder", parent).transform;
+            Ramps(rampHolder);
+            var positioner = parent.gameObject.AddComponent<RampPositioner>();
+            (positioner.Truck, positioner.RampHolder, positioner.StackHolder) = (truck, rampHolder, stackHolder);
+            positioner.CameraPiPStack = Wire.Object("CameraPiPStack", parent).transform;
+            positioner.CameraPiPRamp = Wire.Object("CameraPiPRamp", parent).transform;
+            var stack = stackHolder.gameObject.AddComponent<StackHolderPositioner>();
+            stack.StackHolder = stackHolder;
+            stack.CrashZoneCameraPoint = Wire.Object("CrashZoneCameraPoint", parent).transform;
+            stack.CameraStack = Wire.Object("CameraStack", parent).transform;
+            return (positioner, stack);
         }
 
         // The plotter under the stack holder, with a prefab for each kind of stack car and a star car

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Cinemachine;
-using Script.Data;
 using Script.GamePlay;
 using Script.GamePlay.Camera;
 using Script.GamePlay.GameWorld;
@@ -132,10 +131,10 @@ namespace GameHost
             var groundBox = ground.AddComponent<BoxCollider2D>();
             (groundBox.size, groundBox.offset) = (new Vector2(4000f, 20f), new Vector2(1000f, -10f));
 
-            var truck = Wire.Object("Truck", groundHolder.transform).transform;
-            var rampHolder = Wire.Object("RampHolder", groundHolder.transform).transform;
-            var stackHolder = Wire.Object("StackHolder", groundHolder.transform).transform;
-            Ramps(rampHolder);
+            var (positioner, stack) = Layout(groundHolder.transform);
+            (positioner.RampHolderOriginalPos, positioner.StackHolderOriginalPos) = (new Vector2(RampX, 0f), new Vector2(StackX, 0f));
+            stack.StackOriginalXPos = StackX;
+            var (rampHolder, stackHolder) = (positioner.RampHolder, positioner.StackHolder);
             var ramps = rampHolder.GetComponent<RampHandler>();
             foreach (var holder in new[] {ramps.Ramp1Holder, ramps.Ramp2Holder1, ramps.Ramp3Holder1})
             {
@@ -147,16 +146,6 @@ namespace GameHost
             }
 
             Trigger<RampOnTrigger>(rampHolder, "RampOnTrigger", new Vector2(-2f, 2f), new Vector2(4f, 4f)).GetComponent<BoxCollider2D>().enabled = false;
-
-            var positioner = groundHolder.AddComponent<RampPositioner>();
-            (positioner.Truck, positioner.RampHolder, positioner.StackHolder) = (truck, rampHolder, stackHolder);
-            positioner.CameraPiPStack = Wire.Object("CameraPiPStack", groundHolder.transform).transform;
-            positioner.CameraPiPRamp = Wire.Object("CameraPiPRamp", groundHolder.transform).transform;
-            (positioner.RampHolderOriginalPos, positioner.StackHolderOriginalPos) = (new Vector2(RampX, 0f), new Vector2(StackX, 0f));
-            var stack = stackHolder.gameObject.AddComponent<StackHolderPositioner>();
-            (stack.StackHolder, stack.StackOriginalXPos) = (stackHolder, StackX);
-            stack.CrashZoneCameraPoint = Wire.Object("CrashZoneCameraPoint", groundHolder.transform).transform;
-            stack.CameraStack = Wire.Object("CameraStack", groundHolder.transform).transform;
 
             Plotter(stackHolder, (name, type, star) => Junker(star ? Car<StarCar>(prefabs, name, type) : Car<Junker>(prefabs, name, type)));
 
@@ -248,9 +237,7 @@ namespace GameHost
             AudioSource[] Sources(string name) => Enumerable.Range(0, 4).Select(i => Wire.Object(name + i, sfx.transform).AddComponent<AudioSource>()).ToArray();
             (sfx.GlassSFX, sfx.ExplosionSFX, sfx.MetalImpactSFX, sfx.FireSFX) = (Sources("Glass"), Sources("Explosion"), Sources("MetalImpact"), Sources("Fire"));
             sfx.AnnouncerAudioSource = Wire.Object("Announcer", sfx.transform).AddComponent<AudioSource>();
-            var announcer = ScriptableObject.CreateInstance<AnouncerDataProvider>();
-            announcer.SetReplicks(Enumerable.Range(0, 12).Select(i => Resources.Load<AudioClip>("Audio/Announcer" + i)).ToArray());
-            sfx.Set("_anouncerDataProvider", announcer);
+            sfx.Set("_anouncerDataProvider", AnnouncerProvider());
         }
 
         // The HUD: start, pedal, nitro and TNT with their tutorial arrows, the speedo, the countdown
@@ -291,7 +278,7 @@ namespace GameHost
             pip.StackMonitor = Monitor(pip.transform, "StackMonitor", PiPWindow.WindowType.Stack);
             pip.RampTutorialText = Ui.Label(pip.transform, "RampTutorialText", "Set your RAMP").gameObject;
             pip.StackTutorialText = Ui.Label(pip.transform, "StackTutorialText", "Check out your STACK").gameObject;
-            (pip.RampRT, pip.StackRT, pip.CarRT) = (Resources.Load<RenderTexture>("Art/PiPTexture"), Resources.Load<RenderTexture>("Art/PiPTexture"), Resources.Load<RenderTexture>("Art/PiPTexture"));
+            pip.RampRT = pip.StackRT = pip.CarRT = Resources.Load<RenderTexture>("Art/PiPTexture");
             Fill(pip);
             var ramp = Ui.Canvas("RampUI").gameObject.AddComponent<RampUIHandler>();
             ramp.HydraulicSlider1 = Ui.Slider(ramp.transform, "HydraulicSlider1", _ => ramp.OnHydraulicSlider1Changed());

@@ -265,7 +265,8 @@ namespace GameHost
 
         private static readonly string[] AnnouncerNames = Enumerable.Range(1, 5).Select(n => "Arena Announcer " + n).ToArray();
 
-        // Each announcer's lines (blank, two seconds each); the shop's preview plays the one named "Crash cars stadium 6".
+        // Each announcer's twelve lines (blank, two seconds each), which the game plays by index; the shop's
+        // preview plays the one named "Crash cars stadium 6".
         private static AnouncerDataHolder Announcers() => RunAsset<AnouncerDataHolder>(holder =>
         {
             holder.AllAnouncerData = AnnouncerNames.Select(name => new AnouncerData {AnouncerName = name, Replicks = AnnouncerLines()}).ToArray();
@@ -278,7 +279,7 @@ namespace GameHost
         });
 
         private static AudioClip[] AnnouncerLines() =>
-            Enumerable.Range(1, 6).Select(n => AudioClip.Create("Crash cars stadium " + n, 2 * 44100, 1, 44100, false)).ToArray();
+            Enumerable.Range(1, 12).Select(n => AudioClip.Create("Crash cars stadium " + n, 2 * 44100, 1, 44100, false)).ToArray();
 
         // A project asset that several scenes reference: one a run (RegisterAll forgets the last run's),
         // keeping its runtime changes until the game quits.
