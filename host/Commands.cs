@@ -80,17 +80,7 @@ namespace GameHost
         public static void Set(string target, string value)
         {
             var component = Find(target, out var member);
-            FieldInfo field = null;
-            for (var t = component.GetType(); t != null && field == null; t = t.BaseType)
-            {
-                field = t.GetField(member, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            }
-
-            if (field == null)
-            {
-                throw new MissingFieldException(component.GetType().Name, member);
-            }
-
+            var field = Wire.Field(component.GetType(), member);
             field.SetValue(component, Convert(value, field.FieldType));
             var changed = field.GetCustomAttribute<Sirenix.OdinInspector.OnValueChangedAttribute>();
             if (changed != null)

@@ -28,7 +28,7 @@ namespace GameHost
             var (positioner, _) = Layout(Wire.Object("World").transform);
 
             var prefabs = Wire.Object("Prefabs", active: false).transform;
-            Plotter(positioner.StackHolder, (name, type, star) => star ? Car<StarCar>(prefabs, name, type) : Car<Junker>(prefabs, name, type));
+            Plotter(positioner.StackHolder, prefabs);
 
             var camera = Wire.Object("Main Camera");
             camera.tag = "MainCamera";
@@ -57,20 +57,27 @@ namespace GameHost
         }
 
         // The plotter under the stack holder, with a prefab for each kind of stack car and a star car
-        // for each vehicle, as the given builder makes them.
-        private static void Plotter(Transform stackHolder, Func<string, Junker_Enum, bool, Junker> car)
+        // for each vehicle, each finished by the given step (the game's physics) when there is one.
+        private static void Plotter(Transform stackHolder, Transform prefabs, Func<Junker, Junker> finish = null)
         {
+            T Make<T>(string name, Junker_Enum type) where T : Junker
+            {
+                var made = Car<T>(prefabs, name, type);
+                finish?.Invoke(made);
+                return made;
+            }
+
             var plotter = Wire.Object("VehiclePlotter", stackHolder).AddComponent<VehiclePlotter>();
             plotter.GroundHolder = stackHolder;
-            plotter.StackCar1 = car("StackCar1", Junker_Enum.Stack1, false);
-            plotter.StackCar2 = car("StackCar2", Junker_Enum.Stack2, false);
-            plotter.StackCar3 = car("StackCar3", Junker_Enum.Stack3, false);
-            plotter.StackCar4 = car("StackCar4", Junker_Enum.Stack4, false);
-            plotter.StackVan = car("StackVan", Junker_Enum.StackVan, false);
-            plotter.StackConcreteMixer = car("StackConcreteMixer", Junker_Enum.ConcreteMixer, false);
+            plotter.StackCar1 = Make<Junker>("StackCar1", Junker_Enum.Stack1);
+            plotter.StackCar2 = Make<Junker>("StackCar2", Junker_Enum.Stack2);
+            plotter.StackCar3 = Make<Junker>("StackCar3", Junker_Enum.Stack3);
+            plotter.StackCar4 = Make<Junker>("StackCar4", Junker_Enum.Stack4);
+            plotter.StackVan = Make<Junker>("StackVan", Junker_Enum.StackVan);
+            plotter.StackConcreteMixer = Make<Junker>("StackConcreteMixer", Junker_Enum.ConcreteMixer);
             plotter.StarCars = ((Vehicles[])Enum.GetValues(typeof(Vehicles))).Select(v =>
             {
-                var star = (StarCar)car("StarCar_" + v, Junker_Enum.None, true);
+                var star = Make<StarCar>("StarCar_" + v, Junker_Enum.None);
                 star.IsStarCar = true;
                 star.StarCarType = v;
                 return star;

@@ -147,7 +147,7 @@ namespace GameHost
 
             Trigger<RampOnTrigger>(rampHolder, "RampOnTrigger", new Vector2(-2f, 2f), new Vector2(4f, 4f)).GetComponent<BoxCollider2D>().enabled = false;
 
-            Plotter(stackHolder, (name, type, star) => Junker(star ? Car<StarCar>(prefabs, name, type) : Car<Junker>(prefabs, name, type)));
+            Plotter(stackHolder, prefabs, Junker);
 
             var wall = Wire.Object("EndWall", groundHolder.transform);
             wall.transform.localPosition = new Vector3(WallX, 0f, 0f);
@@ -435,7 +435,7 @@ namespace GameHost
                     else if (ft == typeof(Transform) || ft == typeof(RectTransform))
                         field.SetValue(component, Child().transform);
                     else if (ft == typeof(Button))
-                        field.SetValue(component, Ui.Button(component.transform, field.Name, () => { }));
+                        field.SetValue(component, Ui.Button(component.transform, field.Name));
                     else if (ft == typeof(Image))
                         field.SetValue(component, Ui.Image(component.transform, field.Name, field.Name));
                     else if (ft == typeof(TextMeshProUGUI))

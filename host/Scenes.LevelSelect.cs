@@ -18,11 +18,7 @@ namespace GameHost
             var screen = Ui.Screen<LevelSelectScreen>("LevelSelectScreen");
             var t = screen.transform;
             XPBar(t);
-            var currencies = Ui.Node("Currencies", t).AddComponent<CurrencyDisplayHandler>();
-            Ui.Image(currencies.transform, "Coin", "Coin");
-            currencies.Currency1Amount = Ui.Text(currencies.transform, "Coins");
-            Ui.Image(currencies.transform, "Note", "Note");
-            currencies.Currency2Amount = Ui.Text(currencies.transform, "Notes");
+            Currencies(t);
 
             var wallet = Ui.Node("Wallet", t).AddComponent<SelfMoneyDisplay>();
             wallet.CashText = Ui.Text(wallet.transform, "Cash");

@@ -37,9 +37,9 @@ namespace GameHost
 
             Ui.Button(t, "Shop", page.OnShopButtonPressed);
             Ui.Button(t, "Settings", page.OnSettingsButtonPressed);
-            var like = SelfButton(t, "Like").gameObject.AddComponent<FacebookLikeButton>();
+            var like = Ui.Button(t, "Like").gameObject.AddComponent<FacebookLikeButton>();
             like.Set("_button", like.GetComponent<Button>()).Set("_label", like.GetComponentInChildren<TextMeshProUGUI>());
-            var connect = SelfButton(t, "Connect").gameObject.AddComponent<FacebookButton>();
+            var connect = Ui.Button(t, "Connect").gameObject.AddComponent<FacebookButton>();
             connect.Set("_button", connect.GetComponent<Button>()).Set("_label", connect.GetComponentInChildren<TextMeshProUGUI>());
 
             page.WarningPopUp = Ui.Node("WarningPopUp", t).AddComponent<CanvasGroup>();
@@ -53,15 +53,6 @@ namespace GameHost
             var name = term.Replace(" ", "");
             Ui.Label(parent, name + "Label", term);
             return Ui.Text(parent, name);
-        }
-
-        // A button whose component joins its click itself.
-        private static Button SelfButton(Transform parent, string term)
-        {
-            var go = Ui.Node(term + "Button", parent);
-            go.AddComponent<Image>();
-            Ui.Label(go.transform, "Label", term);
-            return go.AddComponent<Button>();
         }
 
         private static void AvatarScreen()
@@ -93,8 +84,8 @@ namespace GameHost
             info.Set("_currencySoftIcon", Ui.Image(popup.transform, "SoftIcon", "CoinIcon").gameObject);
             info.Set("_curencyHardIcon", Ui.Image(popup.transform, "HardIcon", "NoteIcon").gameObject);
             info.Set("_price", Ui.Text(popup.transform, "Price"));
-            info.Set("_buyButton", SelfButton(popup.transform, "Buy"));
-            info.Set("_closeButton", SelfButton(popup.transform, "Close"));
+            info.Set("_buyButton", Ui.Button(popup.transform, "Buy"));
+            info.Set("_closeButton", Ui.Button(popup.transform, "Close"));
             info.Set("_audioSource", popup.gameObject.AddComponent<AudioSource>());
             page.Set("_infoPopup", info);
         }

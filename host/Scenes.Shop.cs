@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using I2.Loc;
-using Newtonsoft.Json;
 using Script.Data;
 using Script.UI;
 using Script.UI.Garage;
@@ -31,7 +30,7 @@ namespace GameHost
             garage.SettingsButton = Ui.Button(t, "Settings", garage.OnSettingsPressed).gameObject;
             Ui.Button(t, "Shop", garage.OnShopPressed);
 
-            var switchButton = BareButton(t, "Switch");
+            var switchButton = Ui.Button(t, "Switch");
             switchButton.GetComponent<Image>().sprite = Ui.Art("ShowAll");
             garage.Set("_switchScreenButton", switchButton);
             garage.Set("_allSprite", Ui.Art("ShowAll"));
@@ -217,7 +216,7 @@ namespace GameHost
             popUp.Set("_costText", Ui.Text(currency.transform, "Price"));
             popUp.Set("_coinSprite", Ui.Art("Coin"));
             popUp.Set("_noteSprite", Ui.Art("Note"));
-            popUp.Set("_buyButton", BareButton(p, "Buy"));
+            popUp.Set("_buyButton", Ui.Button(p, "Buy"));
             Ui.Button(p, "Close", () => go.SetActive(false));
             return popUp;
         }
@@ -241,20 +240,10 @@ namespace GameHost
             return badge;
         }
 
-        // A button whose listener the code adds itself.
-        private static Button BareButton(Transform parent, string term)
-        {
-            var go = Ui.Node(term + "Button", parent);
-            go.AddComponent<Image>();
-            Ui.Label(go.transform, "Label", term);
-            return go.AddComponent<Button>();
-        }
-
         // The garage's sprite asset: for each vehicle of the shipped table, a blank image and outline per skin.
         public static GarageSpriteReferences GarageSprites() => RunAsset<GarageSpriteReferences>(references =>
         {
-            var table = Resources.Load<TextAsset>("Spreadsheets/VehicleData/VehicleData").text;
-            references.Set("_vehicleIconSprites", JsonConvert.DeserializeObject<VehicleDataStruct[]>(table).Select(v => new VehicleIconSprites
+            references.Set("_vehicleIconSprites", DataManager.Data.VehiclesData.List.Select(v => new VehicleIconSprites
             {
                 Vehicle = v.enumID,
                 Images = Enumerable.Range(0, v.NumberOfSkins).Select(i => Ui.Art($"{v.enumID}_{i}")).ToArray(),

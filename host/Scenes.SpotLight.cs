@@ -86,8 +86,8 @@ namespace GameHost
             popUp.NoteSprite = Ui.Art("Note");
             popUp.CurrencyImage = Ui.Image(buyPanel.transform, "Currency");
             popUp.Set("_priceText", Ui.Text(popUp.CurrencyImage.transform, "Price"));
-            popUp.Set("_buyButton", BareButton(buyPanel.transform, "Select"));
-            var returnFromShop = BareButton(buyPanel.transform, "Back");
+            popUp.Set("_buyButton", Ui.Button(buyPanel.transform, "Select"));
+            var returnFromShop = Ui.Button(buyPanel.transform, "Back");
             returnFromShop.gameObject.SetActive(false);
             popUp.Set("_returnFromShopButton", returnFromShop);
             return popUp;

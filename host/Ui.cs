@@ -62,11 +62,16 @@ namespace GameHost
             return localize;
         }
 
-        public static Button Button(Transform parent, string term, UnityAction onClick)
+        /// <summary>A button with its image and label; without onClick, the code that holds it adds its own listener.</summary>
+        public static Button Button(Transform parent, string term, UnityAction onClick = null)
         {
             var go = Node(term + "Button", parent);
             var button = go.AddComponent<Button>().Set("m_TargetGraphic", go.AddComponent<Image>());
-            button.onClick.AddListener(onClick);
+            if (onClick != null)
+            {
+                button.onClick.AddListener(onClick);
+            }
+
             Label(go.transform, "Label", term);
             return button;
         }

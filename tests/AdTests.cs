@@ -18,7 +18,7 @@ namespace GameTests
             TimeHandler.Instance.SetTimeStamp(1);
             SceneManager.LoadScene("LevelSelectScreen");
             Wait(3f);
-            var level2 = Object.FindObjectsOfType<LevelSelectButton>().Single(b => b.LevelNumberText.text == "2");
+            var level2 = Level(2);
             var ad = RewardAdPopUpHandler.Instance;
 
             level2.OnLevelSelectButtonPressed();
@@ -44,7 +44,7 @@ namespace GameTests
             TimeHandler.Instance.SetTimeStamp(1);
             SceneManager.LoadScene("LevelSelectScreen");
             Wait(3f);
-            Object.FindObjectsOfType<LevelSelectButton>().Single(b => b.LevelNumberText.text == "2").OnLevelSelectButtonPressed();
+            Level(2).OnLevelSelectButtonPressed();
             Wait(1.5f);
             Tap("RewardAdPopUpHandler.OnCloseButtonPressed");
             Wait(0.5f);

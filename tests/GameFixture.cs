@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using GameHost;
 using UnityEngine;
 using Xunit;
@@ -44,6 +45,10 @@ namespace GameTests
         protected static string Screen() => UnityEngine.UI.ScreenDump.Render();
 
         protected static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
+
+        /// <summary>The level select screen's button for that level.</summary>
+        protected static Script.UI.LevelSelect.LevelSelectButton Level(int number) =>
+            UnityEngine.Object.FindObjectsOfType<Script.UI.LevelSelect.LevelSelectButton>().Single(b => b.LevelNumberText.text == number.ToString());
 
         public void Dispose()
         {

@@ -125,7 +125,7 @@ namespace GameTests
             Tap("LevelCompleteDisplayHandler.OnNextPressed");
             Wait(3f);
             Assert.NotNull(Find<LevelSelectScreen>());
-            Assert.False(UnityEngine.Object.FindObjectsOfType<LevelSelectButton>().Single(b => b.LevelNumberText.text == "2").PadLock.enabled);
+            Assert.False(Level(2).PadLock.enabled);
             coins = Data.Currency1;
             Quit();
 
@@ -282,7 +282,7 @@ namespace GameTests
             Assert.Contains("\"29:5", Screen());
             Tap("LevelCompleteDisplayHandler.OnNextPressed");
             Wait(3f);
-            Assert.True(UnityEngine.Object.FindObjectsOfType<LevelSelectButton>().Single(b => b.LevelNumberText.text == "3").TimerText.enabled);
+            Assert.True(Level(3).TimerText.enabled);
             Quit();
 
             Start();

@@ -25,9 +25,6 @@ namespace GameTests
             Wait(seconds);
         }
 
-        private static LevelSelectButton Level(int number) =>
-            Object.FindObjectsOfType<LevelSelectButton>().Single(b => b.LevelNumberText.text == number.ToString());
-
         [Fact]
         public void EnoughXPRaisesTheRankPaysNotesAndUnlocksTheShop()
         {
