@@ -4,7 +4,7 @@
 // virtual camera (the enabled one with the highest priority, the most recently enabled on a tie)
 // and takes its lens size. Cuts only: blends, damping, framing offsets and noise are held, not run.
 using System;
-using System.Linq;
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Cinemachine
@@ -41,13 +41,12 @@ namespace Cinemachine
 
     public class CinemachineVirtualCamera : MonoBehaviour
     {
-        private static int _activations;
+        // The enabled virtual cameras, the most recently enabled last.
+        internal static readonly List<CinemachineVirtualCamera> Enabled = new List<CinemachineVirtualCamera>();
 
         [SerializeField] private int m_Priority = 10;
         [SerializeField] private Transform m_Follow;
         public LensSettings m_Lens = new LensSettings {OrthographicSize = 10f};
-
-        internal int ActivationStamp;
 
         public int Priority
         {
@@ -63,7 +62,9 @@ namespace Cinemachine
 
         public T GetCinemachineComponent<T>() where T : CinemachineComponentBase => GetComponentInChildren<T>(true);
 
-        private void OnEnable() => ActivationStamp = ++_activations;
+        private void OnEnable() => Enabled.Add(this);
+
+        private void OnDisable() => Enabled.Remove(this);
     }
 
     public class CinemachineBrain : MonoBehaviour
@@ -72,11 +73,15 @@ namespace Cinemachine
 
         private void LateUpdate()
         {
-            var live = FindObjectsOfType<CinemachineVirtualCamera>()
-                .Where(v => v.enabled)
-                .OrderByDescending(v => v.Priority)
-                .ThenByDescending(v => v.ActivationStamp)
-                .FirstOrDefault();
+            CinemachineVirtualCamera live = null;
+            foreach (var v in CinemachineVirtualCamera.Enabled)
+            {
+                if (live == null || v.Priority >= live.Priority)
+                {
+                    live = v;
+                }
+            }
+
             if (live == null)
             {
                 return;

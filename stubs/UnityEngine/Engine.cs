@@ -314,7 +314,7 @@ namespace UnityEngine
                 }
             }
 
-            foreach (var c in components.OrderBy(c => ExecutionOrder(c.GetType())).ThenBy(c => c.Sequence))
+            foreach (var c in InExecutionOrder(components))
             {
                 Activate(c);
             }
@@ -409,7 +409,6 @@ namespace UnityEngine
             {
                 var childCopy = CloneHierarchy(child.gameObject, map);
                 childCopy.transform.SetParent(copy.transform, false);
-                childCopy.transform.CopyLocalFrom(child);
             }
 
             return copy;
@@ -544,15 +543,18 @@ namespace UnityEngine
 
         private static List<Component> SortedBehaviours()
         {
-            _sorted ??= Behaviours.OrderBy(c => ExecutionOrder(c.GetType())).ThenBy(c => c.Sequence).ToList();
-            return _sorted.ToList();
+            // Never changed in place (a change of the behaviours makes a new list), so it is safe to go through while messages run.
+            return _sorted ??= InExecutionOrder(Behaviours);
         }
+
+        private static List<Component> InExecutionOrder(IEnumerable<Component> components) =>
+            components.OrderBy(c => ExecutionOrder(c.GetType())).ThenBy(c => c.Sequence).ToList();
 
         private static void RunPendingStarts()
         {
             while (PendingStart.Count > 0)
             {
-                var batch = PendingStart.OrderBy(c => ExecutionOrder(c.GetType())).ThenBy(c => c.Sequence).ToList();
+                var batch = InExecutionOrder(PendingStart);
                 PendingStart.Clear();
                 foreach (var c in batch)
                 {

@@ -90,12 +90,6 @@ namespace UnityEngine
             set => m_LinearDrag = Math.Max(value, 0f);
         }
 
-        public float gravityScale
-        {
-            get => m_GravityScale;
-            set => m_GravityScale = value;
-        }
-
         public Vector2 velocity
         {
             get => _velocity;
@@ -106,37 +100,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Degrees per second.</summary>
-        public float angularVelocity
-        {
-            get => _angularVelocity;
-            set
-            {
-                _angularVelocity = value;
-                WakeUp();
-            }
-        }
-
-        public Vector2 position
-        {
-            get => transform.position;
-            set
-            {
-                transform.position = new Vector3(value.x, value.y, transform.position.z);
-                WakeUp();
-            }
-        }
-
-        public float rotation
-        {
-            get => transform.eulerAngles.z;
-            set
-            {
-                var e = transform.eulerAngles;
-                transform.eulerAngles = new Vector3(e.x, e.y, value);
-                WakeUp();
-            }
-        }
+        public Vector2 position => transform.position;
 
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
         {
@@ -224,7 +188,11 @@ namespace UnityEngine
             {
                 _velocity += (gravity * m_GravityScale + _force / m_Mass) * dt;
                 _velocity *= 1f / (1f + dt * m_LinearDrag);
-                _angularVelocity += _torque / Inertia() * Mathf.Rad2Deg * dt;
+                if (_torque != 0f)
+                {
+                    _angularVelocity += _torque / Inertia() * Mathf.Rad2Deg * dt;
+                }
+
                 _angularVelocity *= 1f / (1f + dt * m_AngularDrag);
             }
 
@@ -576,7 +544,8 @@ namespace UnityEngine
 
                 var joints = Engine.FindObjects(typeof(Joint2D), false).Cast<Joint2D>().ToList();
                 joints.ForEach(j => j.Hold());
-                Separate(joints);
+                var colliders = Colliders();
+                Separate(joints, colliders);
                 joints.ForEach(j => j.Hold());
                 foreach (var body in bodies)
                 {
@@ -586,7 +555,7 @@ namespace UnityEngine
                     }
                 }
 
-                ReportContacts();
+                ReportContacts(colliders);
             }
             finally
             {
@@ -597,7 +566,7 @@ namespace UnityEngine
         }
 
         // Pushes each dynamic body, with the bodies jointed to it, out of the solid colliders it overlaps (deepest first).
-        private static void Separate(List<Joint2D> joints)
+        private static void Separate(List<Joint2D> joints, List<(Collider2D collider, Rigidbody2D body)> colliders)
         {
             var holders = new Dictionary<Rigidbody2D, Rigidbody2D>();
             foreach (var joint in joints)
@@ -611,9 +580,9 @@ namespace UnityEngine
 
             var solids = new List<Collider2D>();
             var moving = new Dictionary<Rigidbody2D, List<Collider2D>>();
-            foreach (Collider2D c in Engine.FindObjects(typeof(Collider2D), false))
+            foreach (var (c, body) in colliders)
             {
-                if (!Takes(c, out var body) || c.isTrigger)
+                if (c.isTrigger)
                 {
                     continue;
                 }
@@ -752,6 +721,21 @@ namespace UnityEngine
             return new Vector2(boxes.Max(b => b.max.x) - boxes.Min(b => b.min.x), boxes.Max(b => b.max.y) - boxes.Min(b => b.min.y));
         }
 
+        // The colliders a step takes part in (enabled, active, on a simulated body or on none), with their bodies.
+        private static List<(Collider2D collider, Rigidbody2D body)> Colliders()
+        {
+            var colliders = new List<(Collider2D, Rigidbody2D)>();
+            foreach (Collider2D c in Engine.FindObjects(typeof(Collider2D), false))
+            {
+                if (Takes(c, out var body))
+                {
+                    colliders.Add((c, body));
+                }
+            }
+
+            return colliders;
+        }
+
         private static bool Takes(Collider2D c, out Rigidbody2D body)
         {
             body = null;
@@ -768,16 +752,13 @@ namespace UnityEngine
 
         private static Vector2 VelocityOf(Rigidbody2D body) => body == null || !body ? Vector2.zero : body.StepVelocity;
 
-        private static void ReportContacts()
+        private static void ReportContacts(List<(Collider2D collider, Rigidbody2D body)> colliders)
         {
             var shapes = new List<(Collider2D collider, Rigidbody2D body, Vector2 min, Vector2 max)>();
-            foreach (Collider2D c in Engine.FindObjects(typeof(Collider2D), false))
+            foreach (var (c, body) in colliders)
             {
-                if (Takes(c, out var body))
-                {
-                    var box = c.WorldBox();
-                    shapes.Add((c, body, box.min, box.max));
-                }
+                var box = c.WorldBox();
+                shapes.Add((c, body, box.min, box.max));
             }
 
             // Sweep along x: only boxes whose x ranges overlap are compared.
