@@ -25,8 +25,7 @@ namespace DG.Tweening
         }
 
         public static Tweener Float(float from, float to, float duration, TweenCallback<float> onVirtualUpdate) =>
-            new ValueTweener<float>(null, duration, () => from, v => onVirtualUpdate?.Invoke(v),
-                (start, p) => start + (to - start) * p, start => to);
+            Tweens.To(null, duration, () => from, v => onVirtualUpdate?.Invoke(v), to);
     }
 
     public static class TweenSettingsExtensions

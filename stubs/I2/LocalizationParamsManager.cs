@@ -21,18 +21,7 @@ namespace I2.Loc
         // Serialized so that a prefab's clone keeps the values.
         [SerializeField] private List<ParamValue> _Params = new List<ParamValue>();
 
-        public string GetParameterValue(string ParamName)
-        {
-            foreach (var param in _Params)
-            {
-                if (param.Name == ParamName)
-                {
-                    return param.Value;
-                }
-            }
-
-            return null;
-        }
+        public string GetParameterValue(string ParamName) => _Params.Find(p => p.Name == ParamName)?.Value;
 
         public void SetParameterValue(string ParamName, string ParamValue, bool localize = true)
         {

@@ -100,6 +100,5 @@ namespace TMPro
 
         public OnChangeEvent onValueChanged => m_OnValueChanged;
 
-        public SubmitEvent onEndEdit => m_OnEndEdit;
     }
 }

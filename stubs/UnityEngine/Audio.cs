@@ -25,7 +25,12 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         private static readonly List<AudioSource> Playing = new List<AudioSource>();
-        private static bool _hooked;
+
+        static AudioSource()
+        {
+            Engine.AfterUpdate += Advance;
+            Engine.Resetting += Playing.Clear;
+        }
 
         [SerializeField] private AudioClip m_Clip;
         [SerializeField] private float m_Volume = 1f;
@@ -68,7 +73,6 @@ namespace UnityEngine
                 return;
             }
 
-            Hook();
             _time = 0f;
             if (!Playing.Contains(this))
             {
@@ -83,18 +87,6 @@ namespace UnityEngine
         }
 
         private void OnDisable() => Stop();
-
-        private static void Hook()
-        {
-            if (_hooked)
-            {
-                return;
-            }
-
-            _hooked = true;
-            Engine.AfterUpdate += Advance;
-            Engine.Resetting += Playing.Clear;
-        }
 
         // Sound runs on unscaled time, faster or slower with the pitch.
         private static void Advance()

@@ -52,7 +52,6 @@ namespace UnityEngine
             public MonoBehaviour Owner;
             public string Method;
             public float Due;
-            public float Repeat;
         }
 
         internal static readonly List<SceneData> Scenes = new List<SceneData>();
@@ -725,28 +724,17 @@ namespace UnityEngine
 
         // ---- Invoke ----
 
-        internal static void ScheduleInvoke(MonoBehaviour owner, string method, float delay, float repeat) =>
-            Invokes.Add(new InvokeEntry {Owner = owner, Method = method, Due = Time.time + delay, Repeat = repeat});
+        internal static void ScheduleInvoke(MonoBehaviour owner, string method, float delay) =>
+            Invokes.Add(new InvokeEntry {Owner = owner, Method = method, Due = Time.time + delay});
 
         internal static void CancelInvoke(MonoBehaviour owner, string method) =>
             Invokes.RemoveAll(i => i.Owner == (object)owner && (method == null || i.Method == method));
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method) =>
-            Invokes.Any(i => i.Owner == (object)owner && (method == null || i.Method == method));
 
         private static void RunInvokes()
         {
             foreach (var entry in Invokes.Where(i => i.Due <= Time.time + 1e-4f).ToList())
             {
-                if (entry.Repeat > 0)
-                {
-                    entry.Due += entry.Repeat;
-                }
-                else
-                {
-                    Invokes.Remove(entry);
-                }
-
+                Invokes.Remove(entry);
                 if (entry.Owner)
                 {
                     SendMessage(entry.Owner, entry.Method);

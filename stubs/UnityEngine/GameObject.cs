@@ -41,7 +41,6 @@ namespace UnityEngine
         public int layer { get; set; }
         public bool activeSelf => _activeSelf;
         public bool activeInHierarchy => _activeSelf && (_transform.parent == null || _transform.parent.gameObject.activeInHierarchy);
-        public bool isStatic { get; set; }
 
         public SceneManagement.Scene scene => new SceneManagement.Scene(transform.root.gameObject.OwnScene);
 
@@ -91,12 +90,6 @@ namespace UnityEngine
 
         public Component GetComponent(string type) => Components.FirstOrDefault(c => !c.Destroyed && c.GetType().Name == type);
 
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
         public T[] GetComponents<T>() => Components.Where(c => !c.Destroyed).OfType<T>().ToArray();
 
         public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
@@ -139,14 +132,6 @@ namespace UnityEngine
 
         public void SendMessage(string methodName, object value = null) => SendMessageCore(methodName, value);
 
-        public void BroadcastMessage(string methodName, object value = null)
-        {
-            foreach (var go in SelfAndDescendants(false))
-            {
-                go.SendMessageCore(methodName, value);
-            }
-        }
-
         private void SendMessageCore(string methodName, object value)
         {
             foreach (var component in Components.OfType<MonoBehaviour>().ToList())
@@ -168,30 +153,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-
-        public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
-
-        public static GameObject[] FindGameObjectsWithTag(string tag) =>
-            Engine.AllGameObjects().Where(go => go.activeInHierarchy && go.tag == tag).ToArray();
-
-        public static GameObject CreatePrimitive(PrimitiveType type) => new GameObject(type.ToString());
-    }
-
-    public enum PrimitiveType
-    {
-        Sphere,
-        Capsule,
-        Cylinder,
-        Cube,
-        Plane,
-        Quad
-    }
-
-    public enum SendMessageOptions
-    {
-        RequireReceiver,
-        DontRequireReceiver
     }
 
     public class Component : Object
@@ -230,14 +191,12 @@ namespace UnityEngine
         public bool CompareTag(string tagName) => Owner.CompareTag(tagName);
         public T GetComponent<T>() => Owner.GetComponent<T>();
         public Component GetComponent(Type type) => Owner.GetComponent(type);
-        public bool TryGetComponent<T>(out T component) => Owner.TryGetComponent(out component);
         public T[] GetComponents<T>() => Owner.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => Owner.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => Owner.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => Owner.GetComponentInParent<T>();
         public T[] GetComponentsInParent<T>(bool includeInactive = false) => Owner.GetComponentsInParent<T>(includeInactive);
         public void SendMessage(string methodName, object value = null) => Owner.SendMessage(methodName, value);
-        public void BroadcastMessage(string methodName, object value = null) => Owner.BroadcastMessage(methodName, value);
     }
 
     public class Behaviour : Component
@@ -264,7 +223,6 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout { get; set; } = true;
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
 
@@ -274,19 +232,12 @@ namespace UnityEngine
 
         public void StopAllCoroutines() => Engine.StopCoroutine(this, c => true);
 
-        public void Invoke(string methodName, float time) => Engine.ScheduleInvoke(this, methodName, time, -1f);
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.ScheduleInvoke(this, methodName, time, repeatRate);
+        public void Invoke(string methodName, float time) => Engine.ScheduleInvoke(this, methodName, time);
 
         public void CancelInvoke() => Engine.CancelInvoke(this, null);
 
         public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
 
-        public bool IsInvoking() => Engine.IsInvoking(this, null);
-
-        public bool IsInvoking(string methodName) => Engine.IsInvoking(this, methodName);
-
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class YieldInstruction
@@ -312,18 +263,6 @@ namespace UnityEngine
         {
             Seconds = seconds;
         }
-    }
-
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        private readonly float _until;
-
-        public WaitForSecondsRealtime(float time)
-        {
-            _until = Time.realtimeSinceStartup + time;
-        }
-
-        public override bool keepWaiting => Time.realtimeSinceStartup < _until;
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction

@@ -59,8 +59,6 @@ namespace UnityEngine
         // Interpolates between a and b by t, t clamped to [0, 1].
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 
-        public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
-
         // Where value lies between a and b, as a fraction clamped to [0, 1]; 0 when a equals b.
         public static float InverseLerp(float a, float b, float value)
         {

@@ -18,7 +18,12 @@ namespace UnityEngine
     public sealed class ParticleSystem : Component
     {
         private static readonly List<ParticleSystem> Playing = new List<ParticleSystem>();
-        private static bool _hooked;
+
+        static ParticleSystem()
+        {
+            Engine.AfterUpdate += Advance;
+            Engine.Resetting += Playing.Clear;
+        }
 
         [SerializeField] private float m_Duration = 5f;
         [SerializeField] private bool m_Looping = true;
@@ -48,11 +53,6 @@ namespace UnityEngine
                 set => _system.m_Looping = value;
             }
 
-            public ParticleSystemStopAction stopAction
-            {
-                get => _system.m_StopAction;
-                set => _system.m_StopAction = value;
-            }
         }
 
         public MainModule main => new MainModule(this);
@@ -67,7 +67,6 @@ namespace UnityEngine
             {
                 if (system.gameObject.activeInHierarchy)
                 {
-                    Hook();
                     system._time = 0f;
                     if (!Playing.Contains(system))
                     {
@@ -116,18 +115,6 @@ namespace UnityEngine
 
                     break;
             }
-        }
-
-        private static void Hook()
-        {
-            if (_hooked)
-            {
-                return;
-            }
-
-            _hooked = true;
-            Engine.AfterUpdate += Advance;
-            Engine.Resetting += Playing.Clear;
         }
 
         private static void Advance()

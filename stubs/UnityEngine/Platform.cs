@@ -20,13 +20,8 @@ namespace UnityEngine
         public static float deltaTime { get; private set; } = Engine.FrameTime;
         public static float unscaledDeltaTime => Engine.FrameTime;
         public static float fixedDeltaTime { get; set; } = Engine.FrameTime;
-        public static float fixedUnscaledDeltaTime => Engine.FrameTime;
-        public static float smoothDeltaTime => deltaTime;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
-        public static float realtimeSinceStartup => unscaledTime;
-        public static float timeSinceLevelLoad => time - SceneManagement.SceneManager.LastLoadTime;
-        public static float fixedTime => time;
 
         internal static void Reset()
         {
@@ -56,7 +51,6 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static bool isDebugBuild => true;
 
         public static event Action<string, LogType> Logged;
 
@@ -69,13 +63,8 @@ namespace UnityEngine
 
         public static void Log(object message) => Write(message, LogType.Log);
         public static void Log(object message, Object context) => Write(message, LogType.Log);
-        public static void LogFormat(string format, params object[] args) => Write(string.Format(format, args), LogType.Log);
-        public static void LogWarning(object message) => Write(message, LogType.Warning);
-        public static void LogWarning(object message, Object context) => Write(message, LogType.Warning);
-        public static void LogWarningFormat(string format, params object[] args) => Write(string.Format(format, args), LogType.Warning);
         public static void LogError(object message) => Write(message, LogType.Error);
         public static void LogError(object message, Object context) => Write(message, LogType.Error);
-        public static void LogErrorFormat(string format, params object[] args) => Write(string.Format(format, args), LogType.Error);
         public static void LogException(Exception exception) => Write(exception, LogType.Exception);
         public static void LogException(Exception exception, Object context) => Write(exception, LogType.Exception);
 
@@ -87,13 +76,6 @@ namespace UnityEngine
             }
         }
 
-        public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0f)
-        {
-        }
-
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0f)
-        {
-        }
     }
 
     public enum RuntimePlatform
@@ -119,11 +101,8 @@ namespace UnityEngine
     public static class Application
     {
         public static bool isPlaying => true;
-        public static bool isEditor => false;
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static SystemLanguage systemLanguage => SystemLanguage.English;
-        public static string version => "1.0";
-        public static int targetFrameRate { get; set; } = 50;
 
         public static string persistentDataPath => Engine.DataFolder ?? Path.Combine(AppContext.BaseDirectory, "save");
         public static string dataPath => Engine.AssetsFolder ?? AppContext.BaseDirectory.TrimEnd('/');
@@ -148,23 +127,12 @@ namespace UnityEngine
         }
 
         public static int graphicsMemorySize => 2048;
-        public static int systemMemorySize => 4096;
-        public static string deviceModel => "Host";
     }
 
     public static class Screen
     {
         public static int width { get; set; } = 1920;
         public static int height { get; set; } = 1080;
-        public static float dpi => 160f;
-        public static bool fullScreen { get; set; } = true;
-        public static int sleepTimeout { get; set; }
-    }
-
-    public static class SleepTimeout
-    {
-        public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     public static class PlayerPrefs
@@ -263,17 +231,6 @@ namespace UnityEngine
             return Placeholder(path, type);
         }
 
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            var folder = Path.Combine(Root, path);
-            if (!Directory.Exists(folder))
-            {
-                return new T[0];
-            }
-
-            return Directory.GetFiles(folder).Select(f => Load<T>(Path.Combine(path, Path.GetFileNameWithoutExtension(f)))).Where(o => o != null).ToArray();
-        }
-
         /// <summary>Art is not shipped: a blank asset of the asked type stands for it, named after the path.</summary>
         private static Object Placeholder(string path, Type type)
         {
@@ -329,6 +286,5 @@ namespace UnityEngine
 
         public static object FromJson(string json, Type type) => JsonConvert.DeserializeObject(json, type, Settings);
 
-        public static void FromJsonOverwrite(string json, object objectToOverwrite) => JsonConvert.PopulateObject(json, objectToOverwrite, Settings);
     }
 }

@@ -144,12 +144,6 @@ namespace UnityEngine
             }
         }
 
-        public bool orthographic
-        {
-            get => m_Orthographic;
-            set => m_Orthographic = value;
-        }
-
         public float orthographicSize
         {
             get => m_OrthographicSize;

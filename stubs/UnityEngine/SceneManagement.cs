@@ -12,7 +12,6 @@ namespace UnityEngine
         public bool isDone { get; internal set; }
         public float progress { get; internal set; }
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
         public event Action<AsyncOperation> completed;
 
         internal void Complete()
@@ -51,9 +50,7 @@ namespace UnityEngine.SceneManagement
         public string name => Data?.Name;
         public int buildIndex => Data?.BuildIndex ?? -1;
         public bool isLoaded => Data != null && Data.IsLoaded;
-        public int rootCount => Data?.Roots.Count ?? 0;
         public bool IsValid() => Data != null;
-        public GameObject[] GetRootGameObjects() => Data?.Roots.ToArray() ?? new GameObject[0];
 
         public static bool operator ==(Scene a, Scene b) => a.Data == b.Data;
         public static bool operator !=(Scene a, Scene b) => a.Data != b.Data;
@@ -72,11 +69,9 @@ namespace UnityEngine.SceneManagement
 
         private static readonly List<(string name, Action build)> Registered = new List<(string, Action)>();
         private static readonly List<PendingLoad> Pending = new List<PendingLoad>();
-        internal static float LastLoadTime;
 
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
         public static event Action<Scene> sceneUnloaded;
-        public static event Action<Scene, Scene> activeSceneChanged;
 
         internal static void Reset()
         {
@@ -84,35 +79,16 @@ namespace UnityEngine.SceneManagement
             Pending.Clear();
             sceneLoaded = null;
             sceneUnloaded = null;
-            activeSceneChanged = null;
         }
 
         /// <summary>The host says what a scene holds; the order of registration is the build index.</summary>
         public static void Register(string name, Action build) => Registered.Add((name, build));
 
         public static int sceneCount => Engine.Scenes.Count(s => s.IsLoaded);
-        public static int sceneCountInBuildSettings => Registered.Count;
 
         public static Scene GetActiveScene() => new Scene(Engine.ActiveScene);
 
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (!scene.isLoaded)
-            {
-                return false;
-            }
-
-            var old = GetActiveScene();
-            Engine.ActiveScene = scene.Data;
-            activeSceneChanged?.Invoke(old, scene);
-            return true;
-        }
-
-        public static Scene GetSceneAt(int index) => new Scene(Engine.Scenes.Where(s => s.IsLoaded).ElementAt(index));
-
         public static Scene GetSceneByName(string name) => new Scene(Engine.Scenes.FirstOrDefault(s => s.Name == name));
-
-        public static Scene GetSceneByBuildIndex(int index) => new Scene(Engine.Scenes.FirstOrDefault(s => s.BuildIndex == index));
 
         private static string NameOf(int buildIndex) => Registered[buildIndex].name;
 
@@ -132,8 +108,6 @@ namespace UnityEngine.SceneManagement
             LoadSceneAsync(NameOf(sceneBuildIndex), mode);
 
         public static AsyncOperation UnloadSceneAsync(string sceneName) => UnloadSceneAsync(GetSceneByName(sceneName));
-
-        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) => UnloadSceneAsync(GetSceneByBuildIndex(sceneBuildIndex));
 
         public static AsyncOperation UnloadSceneAsync(Scene scene)
         {
@@ -195,7 +169,6 @@ namespace UnityEngine.SceneManagement
             // A single load's scene is the active one while its objects wake.
             var data = Engine.BuildScene(name, index, Registered[index].build, mode == LoadSceneMode.Single || Engine.ActiveScene == null);
 
-            LastLoadTime = Time.time;
             sceneLoaded?.Invoke(new Scene(data), mode);
         }
     }

@@ -20,9 +20,7 @@ namespace UnityEngine
         private Quaternion _localRotation = Quaternion.identity;
         private Vector3 _localScale = Vector3.one;
 
-        public bool hasChanged { get; set; }
-
-        internal virtual void CopyFrom(Transform other)
+        internal void CopyFrom(Transform other)
         {
             _parent = other._parent;
             if (_parent != null)
@@ -36,9 +34,7 @@ namespace UnityEngine
                 child._parent = this;
             }
 
-            _localPosition = other._localPosition;
-            _localRotation = other._localRotation;
-            _localScale = other._localScale;
+            CopyLocalFrom(other);
         }
 
         internal void CopyLocalFrom(Transform other)
@@ -61,7 +57,6 @@ namespace UnityEngine
         }
 
         public Transform root => _parent == null ? this : _parent.root;
-        public int childCount => Children.Count;
 
         public void SetParent(Transform newParent) => SetParent(newParent, true);
 
@@ -145,8 +140,6 @@ namespace UnityEngine
             return false;
         }
 
-        public int GetSiblingIndex() => _parent == null ? 0 : _parent.Children.IndexOf(this);
-
         public void SetSiblingIndex(int index)
         {
             if (_parent == null)
@@ -160,46 +153,24 @@ namespace UnityEngine
 
         public void SetAsFirstSibling() => SetSiblingIndex(0);
 
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
-        public void DetachChildren()
-        {
-            foreach (var child in Children.ToList())
-            {
-                child.SetParent(null);
-            }
-        }
-
         public IEnumerator GetEnumerator() => Children.ToList().GetEnumerator();
 
         public Vector3 localPosition
         {
             get => _localPosition;
-            set
-            {
-                _localPosition = value;
-                hasChanged = true;
-            }
+            set => _localPosition = value;
         }
 
         public Quaternion localRotation
         {
             get => _localRotation;
-            set
-            {
-                _localRotation = value;
-                hasChanged = true;
-            }
+            set => _localRotation = value;
         }
 
         public Vector3 localScale
         {
             get => _localScale;
-            set
-            {
-                _localScale = value;
-                hasChanged = true;
-            }
+            set => _localScale = value;
         }
 
         public Vector3 lossyScale => _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale);
@@ -255,17 +226,6 @@ namespace UnityEngine
             return new Vector3(Div(local.x, scale.x), Div(local.y, scale.y), Div(local.z, scale.z));
         }
 
-        public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
-
-        public Vector3 InverseTransformDirection(Vector3 direction) => Quaternion.Inverse(rotation) * direction;
-
-        public Vector3 TransformVector(Vector3 vector) => rotation * Vector3.Scale(lossyScale, vector);
-
-        public void Translate(Vector3 translation, Space relativeTo = Space.Self) =>
-            position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
-
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
-
         public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
         {
             var delta = Quaternion.Euler(eulers);
@@ -279,17 +239,6 @@ namespace UnityEngine
             }
         }
 
-        public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
-
-        public void Rotate(Vector3 axis, float angle) => Rotate(axis * angle);
-
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            var q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = q * rotation;
-        }
-
         public void LookAt(Transform target) => LookAt(target.position);
 
         public void LookAt(Vector3 worldPosition)
@@ -301,10 +250,5 @@ namespace UnityEngine
             }
         }
 
-        public void SetPositionAndRotation(Vector3 newPosition, Quaternion newRotation)
-        {
-            position = newPosition;
-            rotation = newRotation;
-        }
     }
 }

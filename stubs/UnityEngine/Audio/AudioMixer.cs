@@ -16,6 +16,5 @@ namespace UnityEngine.Audio
 
         public bool GetFloat(string name, out float value) => _parameters.TryGetValue(name, out value);
 
-        public bool ClearFloat(string name) => _parameters.Remove(name);
     }
 }

@@ -19,8 +19,6 @@ namespace UnityEngine.Events
 
         public void RemoveListener(UnityAction call) => _listeners.RemoveAll(l => l == call);
 
-        public void RemoveAllListeners() => _listeners.Clear();
-
         // Listeners added or removed while invoking take effect from the next Invoke.
         public void Invoke()
         {
@@ -39,8 +37,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call) => _listeners.Add(call);
 
         public void RemoveListener(UnityAction<T0> call) => _listeners.RemoveAll(l => l == call);
-
-        public void RemoveAllListeners() => _listeners.Clear();
 
         public void Invoke(T0 arg0)
         {

@@ -80,26 +80,6 @@ namespace UnityEngine.UI
         [SerializeField] private float m_Value;
         [SerializeField] private SliderEvent m_OnValueChanged = new SliderEvent();
 
-        public float minValue
-        {
-            get => m_MinValue;
-            set
-            {
-                m_MinValue = value;
-                Set(m_Value);
-            }
-        }
-
-        public float maxValue
-        {
-            get => m_MaxValue;
-            set
-            {
-                m_MaxValue = value;
-                Set(m_Value);
-            }
-        }
-
         public float value
         {
             get => m_Value;
@@ -161,6 +141,5 @@ namespace UnityEngine.UI
 
         public OnChangeEvent onValueChanged => m_OnValueChanged;
 
-        public SubmitEvent onEndEdit => m_OnEndEdit;
     }
 }
