@@ -203,7 +203,7 @@ namespace GameHost
             door.Set("_glassSpriteRenderer", Wire.Object("Glass", door.transform).AddComponent<SpriteRenderer>());
             (car.ImpactForceToBeDamaged, car.CumulativeImpactForceToBeDamaged) = (10f, 30f);
             (car.ImpactForceToLoseDoors, car.CumulativeImpactForceToLoseDoors) = (25f, 60f);
-            (car.ImpactForceToExplode, car.CumulativeImpactForceToExplode) = (40f, 90f);
+            (car.ImpactForceToExplode, car.CumulativeImpactForceToExplode) = (20f, 20f);
             (car.DamageScoreValues, car.DamageXPValues) = (new[] {250, 100, 500}, new[] {5, 2, 10});
             return car;
         }

@@ -39,6 +39,15 @@ namespace GameTests
             Tap("Pedal.OnPointerDown");
         }
 
+        // The ramp window's first slider set to the given value, then back to the car.
+        private static void SetRamp(string value)
+        {
+            Tap("PiPWindow.OnPress");
+            Wait(2.5f);
+            Tap("Slider#0.set_value", value);
+            Tap("PiPWindow.OnPress");
+        }
+
         private static void WaitUntil(Func<bool> done, float seconds = 20f)
         {
             for (float t = 0f; t < seconds && !done(); t += 0.1f)
@@ -137,15 +146,31 @@ namespace GameTests
         }
 
         [Fact]
+        public void ARunThatOnlyClipsTheTopOfTheStackWrecksLessAndEarnsTheStarsItsPercentageReaches()
+        {
+            Play();
+            int crowd = Data.CrowdLevel;
+            SetRamp("0.5");
+            Drive();
+            WaitUntil(ResultShown);
+            Wait(6f);
+
+            var result = Find<GameController>().GameResult;
+            int[] targets = Data.LevelTargets.GetLevelTargets(1);
+            Assert.InRange(result.CompletePercentage, targets[0], targets[1] - 1);
+            Assert.Equal(1, Data.TempStars);
+            Assert.Equal(1, Screen().Split("[image: Star]").Length - 1);
+            Assert.Equal(crowd, Data.CrowdLevel);
+            Assert.Equal(result.CompletePercentage, Data.RecordsData.GetRecord(1));
+        }
+
+        [Fact]
         public void ARampSetSoSteepThatTheCarOverfliesTheStackRestartsTheLevelByItself()
         {
             Play();
             int failed = 0;
             Find<GameController>().OnFailedRun += () => failed++;
-            Tap("PiPWindow.OnPress");
-            Wait(2.5f);
-            Tap("Slider#0.set_value", "1");
-            Tap("PiPWindow.OnPress");
+            SetRamp("1");
             Drive();
             WaitUntil(() => failed > 0);
             Wait(2f);

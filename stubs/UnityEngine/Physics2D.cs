@@ -4,9 +4,11 @@
 // dynamic bodies by their forces, gravity and velocity and kinematic ones to their MovePosition
 // target, holds each body on an enabled joint at its anchor on the connected body, pushes dynamic
 // bodies (with what is jointed to them) out of the solid (static or kinematic) colliders they
-// overlap, taking away their velocity into the surface, then reports trigger and collision
-// enter/exit for colliders whose world bounding boxes start or stop overlapping. Dynamic bodies
-// pass through each other; joints never break.
+// overlap, taking away their velocity into the surface, and pushes overlapping dynamic bodies apart
+// (the overlap shared by their masses, their closing speed along it taken away), then reports
+// trigger and collision enter/exit for colliders whose world bounding boxes start or stop
+// overlapping, a collision's relative velocity being the bodies' velocities as they met. Joints
+// never break.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -610,39 +612,97 @@ namespace UnityEngine
                 }
             }
 
-            foreach (var pair in moving)
+            void PushOutOfSolids()
             {
-                for (int pass = 0; pass < 4; pass++)
+                foreach (var pair in moving)
                 {
-                    float deepest = Slop;
-                    var normal = Vector2.zero;
-                    foreach (var c in pair.Value)
+                    for (int pass = 0; pass < 4; pass++)
                     {
-                        var shape = c.WorldShape();
-                        foreach (var solid in solids)
+                        float deepest = Slop;
+                        var normal = Vector2.zero;
+                        foreach (var c in pair.Value)
                         {
-                            if (Penetration(shape, solid.WorldShape(), out var n, out var depth) && depth > deepest)
+                            var shape = c.WorldShape();
+                            foreach (var solid in solids)
                             {
-                                (deepest, normal) = (depth, n);
+                                if (Penetration(shape, solid.WorldShape(), out var n, out var depth) && depth > deepest)
+                                {
+                                    (deepest, normal) = (depth, n);
+                                }
                             }
                         }
-                    }
 
-                    if (normal == Vector2.zero)
-                    {
-                        break;
-                    }
+                        if (normal == Vector2.zero)
+                        {
+                            break;
+                        }
 
-                    var root = pair.Key;
-                    root.transform.position += (Vector3)(normal * (deepest - Slop));
-                    float into = Dot(root.velocity, normal);
-                    if (into < 0f)
-                    {
-                        root.Carry(root.velocity - normal * into);
-                    }
+                        var root = pair.Key;
+                        root.transform.position += (Vector3)(normal * (deepest - Slop));
+                        float into = Dot(root.velocity, normal);
+                        if (into < 0f)
+                        {
+                            root.Carry(root.velocity - normal * into);
+                        }
 
-                    joints.ForEach(j => j.Hold());
+                        joints.ForEach(j => j.Hold());
+                    }
                 }
+            }
+
+            PushOutOfSolids();
+            var groups = moving.ToList();
+            for (int pass = 0; pass < 4; pass++)
+            {
+                var shapes = groups.Select(g => g.Value.Select(c => c.WorldShape()).ToList()).ToList();
+                bool pushed = false;
+                for (int i = 0; i < groups.Count; i++)
+                {
+                    for (int j = i + 1; j < groups.Count; j++)
+                    {
+                        float deepest = Slop;
+                        var normal = Vector2.zero;
+                        foreach (var a in shapes[i])
+                        {
+                            foreach (var b in shapes[j])
+                            {
+                                if (Penetration(a, b, out var n, out var depth) && depth > deepest)
+                                {
+                                    (deepest, normal) = (depth, n);
+                                }
+                            }
+                        }
+
+                        if (normal != Vector2.zero)
+                        {
+                            Push(groups[i].Key, groups[j].Key, normal, deepest - Slop);
+                            pushed = true;
+                        }
+                    }
+                }
+
+                if (!pushed)
+                {
+                    break;
+                }
+
+                joints.ForEach(j => j.Hold());
+                PushOutOfSolids();
+            }
+        }
+
+        // Moves two overlapping dynamic bodies apart along the normal (from b to a), each by the other's
+        // share of their mass, and leaves them the same speed along it when they were closing.
+        private static void Push(Rigidbody2D a, Rigidbody2D b, Vector2 normal, float depth)
+        {
+            float share = b.mass / (a.mass + b.mass);
+            a.transform.position += (Vector3)(normal * (depth * share));
+            b.transform.position -= (Vector3)(normal * (depth * (1f - share)));
+            float closing = Dot(a.velocity - b.velocity, normal);
+            if (closing < 0f)
+            {
+                a.Carry(a.velocity - normal * (closing * share));
+                b.Carry(b.velocity + normal * (closing * (1f - share)));
             }
         }
 
