@@ -130,12 +130,12 @@ namespace GameHost
         // The rank-up / daily reward and challenge notifications, kept across scenes.
         private static void Notifications()
         {
-            var rank = Ui.Canvas("RankNotification").gameObject.AddComponent<RankNotification>();
-            rank.Canvas = rank.GetComponent<Canvas>();
-            rank.RectTransform = (RectTransform)rank.transform;
-            rank.NotificationText = Ui.Label(rank.transform, "NotificationText", "").GetComponent<TMPro.TextMeshProUGUI>();
-            rank.NoteText = Ui.Text(rank.transform, "NoteText");
-            rank.NewItemsTextHolder = Ui.Label(rank.transform, "NewItems", "New Items").gameObject;
+            var rank = Wire.Object("Notifications").AddComponent<RankNotification>();
+            rank.Canvas = Ui.Canvas("RankNotification", rank.transform);
+            rank.RectTransform = (RectTransform)rank.Canvas.transform;
+            rank.NotificationText = Ui.Label(rank.Canvas.transform, "NotificationText", "New Rank").GetComponent<TMPro.TextMeshProUGUI>();
+            rank.NoteText = Ui.Text(rank.Canvas.transform, "NoteText");
+            rank.NewItemsTextHolder = Ui.Label(rank.Canvas.transform, "NewItems", "New Items").gameObject;
             rank.DailyCanvas = Ui.Canvas("DailyReward", rank.transform);
             rank.DailyRectTransform = (RectTransform)rank.DailyCanvas.transform;
             rank.DailyLocalize = Ui.Label(rank.DailyCanvas.transform, "DailyText", "");

@@ -1,8 +1,9 @@
 // J25 Run, J26 Ramp tuning, J27 Result, J28 Failed run, J29 Star car (the run), J30 Quick buys, J31 Tutorial,
-// J32 Garage from the game.
+// J32 Garage from the game, J8 Music back from a level.
 using System;
 using System.Linq;
 using Script.GamePlay;
+using Script.GamePlay.Audio;
 using Script.GamePlay.HUD;
 using Script.GamePlay.Player;
 using Script.GamePlay.Ramp;
@@ -99,7 +100,9 @@ namespace GameTests
         [Fact]
         public void TheFinishedRunIsCountedPaidStarredAndKeptAndNextOpensTheNextLevel()
         {
-            Play();
+            Play(1, data => data.MusicVolume = 0.5f);
+            Data.masterMixer.GetFloat("GamePlayMusik", out float musik);
+            Assert.Equal(20f * Mathf.Log10(0.5f), musik, 3);
             int coins = Data.Currency1, crowd = Data.CrowdLevel;
             Drive();
             WaitUntil(ResultShown);
@@ -126,6 +129,8 @@ namespace GameTests
             Wait(3f);
             Assert.NotNull(Find<LevelSelectScreen>());
             Assert.False(Level(2).PadLock.enabled);
+            Assert.True(MusicPlayer.Instance.UIMusic.isPlaying);
+            Assert.Equal(0.5f, MusicPlayer.Instance.UIMusic.volume, 3);
             coins = Data.Currency1;
             Quit();
 

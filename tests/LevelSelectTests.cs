@@ -31,7 +31,9 @@ namespace GameTests
             Start();
             var data = DataManager.Data;
             data.XP = 600;
-            OpenLevelSelect(12f);
+            OpenLevelSelect(9f);
+            Assert.Contains("# RankNotification\n  \"New Rank: 1\"", Screen());
+            Wait(3f);
 
             Assert.Equal(1, data.Rank);
             Assert.Equal(2, data.Currency2);
@@ -46,8 +48,7 @@ namespace GameTests
         {
             Start();
             OpenLevelSelect(0.5f);
-            Assert.True(RankNotification.Instance.DailyCanvas.enabled);
-            Assert.Equal("CoinDailyReward", RankNotification.Instance.DailyLocalize.Term);
+            Assert.Contains("# DailyReward\n  \"CoinDailyReward 100\"", Screen());
             Assert.Equal(100, DataManager.Data.Currency1);
             Quit();
 

@@ -2,6 +2,7 @@
 using Script.GamePlay.Audio;
 using Script.UI;
 using Script.UI.Settings;
+using Script.UI.Shop;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.UI;
@@ -87,9 +88,10 @@ namespace GameTests
         }
 
         [Fact]
-        public void CreditsScrollAndCloseAndTheShopShortcutAsksForTheShop()
+        public void CreditsScrollAndCloseAndTheShopShortcutOpensTheShopThatLevelSelectOpensAgain()
         {
             Start();
+            (DataManager.Data.AwardedStars, DataManager.Data.CanViewShop) = (1, true);
             Tap("TitleScreen.OnSettingsPressed");
             Wait(1f);
             var credits = Find<SettingsScreen>().CreditsHandler;
@@ -105,6 +107,15 @@ namespace GameTests
             Wait(0.6f);
             Assert.True(MenuManager.Instance.IsShopShortCut);
             Assert.Contains(Log, l => l == "[scene] loading ShopScreen (Additive)");
+
+            Wait(1f);
+            Tap("BackButton.OnPress");
+            Wait(1.5f);
+            Tap("TitleScreen.OnSinglePlayerPressed");
+            Wait(3f);
+            Tap("LevelSelectScreen.OnShopButtonPressed");
+            Wait(1.5f);
+            Assert.True(Find<ShopScreen>().Canvas.enabled);
         }
 
         [Fact]

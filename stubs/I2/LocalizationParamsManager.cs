@@ -23,6 +23,9 @@ namespace I2.Loc
 
         public string GetParameterValue(string ParamName) => _Params.Find(p => p.Name == ParamName)?.Value;
 
+        // Each value after a space: what Localize shows after a term that has no translation to hold them.
+        internal string Values => string.Concat(_Params.ConvertAll(p => " " + p.Value));
+
         public void SetParameterValue(string ParamName, string ParamValue, bool localize = true)
         {
             var existing = _Params.Find(p => p.Name == ParamName);

@@ -2,7 +2,8 @@
 // the calls in src/. It shows its term's text, in the current language, in the TextMeshPro text on
 // its GameObject: TermSuffix is added after the translation and {[NAME]} parameters are filled
 // from the parameter managers on the same GameObject. No language sources ship with the game, so
-// a term's translation is the term itself; an empty term leaves the text as it is.
+// a term's translation is the term itself, followed by its parameters' values where it names none;
+// an empty term leaves the text as it is.
 using System.Text.RegularExpressions;
 using TMPro;
 using UnityEngine;
@@ -48,6 +49,14 @@ namespace I2.Loc
 
             string translation = LocalizationManager.Translate(mTerm) + TermSuffix;
             var managers = GetComponents<LocalizationParamsManager>();
+            if (!Parameter.IsMatch(translation))
+            {
+                foreach (var manager in managers)
+                {
+                    translation += manager.Values;
+                }
+            }
+
             translation = Parameter.Replace(translation, match =>
             {
                 foreach (var manager in managers)

@@ -260,8 +260,8 @@ namespace Script.GamePlay
 
                 MasterMixer.SetFloat("SFXVolume", linearToDecibel(_dataManager.SFXVolume));
                 MasterMixer.SetFloat("MusicVolume", linearToDecibel(_dataManager.MusicVolume));
-                MasterMixer.SetFloat("GamePlaySFXVolume", linearToDecibel(_dataManager.SFXVolume));
-                MasterMixer.SetFloat("GamePlayMusicVolume", linearToDecibel(_dataManager.MusicVolume));
+                MasterMixer.SetFloat("GamePlaySFX", linearToDecibel(_dataManager.SFXVolume));
+                MasterMixer.SetFloat("GamePlayMusik", linearToDecibel(_dataManager.MusicVolume));
             }
             else
             {

@@ -206,12 +206,12 @@ namespace Script.UI
         private void buttonPressedTitleScreen(UIScreens screenType)
         {
             Debug.Log("MenuManager::buttonPressedTitleScreen " + _selectedScreen + " to " + screenType);
-            _selectedScreen = screenType;
-            if (_selectedScreen == UIScreens.LevelSelect || _selectedScreen == UIScreens.Game)
+            if (screenType == UIScreens.LevelSelect || screenType == UIScreens.Game)
             {
                 Debug.Log("HAX");
-                _loadedScreens[UIScreens.Settings] = false;
+                ClearAll();
             }
+            _selectedScreen = screenType;
 
             if (_selectedScreen == UIScreens.Game)
             {

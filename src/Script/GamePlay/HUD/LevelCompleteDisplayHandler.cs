@@ -467,6 +467,11 @@ namespace Script.GamePlay.HUD
 					CheeringCrowdSFX.Stop();
 				}));
 
+			if (GamePlay.Audio.MusicPlayer.Instance != null)
+			{
+				GamePlay.Audio.MusicPlayer.Instance.FadeUp();
+			}
+
 			_gameController.MasterMixer.SetFloat("MusicVolume",
 					_gameController.linearToDecibel (DataManager.Data.MusicVolume));
 
