@@ -48,7 +48,8 @@ namespace GameHost
             SceneManager.Register("LicenceScreen", LicenceScreen);
         }
 
-        // The boot scene: Context with the managers, and the singletons that live across scenes.
+        // The boot scene: Context with the managers, StartScene on its own object (so that loading the
+        // scene again starts the game over), and the singletons that live across scenes.
         private static void Start()
         {
             var context = Wire.Object("Context");
@@ -58,8 +59,8 @@ namespace GameHost
             context.AddComponent<AuthenticationManager>();
             context.AddComponent<DiscountManager>();
             context.AddComponent<AvatarDataManager>().Set("_avatarSprites", Enumerable.Range(0, 16).Select(i => Ui.Art("Avatar" + i)).ToArray());
-            context.AddComponent<StartScene>();
             context.AddComponent<QuitHandler>();
+            Wire.Object("StartScene").AddComponent<StartScene>();
             Wire.Object("SoftPurchaseHandler").AddComponent<SoftPurchaseHandler>();
             Wire.Object("ChallengeHandler").AddComponent<ChallengeHandler>();
         }

@@ -284,6 +284,7 @@ public class DataManager : Manager<DataManager>
     public void LoadFromDatabase(Action<bool> callback)
     {
         Debug.Log("DataManager::spreLoadFromDatabase");
+        callback(false);
     }
 
     #endregion Database

@@ -1,4 +1,4 @@
-// J22 Profile, J23 Avatars, J24 Scoreboard.
+// J22 Profile, J23 Avatars, J24 Scoreboard, J38 Sign-in.
 using System.Linq;
 using Script;
 using Script.Data;
@@ -83,6 +83,23 @@ namespace GameTests
             Assert.True(DataManager.Data.IsLikedOnFB);
             Assert.Contains(Log, l => l.EndsWith("facebook.com/ExampleGamePage/"));
             Assert.Equal(1, ChallengeHandler.Instance.SocialMessage);
+        }
+
+        [Fact]
+        public void ConnectSignsInWithFacebookCountsItsChallengeAndRestartsAtTheTitleWithTheSocialIdSaved()
+        {
+            Start();
+            Assert.Equal(SystemInfo.deviceUniqueIdentifier, DataManager.Data.SocialId);
+            Open(UIScreens.ProfilePage);
+            Tap("FacebookButton.OnFacebookClick");
+            Wait(2f);
+
+            Assert.Contains("# TitleScreen", Screen());
+            Assert.Equal(0, Engine.ErrorCount);
+            Assert.Contains("Challenge Complete. Added to queue-Connect to FacebookXP= 500 XP", Log);
+            Assert.Equal(1, ChallengeHandler.Instance.SocialMessage);
+            Quit();
+            Assert.Equal("fb" + SystemInfo.deviceUniqueIdentifier, PlayerPrefs.GetString("SocialId"));
         }
 
         [Fact]

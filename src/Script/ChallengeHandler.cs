@@ -676,13 +676,13 @@ namespace Script
 
         public void connectToFacebook()
         {
-            ChallengeNotificationBar.Instance.AddNotification(_TierSText[3], 500 + " XP");
+            ChallengeNotificationBar.Instance.AddNotification(_TierSText[4], 500 + " XP");
             SocialMessage += 1;
         }
 
         public void shareReplayBonusEarned()
         {
-            ChallengeNotificationBar.Instance.AddNotification(_TierSText[4], 500 + " XP");
+            ChallengeNotificationBar.Instance.AddNotification(_TierSText[3], 500 + " XP");
             SocialMessage += 1;
         }
 

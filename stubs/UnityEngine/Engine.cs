@@ -497,13 +497,20 @@ namespace UnityEngine
             AfterUpdate?.Invoke();
             Broadcast("LateUpdate");
             RunCoroutines(endOfFrame: true);
+            DestroyDue();
+            SceneManagement.SceneManager.ProcessLoads();
+            DestroyDue();
+        }
+
+        // Destroys what is due; also after the scene loads, so that what a loaded scene's Awake
+        // destroys is gone before the next frame would start it, as in Unity.
+        private static void DestroyDue()
+        {
             foreach (var entry in PendingDestroy.Where(p => p.due <= Time.time + 1e-4f).ToList())
             {
                 PendingDestroy.Remove(entry);
                 DestroyNow(entry.obj);
             }
-
-            SceneManagement.SceneManager.ProcessLoads();
         }
 
         /// <summary>Runs frames until the given seconds of game time have passed.</summary>

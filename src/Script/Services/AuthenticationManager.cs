@@ -1,5 +1,6 @@
 using System;
 using Script.Base;
+using SignIn;
 
 namespace Script.Services
 {
@@ -16,28 +17,43 @@ namespace Script.Services
         
         public void Authenticate(Action<CustomAuthenticationResponse> callback)
         {
+            TryAuthenticate(callback);
         }
         
         
         private void TryAuthenticate(Action<CustomAuthenticationResponse> callback)
         {
+            if (SignInService.IsLoggedInToFacebook)
+                AuthenticateWithFacebook(callback);
+            else
+                AuthenticateWithDeviceId(callback);
         }
 
         public void ConnectToFacebook(Action<CustomAuthenticationResponse> callback)
         {
+            LoginToFacebook(callback);
         }
 
         private void AuthenticateWithDeviceId(Action<CustomAuthenticationResponse> callback)
         {
+            SignInService.SignInWithDevice(socialId => OnSignedIn(socialId, callback));
         }
 
         
         private void AuthenticateWithFacebook(Action<CustomAuthenticationResponse> callback)
         {
+            SignInService.SignInWithFacebook(socialId => OnSignedIn(socialId, callback));
         }
 
         private void LoginToFacebook(Action<CustomAuthenticationResponse> callback)
         {
+            SignInService.LogInToFacebook(() => AuthenticateWithFacebook(callback));
+        }
+
+        private void OnSignedIn(string socialId, Action<CustomAuthenticationResponse> callback)
+        {
+            IsAuthenticated = true;
+            callback(new CustomAuthenticationResponse {SocialId = socialId});
         }
     }
 

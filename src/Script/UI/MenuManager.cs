@@ -37,6 +37,7 @@ namespace Script.UI
             }
             else
             {
+                gameObject.SetActive(false);
                 Destroy(gameObject);
             }
         }

@@ -26,10 +26,12 @@ namespace Script.UI.Profile
 
         private void OnFacebookClick()
         {
+            _authenticationManager.ConnectToFacebook(OnConnect);
         }
         
         void OnConnect(CustomAuthenticationResponse result)
         {
+            ChallengeHandler.Instance.connectToFacebook();
             SceneManager.LoadScene(0);
         }
 

@@ -25,7 +25,7 @@ namespace Script.UI.Start
             _dataManager = context.Get<DataManager>();
             _gameSaveManager = context.Get<GameSaveManager>();
             this.StartCoroutine(this.LoadSceneAsync());
-            ActivateScene();
+            _authenticationManager.Authenticate(OnAuthenticateComplete);
         }
         
         private IEnumerator LoadSceneAsync()
