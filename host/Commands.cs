@@ -1,9 +1,9 @@
 // The player's input, one typed line at a time: tap Type.Method [args] (a finger on a button,
 // slider or field: calls that method on the active component of that class; Type#2 is the third
-// one), set Type.Field value (the inspector: sets the field and runs its [OnValueChanged] method),
-// press Button [x y] (a virtual input button such as Fire1, the pointer at x y), wait S (let S
-// seconds of game time run), screen (print what is on screen), load Scene (open a scene as in the
-// editor), quit.
+// one), set Type.Field value (the inspector: sets the field within its [Range] and runs its
+// [OnValueChanged] method), press Button [x y] (a virtual input button such as Fire1, the pointer at
+// x y), wait S (let S seconds of game time run), screen (print what is on screen), load Scene (open a
+// scene as in the editor and let it start), quit.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -49,7 +49,8 @@ namespace GameHost
                         break;
                     case "load":
                         SceneManager.LoadScene(words[1]);
-                        Engine.Frame();
+                        Engine.Frame(); // loads it
+                        Engine.Frame(); // starts it
                         break;
                     case "quit":
                         return false;
@@ -76,12 +77,18 @@ namespace GameHost
             return method.Invoke(component, values);
         }
 
-        /// <summary>Sets a field as the inspector would, then runs the method its [OnValueChanged] names.</summary>
+        /// <summary>Sets a field as the inspector would (within its [Range]), then runs the method its [OnValueChanged] names.</summary>
         public static void Set(string target, string value)
         {
             var component = Find(target, out var member);
             var field = Wire.Field(component.GetType(), member);
-            field.SetValue(component, Convert(value, field.FieldType));
+            var converted = Convert(value, field.FieldType);
+            if (field.GetCustomAttribute<RangeAttribute>() is RangeAttribute range)
+            {
+                converted = System.Convert.ChangeType(Math.Clamp(System.Convert.ToSingle(converted), range.min, range.max), field.FieldType);
+            }
+
+            field.SetValue(component, converted);
             var changed = field.GetCustomAttribute<Sirenix.OdinInspector.OnValueChangedAttribute>();
             if (changed != null)
             {

@@ -173,8 +173,10 @@ namespace GameHost
             }
         }
 
-        // Where the level's parts stand before the level file moves them, and the ramp's length.
-        private const float RampX = 60f, StackX = 150f, WallX = 135f, WallHeight = 24f, RampLength = 24f;
+        // Where the level's parts stand before the level file moves them (the ramp by the editor's 0-30,
+        // the stack by half its 0-60, so that the stack stays beyond the ramp and short of the wall), and
+        // the ramp's length.
+        private const float RampX = 60f, StackX = 125f, WallX = 175f, WallHeight = 24f, RampLength = 24f;
 
         private static T Trigger<T>(Transform parent, string name, Vector2 position, Vector2 size) where T : Component
         {

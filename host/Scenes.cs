@@ -22,6 +22,9 @@ namespace GameHost
     {
         public const string First = "Start";
 
+        // The level files that ship (StreamingAssets/Levels), the number DataManager's MaxLevel holds.
+        private const int LevelFiles = 5;
+
         // The project's mixer asset, shared by every scene that routes sound through it.
         private static AudioMixer _masterMixer;
 
@@ -55,7 +58,8 @@ namespace GameHost
             var context = Wire.Object("Context");
             context.AddComponent<Context>();
             context.AddComponent<GameSaveManager>();
-            context.AddComponent<DataManager>().masterMixer = _masterMixer;
+            var data = context.AddComponent<DataManager>();
+            (data.masterMixer, data.MaxLevel) = (_masterMixer, LevelFiles);
             context.AddComponent<AuthenticationManager>();
             context.AddComponent<DiscountManager>();
             context.AddComponent<AvatarDataManager>().Set("_avatarSprites", Enumerable.Range(0, 16).Select(i => Ui.Art("Avatar" + i)).ToArray());

@@ -4,6 +4,8 @@ using System;
 using System.IO;
 using System.Linq;
 using GameHost;
+using Script.GamePlay;
+using Script.GamePlay.HUD;
 using Script.GamePlay.Ramp;
 using Script.GamePlay.StackCars;
 using Script.GamePlay.StarCars;
@@ -56,50 +58,54 @@ namespace GameTests
         }
 
         [Fact]
-        public void TheEditorLoadsALevelAddsACarMovesTheRampAndSavesWhatTheGameThenLoads()
+        public void TheEditorEditsALevelWithinItsRangesAndLevelSelectPlaysWhatItSaved()
         {
             StartWithAssets();
-            File.WriteAllText(LevelFile(1), JsonUtility.ToJson(new LevelData_Struct
-            {
-                LevelID = 1, TruckPosition = 4f, RampType = 2, StackPosition = 10f, ThreeStars = 90, TwoStars = 70, OneStar = 60,
-                Vehicles = new[] {new VehicleSave_Struct {Position = new Vector2(1f, 2f), Rotation = Quaternion.identity, CurrentSkin = 2, JunkerType = Junker_Enum.StackVan}}
-            }));
             OpenTestScene();
-            Set("LevelEnum.CurrentLevel", "L1");
-
+            Set("LevelEnum.CurrentLevel", "L2");
             var plotter = Find<VehiclePlotter>();
-            var van = Assert.Single(plotter.GetAllVehicles());
-            Assert.Equal(Junker_Enum.StackVan, van.JunkerType);
-            Assert.Equal(2, van.CurrentSkin);
-            Assert.Equal(2f, van.transform.localPosition.y);
-            var ramps = Find<RampHandler>();
-            Assert.True(ramps.Ramp2.activeSelf);
-            Assert.False(ramps.Ramp1.activeSelf);
-            Assert.Equal(4f, Find<RampPositioner>().Truck.localPosition.x);
-            Assert.Equal(225f, Find<StackHolderPositioner>().StackHolder.position.x);
             var editor = Find<LevelEditor>();
-            Assert.Equal((60, 70, 90), (editor.OneStarPercentage, editor.TwoStarPercentage, editor.ThreeStarPercentage));
+            Assert.Equal(24, plotter.GetAllVehicles().Length);
+            Assert.Equal((25f, 10f), (editor.RampXPosition, editor.StackXPosition));
+            Assert.Equal(25f, Find<RampPositioner>().Truck.localPosition.x);
 
             Tap("LevelEditor.StackCar1_Button");
-            Set("LevelEditor.RampXPosition", "12");
+            Set("LevelEditor.SelectedStarCar", "Testa");
+            Tap("LevelEditor.StarCarButton");
+            Set("LevelEditor.StackXPosition", "-20");
             Set("LevelEditor.CurrentRamp", "Type3");
-            Set("LevelEditor.StackXPosition", "30");
             Set("LevelEditor.OneStarPercentage", "50");
-            Assert.Equal(2, plotter.GetAllVehicles().Length);
-            Assert.Equal(12f, Find<RampPositioner>().Truck.localPosition.x);
-            Assert.True(ramps.Ramp3.activeSelf);
-            Assert.Equal(245f, Find<StackHolderPositioner>().StackHolder.position.x);
+            Assert.Equal(0f, editor.StackXPosition);
+            Assert.Equal(215f, Find<StackHolderPositioner>().StackHolder.position.x);
+            Assert.True(Find<RampHandler>().Ramp3.activeSelf);
             Tap("LevelEditor.SaveButton");
             Quit();
 
             StartWithAssets();
-            Assert.Equal(new[] {50, 70, 90}, DataManager.Data.LevelTargets.GetLevelTargets(1));
-            (DataManager.Data.TutorialSeen, DataManager.Data.CurrentTutorialStage, DataManager.Data.Level) = (true, DataManager.TutorialStages.None, 1);
-            SceneManager.LoadScene("GamePlay");
-            Wait(1f);
-            Assert.Equal(new[] {Junker_Enum.StackVan, Junker_Enum.Stack1}, Find<VehiclePlotter>().GetAllVehicles().Select(v => v.JunkerType));
-            Assert.Equal(2, Find<StackCarHandler>().NumberOfCarsInStack);
-            Assert.Equal(12f, Find<RampPositioner>().Truck.localPosition.x);
+            var data = DataManager.Data;
+            Assert.Equal(new[] {50, 60, 80}, data.LevelTargets.GetLevelTargets(2));
+            (data.TutorialSeen, data.CurrentTutorialStage, data.AwardedStars) = (true, DataManager.TutorialStages.None, 1);
+            SceneManager.LoadScene("LevelSelectScreen");
+            Wait(3f);
+            Tap("LevelSelectButton#1.OnLevelSelectButtonPressed");
+            Wait(0.5f);
+            Tap("LevelDetailsPopUp.OnPlayButtonPressed");
+            Wait(2f);
+            var stack = Find<StackCarHandler>();
+            Assert.Equal(26, stack.NumberOfCarsInStack);
+            Assert.Equal(125f, Find<StackHolderPositioner>().StackHolder.localPosition.x);
+
+            Drive();
+            WaitUntil(() => Find<VehicleUnlockedPopUp>().GetComponent<Canvas>().enabled, 30f);
+            Assert.Contains("[image: Testa_0]", Screen());
+            Tap("VehicleUnlockedPopUp.OnClosePressed");
+            Wait(10f);
+            Assert.True(SceneManager.GetSceneByName("SpotLightScreen").isLoaded);
+            Tap("SpotLightPopUp.OnCarBought");
+            Wait(7f);
+            var result = Find<GameController>().GameResult;
+            Assert.Equal((26, result.NumberOfCarsDestroyed * 100 / 26), (result.NumberOfCarsInStack, result.CompletePercentage));
+            Assert.Contains($"\"{result.CompletePercentage}%\"", Screen());
         }
 
         [Fact]

@@ -42,6 +42,22 @@ namespace GameTests
 
         protected static void Wait(float seconds) => Engine.Run(seconds);
 
+        protected static void WaitUntil(Func<bool> done, float seconds = 20f)
+        {
+            for (float t = 0f; t < seconds && !done(); t += 0.1f)
+            {
+                Wait(0.1f);
+            }
+        }
+
+        // Start, then the pedal pressed so that the revs meet the target as the lights turn green.
+        protected static void Drive()
+        {
+            Tap("HUD.OnStartButtonPress");
+            Wait(1.6f);
+            Tap("Pedal.OnPointerDown");
+        }
+
         protected static string Screen() => UnityEngine.UI.ScreenDump.Render();
 
         protected static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();

@@ -32,14 +32,6 @@ namespace GameTests
             Wait(1f);
         }
 
-        // Start, then the pedal pressed so that the revs meet the target as the lights turn green.
-        private static void Drive()
-        {
-            Tap("HUD.OnStartButtonPress");
-            Wait(1.6f);
-            Tap("Pedal.OnPointerDown");
-        }
-
         // The ramp window's first slider set to the given value, then back to the car.
         private static void SetRamp(string value)
         {
@@ -47,14 +39,6 @@ namespace GameTests
             Wait(2.5f);
             Tap("Slider#0.set_value", value);
             Tap("PiPWindow.OnPress");
-        }
-
-        private static void WaitUntil(Func<bool> done, float seconds = 20f)
-        {
-            for (float t = 0f; t < seconds && !done(); t += 0.1f)
-            {
-                Wait(0.1f);
-            }
         }
 
         private static StackCarHandler Stack => Find<StackCarHandler>();

@@ -128,27 +128,41 @@ namespace GameTests
             Assert.StartsWith("29:", Level(3).TimerText.text);
             int firstLocked = Enumerable.Range(1, data.MaxLevel).First(n => data.UnlockStars.GetStarTarget(n) > 3);
             Assert.True(Level(firstLocked).PadLock.enabled);
-            Assert.Equal(data.MaxLevel, Object.FindObjectsOfType<LevelSelectButton>().Count(b => b.LevelNumberText.alpha > 0));
+            int shipped = System.IO.Directory.GetFiles(System.IO.Path.Combine(Application.streamingAssetsPath, "Levels")).Length;
+            Assert.Equal(shipped, Object.FindObjectsOfType<LevelSelectButton>().Count(b => b.LevelNumberText.alpha > 0));
             Assert.Equal(firstLocked, PlayerPrefs.GetInt("_lastOpenedLevel"));
         }
 
         [Fact]
-        public void ALevelOpensItsDetailsAndPlayLoadsTheGameThroughTheLoader()
+        public void TheLastLevelOpensItsDetailsAndPlaysItsOwnLevelFileToAKeptRecord()
         {
             Start();
-            DataManager.Data.RecordsData.SetNewRecord(1, 42);
+            var data = DataManager.Data;
+            int last = data.MaxLevel;
+            (data.AwardedStars, data.TutorialSeen, data.CurrentTutorialStage) = (10, true, DataManager.TutorialStages.None);
+            data.RecordsData.SetNewRecord(last, 42);
             OpenLevelSelect();
-            Tap("LevelSelectButton#0.OnLevelSelectButtonPressed");
+            Tap($"LevelSelectButton#{last - 1}.OnLevelSelectButtonPressed");
             Wait(0.5f);
             var popUp = Find<LevelDetailsPopUp>();
             Assert.Equal(1f, popUp.GetComponent<CanvasGroup>().alpha);
             Assert.Equal("42%", popUp.RecordText.text);
 
             Tap("LevelDetailsPopUp.OnPlayButtonPressed");
-            Wait(0.5f);
-            Assert.Equal(1, DataManager.Data.Level);
+            Wait(2f);
+            Assert.Equal(last, data.Level);
             Assert.Contains(Log, l => l == "[scene] loading Loader (Single)");
             Assert.Contains(Log, l => l == "[scene] loading GamePlay (Single)");
+            Assert.Contains($"LevelIO::LoadInGame {last}", Log);
+            Drive();
+            WaitUntil(() => Find<Script.GamePlay.HUD.LevelCompleteDisplayHandler>().GetComponent<Canvas>().enabled);
+            Wait(6f);
+            int percentage = Find<Script.GamePlay.GameController>().GameResult.CompletePercentage;
+            Assert.True(percentage > 42);
+            Quit();
+
+            Start();
+            Assert.Equal(percentage, DataManager.Data.RecordsData.GetRecord(last));
         }
 
         [Fact]

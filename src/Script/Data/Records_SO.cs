@@ -37,7 +37,7 @@ namespace Script.Data
 
     public void Load(RecordsSaveDataStruct save)
     {
-      int maxLevel = DataManager.Data.MaxLevel;
+      int maxLevel = DataManager.Data.MaxLevel + 1;
       _recordStorage = new int[maxLevel];
       for (int i = 0; i < maxLevel; i++)
       {
@@ -48,7 +48,7 @@ namespace Script.Data
     }
     public void Create()
     {
-      int maxLevel = DataManager.Data.MaxLevel;
+      int maxLevel = DataManager.Data.MaxLevel + 1;
       _recordStorage = new int[maxLevel];
 
       for (int i = 0; i < maxLevel; i++)
