@@ -1,7 +1,8 @@
-// J25 Run, J26 Ramp tuning, J27 Result, J28 Failed run, J29 Star car (the run), J30 Quick buys, J31 Tutorial,
-// J32 Garage from the game.
+// J12 Daily challenges (progress from play), J25 Run, J26 Ramp tuning, J27 Result, J28 Failed run,
+// J29 Star car (the run), J30 Quick buys, J31 Tutorial, J32 Garage from the game.
 using System;
 using System.Linq;
+using Script.Data.Challenges;
 using Script.GamePlay;
 using Script.GamePlay.HUD;
 using Script.GamePlay.Player;
@@ -174,9 +175,35 @@ namespace GameTests
             Data.Currency1 = 1000;
             Tap("LevelCompleteDisplayHandler.OnRestartPressed");
             Wait(1f);
-            Assert.Contains("\"TNT x5\"", Screen());
+            Assert.Contains("\"650\"\n  \"TNT x5\"", Screen());
             Tap("TNTBuyShortCut.OnTNTx5Bought");
-            Assert.Equal((5, 10, 500), (Data.NumberOfTNTs, Data.NumberOfNitros, Data.Currency1));
+            Assert.Equal((5, 10, 350), (Data.NumberOfTNTs, Data.NumberOfNitros, Data.Currency1));
+        }
+
+        [Fact]
+        public void ALevelMovesTheStackCarChallengeByTheCarsItWreckedAndItsXPIsAddedOnce()
+        {
+            Start();
+            var challenges = Data.ChallengeMaster;
+            (Data.CanViewChallenges, challenges.ChallengeData.Challenge1, challenges.ChallengeData.Challenge1Progress) = (true, Tier1.Destroy50StackCars, 60);
+            (challenges.ChallengeData.Challenge2, challenges.ChallengeData.Challenge3) = (Tier2.Buy2Cars, Tier3.Buy3Cars); // none the runs complete
+            Data.OwnedVehicles.DrivenBefore(Data.CurrentVehicle, Data.CurrentSkin); // both runs then earn the same bonuses
+            Quit();
+            var gained = new int[2];
+            for (int run = 0; run < 2; run++)
+            {
+                Play();
+                int xp = Data.XP;
+                Drive();
+                WaitUntil(ResultShown);
+                Wait(6f);
+                Assert.Equal(Math.Min(100, 60 + (run + 1) * Stack.NumberOfCarsDestroyed), Data.ChallengeMaster.ChallengeData.Challenge1Progress);
+                Tap("LevelCompleteDisplayHandler.OnNextPressed");
+                Wait(3f);
+                gained[run] = Data.XP - xp;
+                Quit();
+            }
+            Assert.Equal(gained[0] + Data.ChallengeMaster.Tier1XP, gained[1]);
         }
 
         [Fact]

@@ -430,7 +430,6 @@ namespace Script.GamePlay
         public void IncRewardXP(int amount)
         {
             _rewardXP += amount;
-            IncXP(amount);
         }
 
         public bool HitEnd = false;

@@ -174,8 +174,6 @@ namespace Script.GamePlay.HUD
 			int destroyed = _gameController.StackCarHandler.NumberOfCarsDestroyed;
 			int explosions = _gameController.StackCarHandler.NumberOfCarsExploded;
 
-			ChallengeHandler.Instance.StackCarsDestroyed(destroyed);
-
 			star1.enabled = false;
 			star2.enabled = false;
 			star3.enabled = false;

@@ -49,7 +49,7 @@ namespace Script.GamePlay.HUD
             _dataManager = DataManager.Data;
             var boostP = _dataManager.Prices.GetBoost();
             _pricesInCoins = new int[4];
-            var n = 2;
+            var n = System.Array.FindIndex(boostP, p => p.ProductID == "TNT");
             _pricesInCoins[0] = boostP[n++].Coins;
             _pricesInCoins[1] = boostP[n++].Coins;
             _pricesInCoins[2] = boostP[n++].Coins;
