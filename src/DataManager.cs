@@ -300,19 +300,19 @@ public class DataManager : Manager<DataManager>
             {
                 MaxPossibleSpeed = vehicle.TopSpeed;
             }
-            if (vehicle.TopSpeed < MinPossibleSpeed) MinPossibleSpeed = vehicle.TopSpeed;
+                if (vehicle.TopSpeed < MinPossibleSpeed) MinPossibleSpeed = vehicle.TopSpeed;
 
             if (vehicle.Acceleration > MaxPossibleAccel)
             {
                 MaxPossibleAccel = vehicle.Acceleration;
             }
-            if (vehicle.Acceleration < MinPossibleAccel) MinPossibleAccel = vehicle.Acceleration;
+                if (vehicle.Acceleration < MinPossibleAccel) MinPossibleAccel = vehicle.Acceleration;
 
             if (vehicle.Weight > MaxPossibleWeight)
             {
                 MaxPossibleWeight = vehicle.Weight;
             }
-            if (vehicle.Weight < MinPossibleWeight) MinPossibleWeight = vehicle.Weight;
+                if (vehicle.Weight < MinPossibleWeight) MinPossibleWeight = vehicle.Weight;
         }
 
         foreach (VehicleStyleDataStruct VehcileStyle in VehicleStyleData.List)

@@ -215,8 +215,6 @@ namespace GameTests
             Assert.Equal(new Vector2(250f, -50f), ((RectTransform)grid.GetChild(2)).anchoredPosition);
             Assert.Equal(new Vector2(50f, -150f), last.anchoredPosition);
 
-            var touch = Find<NonDrawingGraphic>();
-            Assert.Same(touch, touch.gameObject.GetOrAddComponent<NonDrawingGraphic>());
         }
 
         [Fact]

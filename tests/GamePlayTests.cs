@@ -312,6 +312,7 @@ namespace GameTests
             Assert.True(SceneManager.GetSceneByName("SpotLightScreen").isLoaded);
             Assert.Equal(1f, Find<SpotLightPopUp>().GetComponent<CanvasGroup>().alpha);
             Assert.True(Data.OwnedVehicles.IsOwned(Vehicles.Dumb_V, 0));
+            Assert.Equal(0, Array.FindIndex(Find<SpotLightScreen>().SpotLightVehicles, v => v.SelectedGlow.enabled));
 
             Tap("SpotLightPopUp.OnCarBought");
             Wait(7f);

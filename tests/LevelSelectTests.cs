@@ -191,6 +191,9 @@ namespace GameTests
         public void TheOpenSaleShowsOnTheBannerWithItsCountdownAndOpensTheGarage()
         {
             Start();
+            long now = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            DataManager.Data.BannerTimeData.LoadDataFromJson($"[{{\"BannerID\": 1, \"StartDate\": {now - 60}, \"EndDate\": {now + 86400}}}]"); // the sale open today
+            Wait(1f);
             var discount = Context.Instance.Get<DiscountManager>();
             Assert.True(discount.GetCarDiscount(CarDiscount.UK, out var modifier));
             Assert.Equal(0.2f, modifier);

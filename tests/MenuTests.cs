@@ -42,7 +42,7 @@ namespace GameTests
             Tap("LanguageButton#2.OnClick");
 
             Assert.Equal(DataManager.CountryCodes.de, DataManager.Data.CountryCode);
-            Assert.Contains("[image: Flag_de]", Screen().Split('\n')[5]);
+            Assert.Contains("\"Settings\"\n  [image: Flag_de]", Screen());
             Quit();
             Start();
             Assert.Equal(DataManager.CountryCodes.de, DataManager.Data.CountryCode);

@@ -74,7 +74,10 @@ namespace GameTests
         public void ARankLockedVehicleShakesItsLockInsteadOfOpening()
         {
             Open(UIScreens.Garage);
+            var tile = UnityEngine.Object.FindObjectsOfType<GarageVehicleButton>().First(b => b.Vehicle == Vehicles.Rodge_Larger && b.CurrentSkin == 2);
             TapVehicle(Vehicles.Rodge_Larger, 2);
+            Wait(0.04f);
+            Assert.NotEqual(0f, tile.LockImage.transform.localEulerAngles.z);
             Wait(0.5f);
 
             Assert.Equal(0f, Find<GarageDetailsPopUp>().GetComponent<CanvasGroup>().alpha);

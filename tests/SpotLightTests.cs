@@ -109,15 +109,5 @@ namespace GameTests
             Assert.False(RewardRespinAdPopUpHandler.Instance.GetComponent<Canvas>().enabled);
             Assert.Equal(1f, Alpha<ScrapPopUp>());
         }
-
-        [Fact]
-        public void TheFirstDumbVAlwaysStopsOnItsFirstSkinWithoutARespin()
-        {
-            Spotlight(Vehicles.Dumb_V, false, true);
-            Assert.Equal(0, Lit());
-            Assert.True(DataManager.Data.OwnedVehicles.IsOwned(Vehicles.Dumb_V, 0));
-            Assert.Equal(1f, Alpha<SpotLightPopUp>());
-            Assert.False(RewardRespinAdPopUpHandler.Instance.GetComponent<Canvas>().enabled);
-        }
     }
 }

@@ -36,7 +36,7 @@ namespace Script.Services
 
         public Sprite GetSprite(int index)
         {
-            return index < _avatarSprites.Length ? _avatarSprites[index] : null;
+            return _avatarSprites[index];
         }
     }
 }

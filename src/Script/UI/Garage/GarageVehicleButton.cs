@@ -80,7 +80,7 @@ namespace Script.UI.Garage
             else
             {
                 SetPrice();
-                IsUnlocked = _dataManager.OwnedVehicles.IsUnlocked(Vehicle, CurrentSkin); // SetPrice may have unlocked it
+                IsUnlocked = _dataManager.OwnedVehicles.IsUnlocked(Vehicle, CurrentSkin);
                 if (IsUnlocked)
                 {
                     _vehicleIcon.Outline.enabled = false;
