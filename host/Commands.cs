@@ -1,9 +1,9 @@
 // The player's input, one typed line at a time: tap Type.Method [args] (a finger on a button,
 // slider or field: calls that method on the active component of that class; Type#2 is the third
-// one), set Type.Field value (the inspector: sets the field and runs its [OnValueChanged] method),
-// press Button [x y] (a virtual input button such as Fire1, the pointer at x y), wait S (let S
-// seconds of game time run), screen (print what is on screen), load Scene (open a scene as in the
-// editor), quit.
+// one; tap Type.Field presses the button that field holds), set Type.Field value (the inspector:
+// sets the field and runs its [OnValueChanged] method), press Button [x y] (a virtual input button
+// such as Fire1, the pointer moved to x y), wait S (let S seconds of game time run), screen (print
+// what is on screen), load Scene (open a scene as in the editor), quit.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -69,6 +69,12 @@ namespace GameHost
         public static object Tap(string target, params string[] args)
         {
             var component = Find(target, out var member);
+            // A field that holds a button: a finger on that button (every listener of its onClick).
+            if (!Methods(component.GetType(), member).Any() && Wire.Field(component.GetType(), member).GetValue(component) is UnityEngine.UI.Button button)
+            {
+                (component, member) = (button, nameof(button.OnPointerClick));
+            }
+
             var method = Methods(component.GetType(), member).FirstOrDefault(m => m.GetParameters().Length >= args.Length)
                          ?? throw new MissingMethodException(component.GetType().Name, member);
             var parameters = method.GetParameters();

@@ -161,7 +161,9 @@ namespace GameHost
             grid.AddComponent<MyGridGroup>();
 
             var highlight = Wire.Object("Highlight");
+            highlight.transform.position = new Vector3(4f, 0f, 0f);
             highlight.AddComponent<SpriteRenderer>().sharedMaterial = Resources.Load<Material>("Art/Highlight");
+            highlight.AddComponent<SphereCollider>();
             highlight.AddComponent<TormeNia.highlightAnimated>();
 
             var shield = Wire.Object("ForceShield");

@@ -237,7 +237,7 @@ namespace GameHost
             AudioSource[] Sources(string name) => Enumerable.Range(0, 4).Select(i => Wire.Object(name + i, sfx.transform).AddComponent<AudioSource>()).ToArray();
             (sfx.GlassSFX, sfx.ExplosionSFX, sfx.MetalImpactSFX, sfx.FireSFX) = (Sources("Glass"), Sources("Explosion"), Sources("MetalImpact"), Sources("Fire"));
             sfx.AnnouncerAudioSource = Wire.Object("Announcer", sfx.transform).AddComponent<AudioSource>();
-            sfx.Set("_anouncerDataProvider", AnnouncerProvider());
+            sfx.Set("_anouncerDataProvider", AnnouncerProvider()).Set("_anouncerDataHolder", Announcers());
         }
 
         // The HUD: start, pedal, nitro and TNT with their tutorial arrows, the speedo, the countdown

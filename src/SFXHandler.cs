@@ -6,6 +6,7 @@
  * source. Mute and UnMute convert linear volumes to decibels and write them into named mixer
  * parameters.
  */
+using System.Linq;
 using Script.Extensions;
 using UnityEngine;
 using UnityEngine.Audio;
@@ -38,6 +39,8 @@ public class SFXHandler : MonoBehaviour
    private AudioClip[] _announcer;
    [SerializeField]
    private AnouncerDataProvider _anouncerDataProvider;
+   [SerializeField]
+   private AnouncerDataHolder _anouncerDataHolder;
 
    public AudioSource AnnouncerAudioSource;
 
@@ -45,6 +48,12 @@ public class SFXHandler : MonoBehaviour
       get {
          if (_announcer == null)
          {
+            if (DataManager.Data.AnnouncerType > 0)
+            {
+               // The saved announcer: the arena shop numbers its announcers from 1 in the order of its list.
+               PriceData announcer = DataManager.Data.Prices.GetArena().Where(e => e.Type == "announcer").ElementAt(DataManager.Data.AnnouncerType - 1);
+               _anouncerDataProvider.AnnouncerReplic = _anouncerDataHolder.GetReplicsByAnnouncerName(announcer.ProductID);
+            }
             // The clone is taken once and the provider reference is dropped, so later reads return
             // the cached copy and never see later changes to the provider's array.
             _announcer = (AudioClip[])_anouncerDataProvider.AnnouncerReplic.Clone();

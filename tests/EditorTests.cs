@@ -196,11 +196,12 @@ namespace GameTests
             OpenTestScene();
             Assert.Equal(0.25f, Find<ZendaTra.Scaler>().transform.localScale.x, 3);
 
-            var highlight = Find<TormeNia.highlightAnimated>().GetComponent<Renderer>().material;
-            Tap("highlightAnimated.OnMouseEnter");
-            Assert.Equal(1f, highlight.GetFloat("_Highlighted"));
-            Tap("highlightAnimated.OnMouseExit");
-            Assert.Equal(0f, highlight.GetFloat("_Highlighted"));
+            var highlight = Find<TormeNia.highlightAnimated>();
+            var onIt = Camera.main.WorldToScreenPoint(highlight.transform.position);
+            Commands.Press("Hover", onIt.x, onIt.y);
+            Assert.Equal(1f, highlight.GetComponent<Renderer>().material.GetFloat("_Highlighted"));
+            Commands.Press("Hover", 0f, 0f);
+            Assert.Equal(0f, highlight.GetComponent<Renderer>().material.GetFloat("_Highlighted"));
 
             var grid = Find<MyGridGroup>().transform;
             var last = (RectTransform)grid.GetChild(3);

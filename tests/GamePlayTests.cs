@@ -63,12 +63,12 @@ namespace GameTests
             Assert.Contains(Log, l => l.StartsWith("Target= 0.7Revs= 0.72"));
             Assert.True(Find<Player>().PerfectStartSurround.activeSelf);
             Wait(2.2f);
-            Tap("HUD.OnNitroButtonPressed");
+            Tap("HUD.NitroButton");
             Assert.Equal(1, Data.NumberOfNitros);
             WaitUntil(() => Find<HUD>().TNTButton.gameObject.activeSelf, 5f);
             Assert.NotEqual("0", Find<Speedo>().SpeedDisplay.text);
             Assert.True(GameObject.Find("GroundHolder").transform.position.x < -5f);
-            Tap("HUD.OnTNTButtonPressed");
+            Tap("HUD.TNTButton");
             Assert.Equal(0, Data.NumberOfTNTs);
             WaitUntil(() => Stack.NumberOfCarsDestroyed > 0, 5f);
             Assert.Contains("Hit Trigger", Log);
@@ -77,6 +77,18 @@ namespace GameTests
             Assert.True(Stack.NumberOfCarsExploded > 0);
             Assert.Contains(UnityEngine.Object.FindObjectsOfType<Junker>(), j => !j.Door.GetComponent<Joint2D>().enabled);
             Assert.Contains("\"500\"", Screen());
+        }
+
+        [Fact]
+        public void LiftingThePedalEndsTheDrive()
+        {
+            Play();
+            Drive();
+            Wait(3f);
+            Tap("Pedal.OnPointerUp");
+            Wait(12f);
+            Assert.Equal(Player.Mode.Moving, Find<Player>().CurrentMode);
+            Assert.Equal(0, Stack.NumberOfCarsDestroyed);
         }
 
         [Fact]
@@ -169,7 +181,7 @@ namespace GameTests
 
             Drive();
             WaitUntil(() => Find<HUD>().TNTButton.gameObject.activeSelf, 10f);
-            Find<HUD>().TNTButton.onClick.Invoke();
+            Tap("HUD.TNTButton");
             WaitUntil(ResultShown);
             Data.Currency1 = 1000;
             Tap("LevelCompleteDisplayHandler.OnRestartPressed");
@@ -193,7 +205,7 @@ namespace GameTests
             Tap("Pedal.OnPointerDown");
             Assert.Contains("\"Keep your foot down, we need SPEED!\"", Screen());
             Assert.Contains("[image: UseNitroArrow]", Screen());
-            Find<HUD>().NitroButton.onClick.Invoke();
+            Tap("HUD.NitroButton");
             Assert.DoesNotContain("[image: UseNitroArrow]", Screen());
             WaitUntil(ResultShown);
             Tap("LevelCompleteDisplayHandler.OnNextPressed");

@@ -1,5 +1,6 @@
 // J22 Profile, J23 Avatars, J24 Scoreboard.
 using System.Linq;
+using Assets.Script.UI.Avatar;
 using Script;
 using Script.Data;
 using Script.Services;
@@ -90,6 +91,7 @@ namespace GameTests
         {
             Start();
             Open(UIScreens.ProfilePage);
+            Assert.Contains("\"Profile\"\n  [image: Avatar0]", Screen());
             Tap("ProfilePage.OnAvatarChangeButton");
             Wait(1.5f);
             var screen = Screen();
@@ -99,6 +101,10 @@ namespace GameTests
             Tap("AvatarButton#3.OnPointerClick");
             Assert.Equal(3, DataManager.Data.CurrentAvatar);
             Assert.Equal(1, ChallengeHandler.Instance.SocialMessage);
+            Assert.Equal("Avatar3", Find<ProfilePage>().Icon.sprite.name);
+            var tiles = Object.FindObjectsOfType<AvatarButton>();
+            Assert.Equal(tiles[3].transform.position, GameObject.Find("SelectionLight").transform.position);
+            Assert.NotEqual(tiles[0].transform.position, tiles[3].transform.position);
         }
 
         [Fact]

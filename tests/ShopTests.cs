@@ -244,6 +244,10 @@ namespace GameTests
             Open(UIScreens.Shop, 10);
             Assert.Equal(3, DataManager.Data.StadiumRoof);
             Assert.Equal("", Find<ShopScreen>().ArenaShopScreen.GetComponentsInChildren<ArenaIcon>().First(i => i.PriceData.ProductID == "Arena Top 3").PurchaseText);
+            var applied = Find<ArenaShopScreen>().Replics.First(r => r.AnnouncerName == "Arena Announcer 1").Replic;
+            UnityEngine.SceneManagement.SceneManager.LoadScene("GamePlay");
+            Wait(1f);
+            Assert.Contains(applied, Find<SFXHandler>().Announcer1);
         }
 
         [Fact]

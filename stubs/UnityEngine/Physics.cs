@@ -2,7 +2,7 @@
 // Physics), written for this project. A step moves each body by its forces, gravity and velocity,
 // then sends OnCollisionEnter, to both sides, for colliders whose world bounding boxes start to
 // overlap while at least one of them belongs to a body. There is no contact solver: bodies pass
-// through each other.
+// through each other. Under finds the collider a line from the camera meets (the pointer's hover).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -128,6 +128,32 @@ namespace UnityEngine
 
             Touching.Clear();
             Touching.UnionWith(now);
+        }
+
+        /// <summary>The nearest collider on the line from one point through another, beyond the first; null when none.</summary>
+        internal static Collider Under(Vector3 from, Vector3 through)
+        {
+            Collider nearest = null;
+            float nearestEnter = float.MaxValue;
+            var d = through - from;
+            foreach (Collider collider in Engine.FindObjects(typeof(Collider), false))
+            {
+                var (min, max) = collider.WorldBox();
+                float enter = 0f, exit = float.MaxValue;
+                foreach (var (low, high, start, step) in new[] {(min.x, max.x, from.x, d.x), (min.y, max.y, from.y, d.y), (min.z, max.z, from.z, d.z)})
+                {
+                    float a = (low - start) / step, b = (high - start) / step;
+                    enter = Math.Max(enter, Math.Min(a, b));
+                    exit = Math.Min(exit, Math.Max(a, b));
+                }
+
+                if (enter <= exit && enter < nearestEnter)
+                {
+                    (nearest, nearestEnter) = (collider, enter);
+                }
+            }
+
+            return nearest;
         }
 
         private static void Deliver(Collider own, Collision collision)

@@ -101,7 +101,8 @@ namespace UnityEngine
     public static class Application
     {
         public static bool isPlaying => true;
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
+        // The host plays the engine as Unity's editor in play mode.
+        public static RuntimePlatform platform => RuntimePlatform.WindowsEditor;
         public static SystemLanguage systemLanguage => SystemLanguage.English;
 
         public static string persistentDataPath => Engine.DataFolder ?? Path.Combine(AppContext.BaseDirectory, "save");

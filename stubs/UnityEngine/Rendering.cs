@@ -3,7 +3,8 @@
 // is drawn: assets are named placeholders (Resources.Load gives them), renderers hold their
 // sprite, colour, material and enabled state, and a camera converts between world and screen
 // points from its transform, size or field of view and Screen.width/height. Input is a plain
-// state the host sets; there is no device.
+// state the host sets; there is no device. Moving the pointer sends the collider under it
+// OnMouseEnter and OnMouseExit.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -198,8 +199,31 @@ namespace UnityEngine
             };
         }
 
-        /// <summary>Pixels from the bottom left of the screen; the host sets it.</summary>
-        public static Vector3 mousePosition { get; set; }
+        private static Vector3 _mousePosition;
+        private static Collider _hovered;
+
+        /// <summary>Pixels from the bottom left of the screen; the host sets it. The collider under it, seen
+        /// through the main camera, is sent OnMouseEnter, and the one it leaves OnMouseExit.</summary>
+        public static Vector3 mousePosition
+        {
+            get => _mousePosition;
+            set
+            {
+                _mousePosition = value;
+                var camera = Camera.main;
+                var under = camera == null ? null : Physics.Under(camera.ScreenToWorldPoint(new Vector3(value.x, value.y, 0f)), camera.ScreenToWorldPoint(new Vector3(value.x, value.y, 1f)));
+                if (under != _hovered)
+                {
+                    if (_hovered)
+                    {
+                        _hovered.SendMessage("OnMouseExit");
+                    }
+
+                    _hovered = under;
+                    under?.SendMessage("OnMouseEnter");
+                }
+            }
+        }
 
         /// <summary>The host presses (true) or releases (false) a virtual button between frames.</summary>
         public static void SetButton(string buttonName, bool pressed)

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Transform, written for this project: the parent/child hierarchy with
-// local and world position, rotation and scale.
+// local and world position, rotation and scale; a new parent hears OnTransformChildrenChanged.
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -104,6 +104,8 @@ namespace UnityEngine
             {
                 Engine.HierarchyActivationChanged(gameObject, gameObject.activeInHierarchy);
             }
+
+            _parent?.SendMessage("OnTransformChildrenChanged");
         }
 
         private static float Div(float a, float b) => b == 0 ? 0 : a / b;

@@ -1,6 +1,7 @@
 // Stand-in for Unity's UnityEngine.UI LayoutGroup and GridLayoutGroup, written for this project.
-// A layout is done at once when it is set dirty (on enable and when asked): a grid places its
-// active children in cells from the upper left, row by row, as many to a row as its width holds.
+// A layout is done at once when it is set dirty (on enable, when a child is added and when asked):
+// a grid places its active children in cells from the upper left, row by row, as many to a row as
+// its width holds.
 // The text renderer (ScreenDump) lists children in hierarchy order, whatever their positions.
 using System;
 using System.Linq;
@@ -11,6 +12,11 @@ namespace UnityEngine.UI
     public abstract class LayoutGroup : UIBehaviour
     {
         protected override void OnEnable()
+        {
+            SetDirty();
+        }
+
+        protected virtual void OnTransformChildrenChanged()
         {
             SetDirty();
         }

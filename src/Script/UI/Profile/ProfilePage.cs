@@ -2,6 +2,8 @@ using Script.Base;
 using Script.Data;
 using Assets.Script.UI.Profile;
 using DG.Tweening;
+using Script.Services;
+using Script.UI.Avatar;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -42,6 +44,8 @@ namespace Script.UI.Profile
             CurrentScreen = UIScreens.ProfilePage;
 
             PlayerName.text = _dataManager.PlayerName;
+            Icon.sprite = Context.Instance.Get<AvatarDataManager>().GetSprite(_dataManager.CurrentAvatar);
+            AvatarPageController.OnAvatarChanged += OnAvatarChanged;
 
             if (_dataManager.PlayerName != _dataManager.DefaultPlayerName)
             {
@@ -197,8 +201,14 @@ namespace Script.UI.Profile
             HideScreen();
         }
 
+        private void OnAvatarChanged(AvatarDataManager avatarDataManager, int index)
+        {
+            Icon.sprite = avatarDataManager.GetSprite(index);
+        }
+
         private void OnDestroy()
         {
+            AvatarPageController.OnAvatarChanged -= OnAvatarChanged;
         }
     }
 }
