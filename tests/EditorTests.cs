@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using GameHost;
 using Script.GamePlay;
-using Script.GamePlay.HUD;
 using Script.GamePlay.Ramp;
 using Script.GamePlay.StackCars;
 using Script.GamePlay.StarCars;
@@ -95,12 +94,7 @@ namespace GameTests
             Assert.Equal(26, stack.NumberOfCarsInStack);
             Assert.Equal(125f, Find<StackHolderPositioner>().StackHolder.localPosition.x);
 
-            Drive();
-            WaitUntil(() => Find<VehicleUnlockedPopUp>().GetComponent<Canvas>().enabled, 30f);
-            Assert.Contains("[image: Testa_0]", Screen());
-            Tap("VehicleUnlockedPopUp.OnClosePressed");
-            Wait(10f);
-            Assert.True(SceneManager.GetSceneByName("SpotLightScreen").isLoaded);
+            DriveToTheSpotlight(Vehicles.Testa);
             Tap("SpotLightPopUp.OnCarBought");
             Wait(7f);
             var result = Find<GameController>().GameResult;

@@ -58,6 +58,17 @@ namespace GameTests
             Tap("Pedal.OnPointerDown");
         }
 
+        // A run until its star car is destroyed: the pop-up shows the car, and its OK opens the spotlight.
+        protected static void DriveToTheSpotlight(Vehicles starCar)
+        {
+            Drive();
+            WaitUntil(() => Find<Script.GamePlay.HUD.VehicleUnlockedPopUp>().GetComponent<Canvas>().enabled, 30f);
+            Assert.Contains($"[image: {starCar}_0]", Screen());
+            Tap("VehicleUnlockedPopUp.OnClosePressed");
+            Wait(10f);
+            Assert.True(UnityEngine.SceneManagement.SceneManager.GetSceneByName("SpotLightScreen").isLoaded);
+        }
+
         protected static string Screen() => UnityEngine.UI.ScreenDump.Render();
 
         protected static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();

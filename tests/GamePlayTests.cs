@@ -316,12 +316,7 @@ namespace GameTests
         public void DestroyingTheStarCarUnlocksItInTheSpotlightAndLocksTheLevelForHalfAnHour()
         {
             Play(3);
-            Drive();
-            WaitUntil(() => Find<VehicleUnlockedPopUp>().GetComponent<Canvas>().enabled, 30f);
-            Assert.Contains("[image: Dumb_V_0]", Screen());
-            Tap("VehicleUnlockedPopUp.OnClosePressed");
-            Wait(10f);
-            Assert.True(SceneManager.GetSceneByName("SpotLightScreen").isLoaded);
+            DriveToTheSpotlight(Vehicles.Dumb_V);
             Assert.Equal(1f, Find<SpotLightPopUp>().GetComponent<CanvasGroup>().alpha);
             Assert.True(Data.OwnedVehicles.IsOwned(Vehicles.Dumb_V, 0));
             Assert.Equal(0, Array.FindIndex(Find<SpotLightScreen>().SpotLightVehicles, v => v.SelectedGlow.enabled));
