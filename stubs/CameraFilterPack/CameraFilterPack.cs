@@ -14,12 +14,12 @@ public class CameraFilterPack_FX_EarthQuake : MonoBehaviour
 
 public class CameraFilterPack_Color_BrightContrastSaturation : MonoBehaviour
 {
-    public float Brightness = 1f;
+    public float Brightness;
 }
 
 public class CameraFilterPack_Drawing_Manga_FlashWhite : MonoBehaviour
 {
-    public float PosX = 0.5f;
-    public float PosY = 0.5f;
+    public float PosX;
+    public float PosY;
     public float Intensity;
 }

@@ -35,8 +35,8 @@ namespace Cinemachine
 
     public class CinemachineBasicMultiChannelPerlin : CinemachineComponentBase
     {
-        public float m_AmplitudeGain = 1f;
-        public float m_FrequencyGain = 1f;
+        public float m_AmplitudeGain;
+        public float m_FrequencyGain;
     }
 
     public class CinemachineVirtualCamera : MonoBehaviour
@@ -69,7 +69,7 @@ namespace Cinemachine
 
     public class CinemachineBrain : MonoBehaviour
     {
-        public CinemachineBlendDefinition m_DefaultBlend = new CinemachineBlendDefinition {m_Time = 2f};
+        public CinemachineBlendDefinition m_DefaultBlend;
 
         private void LateUpdate()
         {

@@ -20,7 +20,6 @@ namespace DG.Tweening
             var tween = new IntervalTween(delay);
             tween.OnStepCompleteAction = callback;
             tween.IgnoreTimeScale = ignoreTimeScale;
-            tween.EaseType = Ease.Linear;
             return tween;
         }
 
@@ -76,7 +75,7 @@ namespace DG.Tweening
     public static class TweenExtensions
     {
         // Safe on a null tween, as the game calls it on fields not yet set.
-        public static void Kill(this Tween t, bool complete = false) => t?.DoKill(complete);
+        public static void Kill(this Tween t) => t?.DoKill();
     }
 
     // DOTween Pro's inspector-set animation component; the game only declares a field of this type.

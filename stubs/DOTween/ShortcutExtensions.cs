@@ -15,14 +15,11 @@ namespace DG.Tweening
             new ValueTweener<float>(target, duration, get, v => set(snapping ? MathF.Round(v) : v),
                 (s, p) => s + (end - s) * p, s => end);
 
-        internal static Tweener To(object target, float duration, Func<Vector2> get, Action<Vector2> set, Vector2 end, bool snapping = false) =>
-            new ValueTweener<Vector2>(target, duration, get, v => set(snapping ? new Vector2(MathF.Round(v.x), MathF.Round(v.y)) : v),
-                (s, p) => Vector2.LerpUnclamped(s, end, p), s => end);
+        internal static Tweener To(object target, float duration, Func<Vector2> get, Action<Vector2> set, Vector2 end) =>
+            new ValueTweener<Vector2>(target, duration, get, set, (s, p) => Vector2.LerpUnclamped(s, end, p), s => end);
 
-        internal static Tweener To(object target, float duration, Func<Vector3> get, Action<Vector3> set, Vector3 end, bool snapping = false) =>
-            new ValueTweener<Vector3>(target, duration, get,
-                v => set(snapping ? new Vector3(MathF.Round(v.x), MathF.Round(v.y), MathF.Round(v.z)) : v),
-                (s, p) => Vector3.LerpUnclamped(s, end, p), s => end);
+        internal static Tweener To(object target, float duration, Func<Vector3> get, Action<Vector3> set, Vector3 end) =>
+            new ValueTweener<Vector3>(target, duration, get, set, (s, p) => Vector3.LerpUnclamped(s, end, p), s => end);
 
         internal static Tweener To(object target, float duration, Func<Color> get, Action<Color> set, Color end) =>
             new ValueTweener<Color>(target, duration, get, set, (s, p) => Color.LerpUnclamped(s, end, p), s => end);
@@ -46,24 +43,24 @@ namespace DG.Tweening
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration) =>
             Tweens.To(target, duration, () => target.localScale, v => target.localScale = v, endValue);
 
-        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false) =>
-            Tweens.To(target, duration, () => target.position, v => target.position = v, endValue, snapping);
+        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration) =>
+            Tweens.To(target, duration, () => target.position, v => target.position = v, endValue);
 
-        public static Tweener DOMoveX(this Transform target, float endValue, float duration, bool snapping = false) =>
+        public static Tweener DOMoveX(this Transform target, float endValue, float duration) =>
             Tweens.To(target, duration, () => target.position.x, x =>
             {
                 var p = target.position;
                 p.x = x;
                 target.position = p;
-            }, endValue, snapping);
+            }, endValue);
 
-        public static Tweener DOMoveY(this Transform target, float endValue, float duration, bool snapping = false) =>
+        public static Tweener DOMoveY(this Transform target, float endValue, float duration) =>
             Tweens.To(target, duration, () => target.position.y, y =>
             {
                 var p = target.position;
                 p.y = y;
                 target.position = p;
-            }, endValue, snapping);
+            }, endValue);
 
         public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration, bool snapping = false) =>
             Tweens.To(target, duration, () => target.localPosition.y, y =>
@@ -73,7 +70,7 @@ namespace DG.Tweening
                 target.localPosition = p;
             }, endValue, snapping);
 
-        public static Tweener DOPunchScale(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f) =>
+        public static Tweener DOPunchScale(this Transform target, Vector3 punch, float duration, int vibrato, float elasticity) =>
             new ValueTweener<Vector3>(target, duration, () => target.localScale, v => target.localScale = v,
                 (s, p) => s + punch * Tweens.Punch(p, vibrato, elasticity), s => s);
 
@@ -82,20 +79,16 @@ namespace DG.Tweening
             new ValueTweener<Quaternion>(target, duration, () => target.localRotation, q => target.localRotation = q,
                 (s, p) => s * Quaternion.Euler(punch * Tweens.Punch(p, vibrato, elasticity)), s => s);
 
-        // Kills the tweens whose target is this component and returns how many there were.
-        public static int DOKill(this Component target, bool complete = false)
+        // Kills the tweens whose target is this component.
+        public static void DOKill(this Component target)
         {
-            int count = 0;
             foreach (var tween in TweenManager.Snapshot())
             {
-                if (!tween.Killed && ReferenceEquals(tween.Target, target))
+                if (ReferenceEquals(tween.Target, target))
                 {
-                    tween.DoKill(complete);
-                    count++;
+                    tween.DoKill();
                 }
             }
-
-            return count;
         }
     }
 
@@ -118,8 +111,8 @@ namespace DG.Tweening
         public static Tweener DOFillAmount(this Image target, float endValue, float duration) =>
             Tweens.To(target, duration, () => target.fillAmount, f => target.fillAmount = f, Math.Clamp(endValue, 0f, 1f));
 
-        public static Tweener DOAnchorPos(this RectTransform target, Vector2 endValue, float duration, bool snapping = false) =>
-            Tweens.To(target, duration, () => target.anchoredPosition, v => target.anchoredPosition = v, endValue, snapping);
+        public static Tweener DOAnchorPos(this RectTransform target, Vector2 endValue, float duration) =>
+            Tweens.To(target, duration, () => target.anchoredPosition, v => target.anchoredPosition = v, endValue);
     }
 
     public static class DOTweenModuleSprite

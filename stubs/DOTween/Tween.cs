@@ -87,7 +87,7 @@ namespace DG.Tweening
                 // A target that can no longer be written ends the tween, as DOTween's safe mode does.
                 Engine.ErrorCount++;
                 Debug.LogException(e);
-                DoKill(false);
+                DoKill();
                 return;
             }
 
@@ -99,16 +99,11 @@ namespace DG.Tweening
             }
         }
 
-        internal void DoKill(bool complete)
+        internal void DoKill()
         {
             if (Killed)
             {
                 return;
-            }
-
-            if (complete && !Completed)
-            {
-                Goto(FullDuration);
             }
 
             Killed = true;
@@ -190,11 +185,6 @@ namespace DG.Tweening
         private readonly List<(Tween tween, float at)> _children = new List<(Tween, float)>();
         private float _duration;
         private float _lastStart;
-
-        internal Sequence()
-        {
-            EaseType = Ease.Linear;
-        }
 
         internal override float Duration => _duration;
 
@@ -338,7 +328,7 @@ namespace DG.Tweening
                 tween.Goto(tween.Elapsed);
                 if (tween.Completed)
                 {
-                    tween.DoKill(false);
+                    tween.DoKill();
                 }
             }
         }

@@ -61,7 +61,5 @@ namespace I2.Loc.SimpleJSON
         }
 
         public static implicit operator string(JSONNode d) => d?.Value;
-
-        public override string ToString() => Value;
     }
 }

@@ -1,9 +1,7 @@
 // Stand-in for TextMesh Pro's TMPro namespace (TMP_Text, TextMeshProUGUI, TMP_InputField), written
 // for this project: a text component holds its text, color and font size; an input field holds its
-// text, shows it on its text component and raises its events. No glyphs or meshes are made.
-using System;
+// text and shows it on its text component. No glyphs or meshes are made.
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace TMPro
@@ -55,39 +53,19 @@ namespace TMPro
 
     public class TMP_InputField : Selectable
     {
-        [Serializable]
-        public class OnChangeEvent : UnityEvent<string>
-        {
-        }
-
-        [Serializable]
-        public class SubmitEvent : UnityEvent<string>
-        {
-        }
-
         [SerializeField] private string m_Text = "";
         [SerializeField] private TMP_Text m_TextComponent;
-        [SerializeField] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
-        [SerializeField] private SubmitEvent m_OnEndEdit = new SubmitEvent();
 
         public string text
         {
             get => m_Text;
             set
             {
-                value ??= "";
-                if (m_Text == value)
-                {
-                    return;
-                }
-
-                m_Text = value;
+                m_Text = value ?? "";
                 if (m_TextComponent != null)
                 {
-                    m_TextComponent.text = value;
+                    m_TextComponent.text = m_Text;
                 }
-
-                m_OnValueChanged.Invoke(value);
             }
         }
 
@@ -97,8 +75,5 @@ namespace TMPro
             get => m_TextComponent;
             set => m_TextComponent = value;
         }
-
-        public OnChangeEvent onValueChanged => m_OnValueChanged;
-
     }
 }
