@@ -43,8 +43,6 @@ namespace UnityEngine
     public enum LogType
     {
         Error,
-        Assert,
-        Warning,
         Log,
         Exception
     }
@@ -64,38 +62,20 @@ namespace UnityEngine
         public static void Log(object message) => Write(message, LogType.Log);
         public static void Log(object message, Object context) => Write(message, LogType.Log);
         public static void LogError(object message) => Write(message, LogType.Error);
-        public static void LogError(object message, Object context) => Write(message, LogType.Error);
         public static void LogException(Exception exception) => Write(exception, LogType.Exception);
-        public static void LogException(Exception exception, Object context) => Write(exception, LogType.Exception);
-
-        public static void Assert(bool condition, object message = null)
-        {
-            if (!condition)
-            {
-                Write(message ?? "Assertion failed", LogType.Assert);
-            }
-        }
 
     }
 
     public enum RuntimePlatform
     {
-        OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
-        WindowsEditor = 7,
-        IPhonePlayer = 8,
-        Android = 11,
-        LinuxPlayer = 13,
-        LinuxEditor = 16
+        WindowsEditor,
+        IPhonePlayer,
+        Android
     }
 
     public enum SystemLanguage
     {
-        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese,
-        Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian,
-        Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish,
-        Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown
+        Arabic, English, French, German, Italian, Portuguese, Spanish
     }
 
     public static class Application
@@ -132,8 +112,8 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; set; } = 1920;
-        public static int height { get; set; } = 1080;
+        public static int width { get; } = 1920;
+        public static int height { get; } = 1080;
     }
 
     public static class PlayerPrefs
@@ -179,11 +159,6 @@ namespace UnityEngine
             Data.Strings.Remove(key);
         }
 
-        public static void DeleteAll()
-        {
-            _store = new Store();
-        }
-
         private static void Set<T>(Dictionary<string, T> into, string key, T value)
         {
             DeleteKey(key);
@@ -206,7 +181,6 @@ namespace UnityEngine
         }
 
         public string text { get; }
-        public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(text);
         public override string ToString() => text;
     }
 

@@ -4,7 +4,7 @@ namespace UnityEngine
 {
     public static class QualitySettings
     {
-        public static int asyncUploadTimeSlice { get; set; } = 2;
-        public static int asyncUploadBufferSize { get; set; } = 4;
+        public static int asyncUploadTimeSlice { get; set; }
+        public static int asyncUploadBufferSize { get; set; }
     }
 }
