@@ -1,5 +1,6 @@
-// Stand-in for Unity's inspector and serialization attributes (UnityEngine, UnityEngine.Serialization), written
-// for this project: plain attributes holding their arguments, plus ISerializationCallbackReceiver.
+// Stand-in for Unity's inspector and serialization attributes (UnityEngine) and the UnityEngine.Serialization
+// namespace, written for this project: plain attributes taking their arguments and holding those something reads,
+// plus ISerializationCallbackReceiver.
 using System;
 
 namespace UnityEngine
@@ -21,17 +22,13 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
     public abstract class PropertyAttribute : Attribute
     {
-        public int order { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = true)]
     public class HeaderAttribute : PropertyAttribute
     {
-        public readonly string header;
-
         public HeaderAttribute(string header)
         {
-            this.header = header;
         }
     }
 
@@ -57,26 +54,16 @@ namespace UnityEngine
         public int order { get; set; }
     }
 
-    // Called by the serializer before it writes an object and after it has read one.
+    // The game's data assets implement it; no serializer here calls them back, so it names no methods.
     public interface ISerializationCallbackReceiver
     {
-        void OnBeforeSerialize();
-        void OnAfterDeserialize();
     }
 }
 
 namespace UnityEngine.Serialization
 {
-    [AttributeUsage(AttributeTargets.Field, Inherited = false, AllowMultiple = true)]
-    public class FormerlySerializedAsAttribute : Attribute
+    // The game names this namespace in a using directive but calls nothing in it.
+    internal static class NamespaceMarker
     {
-        private readonly string m_oldName;
-
-        public FormerlySerializedAsAttribute(string oldName)
-        {
-            m_oldName = oldName;
-        }
-
-        public string oldName => m_oldName;
     }
 }

@@ -42,7 +42,6 @@ namespace UnityEngine
         internal sealed class SceneData
         {
             public string Name;
-            public int BuildIndex = -1;
             public bool IsLoaded;
             public readonly List<GameObject> Roots = new List<GameObject>();
         }
@@ -269,9 +268,9 @@ namespace UnityEngine
 
         // ---- scenes (SceneManager calls these) ----
 
-        internal static SceneData BuildScene(string name, int buildIndex, Action builder, bool makeActive)
+        internal static SceneData BuildScene(string name, Action builder, bool makeActive)
         {
-            var scene = new SceneData {Name = name, BuildIndex = buildIndex};
+            var scene = new SceneData {Name = name};
             Scenes.Add(scene);
             if (makeActive)
             {
@@ -637,7 +636,7 @@ namespace UnityEngine
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            var coroutine = new Coroutine {Owner = owner, Routine = routine};
+            var coroutine = new Coroutine {Owner = owner};
             coroutine.Stack.Push(routine);
             Coroutines.Add(coroutine);
             Step(coroutine);

@@ -1,12 +1,11 @@
 // Stand-in for Unity's UnityEngine.Rect, written for this project: a 2D rectangle by position and size.
 using System;
-using System.Globalization;
 using Newtonsoft.Json;
 
 namespace UnityEngine
 {
     [Serializable]
-    public struct Rect : IEquatable<Rect>
+    public struct Rect
     {
         private float m_XMin;
         private float m_YMin;
@@ -26,63 +25,15 @@ namespace UnityEngine
         {
         }
 
-        public float x
-        {
-            get => m_XMin;
-            set => m_XMin = value;
-        }
+        public float x => m_XMin;
 
-        public float y
-        {
-            get => m_YMin;
-            set => m_YMin = value;
-        }
+        public float y => m_YMin;
 
-        public float width
-        {
-            get => m_Width;
-            set => m_Width = value;
-        }
+        public float width => m_Width;
 
-        public float height
-        {
-            get => m_Height;
-            set => m_Height = value;
-        }
+        public float height => m_Height;
 
         [JsonIgnore]
-        public Vector2 position
-        {
-            get => new Vector2(m_XMin, m_YMin);
-            set
-            {
-                m_XMin = value.x;
-                m_YMin = value.y;
-            }
-        }
-
-        [JsonIgnore]
-        public Vector2 size
-        {
-            get => new Vector2(m_Width, m_Height);
-            set
-            {
-                m_Width = value.x;
-                m_Height = value.y;
-            }
-        }
-
-        public static bool operator ==(Rect lhs, Rect rhs) =>
-            lhs.x == rhs.x && lhs.y == rhs.y && lhs.width == rhs.width && lhs.height == rhs.height;
-
-        public static bool operator !=(Rect lhs, Rect rhs) => !(lhs == rhs);
-
-        public bool Equals(Rect other) => this == other;
-        public override bool Equals(object other) => other is Rect r && Equals(r);
-        public override int GetHashCode() =>
-            x.GetHashCode() ^ (width.GetHashCode() << 2) ^ (y.GetHashCode() >> 2) ^ (height.GetHashCode() >> 1);
-
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture,
-            "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
+        public Vector2 size => new Vector2(m_Width, m_Height);
     }
 }

@@ -82,22 +82,11 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
             (T)Engine.Clone(original, null, false, (position, rotation));
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
-            (T)Engine.Clone(original, parent, false, (position, rotation));
-
-        public static Object Instantiate(Object original) => Engine.Clone(original, null, false, null);
-
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-
-        public static T FindObjectOfType<T>(bool includeInactive) where T : Object =>
-            (T)Engine.FindObjects(typeof(T), includeInactive).FirstOrDefault();
 
         public static Object FindObjectOfType(Type type) => Engine.FindObjects(type, false).FirstOrDefault();
 
         public static T[] FindObjectsOfType<T>() where T : Object => Engine.FindObjects(typeof(T), false).Cast<T>().ToArray();
-
-        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object =>
-            Engine.FindObjects(typeof(T), includeInactive).Cast<T>().ToArray();
 
         public static Object[] FindObjectsOfType(Type type) => Engine.FindObjects(type, false).ToArray();
     }
@@ -105,15 +94,7 @@ namespace UnityEngine
     [Flags]
     public enum HideFlags
     {
-        None = 0,
-        HideInHierarchy = 1,
-        HideInInspector = 2,
-        DontSaveInEditor = 4,
-        NotEditable = 8,
-        DontSaveInBuild = 16,
-        DontUnloadUnusedAsset = 32,
-        DontSave = 52,
-        HideAndDontSave = 61
+        HideInHierarchy = 1
     }
 
     public class ScriptableObject : Object

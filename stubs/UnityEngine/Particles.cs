@@ -1,6 +1,6 @@
 // Stand-in for Unity's ParticleSystem, written for this project. No particles are made: a system
 // holds whether it is playing. A looping system (the default) plays until stopped; a non-looping
-// one stops by itself when its duration has run; deactivating its object clears it. When a system stops, its main module's
+// one stops by itself when its duration has run; deactivating its object clears it. When a system stops, its
 // stopAction applies (Callback sends OnParticleSystemStopped to the scripts on its object).
 using System.Collections.Generic;
 using System.Linq;
@@ -30,32 +30,6 @@ namespace UnityEngine
         [SerializeField] private ParticleSystemStopAction m_StopAction;
 
         private float _time;
-
-        /// <summary>Its settings, set through the struct as in Unity (main.loop = false).</summary>
-        public struct MainModule
-        {
-            private readonly ParticleSystem _system;
-
-            internal MainModule(ParticleSystem system)
-            {
-                _system = system;
-            }
-
-            public float duration
-            {
-                get => _system.m_Duration;
-                set => _system.m_Duration = value;
-            }
-
-            public bool loop
-            {
-                get => _system.m_Looping;
-                set => _system.m_Looping = value;
-            }
-
-        }
-
-        public MainModule main => new MainModule(this);
 
         public bool isPlaying => Playing.Contains(this) && gameObject.activeInHierarchy;
 

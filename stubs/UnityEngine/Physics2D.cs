@@ -351,11 +351,10 @@ namespace UnityEngine
         public Rigidbody2D otherRigidbody => OwnBody;
     }
 
-    /// <summary>What a collider receives: collider is the other one, otherCollider/otherRigidbody its own (Unity's naming).</summary>
+    /// <summary>What a collider receives: collider is the other one, a contact's otherRigidbody its own (Unity's naming).</summary>
     public class Collision2D
     {
         internal Collider2D Other;
-        internal Collider2D Own;
         internal Vector2 RelativeVelocity;
         internal ContactPoint2D[] Contacts = Array.Empty<ContactPoint2D>();
 
@@ -911,7 +910,6 @@ namespace UnityEngine
                 var collision = new Collision2D
                 {
                     Other = other,
-                    Own = own,
                     RelativeVelocity = VelocityOf(ownBody) - VelocityOf(otherBody)
                 };
                 if (enter)

@@ -5,12 +5,6 @@ namespace UnityEngine
     {
         private static System.Random _random = new System.Random();
 
-        // Restarts the stream from a seed, so that the same draws follow.
-        public static void InitState(int seed)
-        {
-            _random = new System.Random(seed);
-        }
-
         // A random float in [0, 1], both ends included.
         public static float value => _random.Next(0, (1 << 24) + 1) / (float)(1 << 24);
 

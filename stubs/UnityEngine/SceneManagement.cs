@@ -48,14 +48,7 @@ namespace UnityEngine.SceneManagement
         }
 
         public string name => Data?.Name;
-        public int buildIndex => Data?.BuildIndex ?? -1;
         public bool isLoaded => Data != null && Data.IsLoaded;
-        public bool IsValid() => Data != null;
-
-        public static bool operator ==(Scene a, Scene b) => a.Data == b.Data;
-        public static bool operator !=(Scene a, Scene b) => a.Data != b.Data;
-        public override bool Equals(object obj) => obj is Scene s && s.Data == Data;
-        public override int GetHashCode() => Data?.GetHashCode() ?? 0;
     }
 
     public static class SceneManager
@@ -103,9 +96,6 @@ namespace UnityEngine.SceneManagement
             Pending.Add(load);
             return load.Operation;
         }
-
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) =>
-            LoadSceneAsync(NameOf(sceneBuildIndex), mode);
 
         public static AsyncOperation UnloadSceneAsync(string sceneName) => UnloadSceneAsync(GetSceneByName(sceneName));
 
@@ -167,7 +157,7 @@ namespace UnityEngine.SceneManagement
             }
 
             // A single load's scene is the active one while its objects wake.
-            var data = Engine.BuildScene(name, index, Registered[index].build, mode == LoadSceneMode.Single || Engine.ActiveScene == null);
+            var data = Engine.BuildScene(name, Registered[index].build, mode == LoadSceneMode.Single || Engine.ActiveScene == null);
 
             sceneLoaded?.Invoke(new Scene(data), mode);
         }

@@ -36,8 +36,6 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction<T0> call) => _listeners.Add(call);
 
-        public void RemoveListener(UnityAction<T0> call) => _listeners.RemoveAll(l => l == call);
-
         public void Invoke(T0 arg0)
         {
             foreach (var listener in _listeners.ToArray())

@@ -28,11 +28,7 @@ namespace UnityEngine
             set => m_SizeDelta = value;
         }
 
-        public Vector2 pivot
-        {
-            get => m_Pivot;
-            set => m_Pivot = value;
-        }
+        public Vector2 pivot => m_Pivot;
 
         // The rectangle in local space around the pivot; stretched anchors add the parent's size between them.
         public Rect rect

@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.UI Selectable, Button, Slider and InputField, written for this
-// project: they hold their state and raise their UnityEvents (a click, a changed value or text).
+// project: they hold their state and raise their UnityEvents (a click, a changed value).
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -109,37 +109,12 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        [Serializable]
-        public class OnChangeEvent : UnityEvent<string>
-        {
-        }
-
-        [Serializable]
-        public class SubmitEvent : UnityEvent<string>
-        {
-        }
-
         [SerializeField] private string m_Text = "";
-        [SerializeField] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
-        [SerializeField] private SubmitEvent m_OnEndEdit = new SubmitEvent();
 
         public string text
         {
             get => m_Text;
-            set
-            {
-                value ??= "";
-                if (m_Text == value)
-                {
-                    return;
-                }
-
-                m_Text = value;
-                m_OnValueChanged.Invoke(value);
-            }
+            set => m_Text = value ?? "";
         }
-
-        public OnChangeEvent onValueChanged => m_OnValueChanged;
-
     }
 }
