@@ -13,7 +13,7 @@ namespace GameHost
             Game.Boot(Game.DataFolderFromEnvironment(), Environment.GetEnvironmentVariable(Game.AssetsFolderVariable));
             Console.WriteLine("Ready. Commands: tap Type.Method [args] | set Type.Field value | press Button [x y] | wait S | screen | load Scene | quit");
             string line;
-            while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
+            while ((line = Console.ReadLine()) != null)
             {
                 if (!Commands.Run(line))
                 {

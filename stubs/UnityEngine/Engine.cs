@@ -27,9 +27,6 @@ namespace UnityEngine
         /// <summary>Exceptions thrown by game code inside a message, logged as Unity does.</summary>
         public static int ErrorCount;
 
-        /// <summary>Set by Application.Quit; the host stops then.</summary>
-        public static bool QuitRequested;
-
         /// <summary>Runs after FixedUpdate each frame (2D physics steps here).</summary>
         internal static event Action FixedStep;
 
@@ -91,7 +88,6 @@ namespace UnityEngine
             SceneManagement.SceneManager.Reset();
             _suspendActivation = 0;
             ErrorCount = 0;
-            QuitRequested = false;
             DataFolder = dataFolder;
             AssetsFolder = assetsFolder;
             PlayerPrefs.Reload();
@@ -516,7 +512,7 @@ namespace UnityEngine
         public static void Run(float seconds)
         {
             int frames = (int)Math.Ceiling(seconds / FrameTime - 1e-3f);
-            for (int i = 0; i < frames && !QuitRequested; i++)
+            for (int i = 0; i < frames; i++)
             {
                 Frame();
             }

@@ -91,8 +91,6 @@ namespace UnityEngine
 
         /// <summary>URLs are not opened here; the request is logged.</summary>
         public static void OpenURL(string url) => Debug.Log("Application.OpenURL: " + url);
-
-        public static void Quit() => Engine.QuitRequested = true;
     }
 
     public static class SystemInfo
