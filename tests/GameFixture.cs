@@ -50,6 +50,8 @@ namespace GameTests
             }
         }
 
+        protected static bool ResultShown() => Find<Script.GamePlay.HUD.LevelCompleteDisplayHandler>().GetComponent<Canvas>().enabled;
+
         // Start, then the pedal pressed so that the revs meet the target as the lights turn green.
         protected static void Drive()
         {

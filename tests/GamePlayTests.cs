@@ -44,8 +44,6 @@ namespace GameTests
 
         private static StackCarHandler Stack => Find<StackCarHandler>();
 
-        private static bool ResultShown() => Find<LevelCompleteDisplayHandler>().GetComponent<Canvas>().enabled;
-
         [Fact]
         public void ARunSetsUpTheCarGradesTheStartDrivesSpendsNitroAndTNTLaunchesAndWrecksTheStack()
         {

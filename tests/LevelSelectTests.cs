@@ -155,7 +155,7 @@ namespace GameTests
             Assert.Contains(Log, l => l == "[scene] loading GamePlay (Single)");
             Assert.Contains($"LevelIO::LoadInGame {last}", Log);
             Drive();
-            WaitUntil(() => Find<Script.GamePlay.HUD.LevelCompleteDisplayHandler>().GetComponent<Canvas>().enabled);
+            WaitUntil(ResultShown);
             Wait(6f);
             int percentage = Find<Script.GamePlay.GameController>().GameResult.CompletePercentage;
             Assert.True(percentage > 42);

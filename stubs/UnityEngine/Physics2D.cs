@@ -579,7 +579,7 @@ namespace UnityEngine
                 }
             }
 
-            var solids = new List<Collider2D>();
+            var solids = new List<Shape>();
             var moving = new Dictionary<Rigidbody2D, List<Collider2D>>();
             foreach (var (c, body) in colliders)
             {
@@ -590,7 +590,7 @@ namespace UnityEngine
 
                 if (TypeOf(body) != RigidbodyType2D.Dynamic)
                 {
-                    solids.Add(c);
+                    solids.Add(c.WorldShape());
                     continue;
                 }
 
@@ -617,20 +617,7 @@ namespace UnityEngine
                 {
                     for (int pass = 0; pass < 4; pass++)
                     {
-                        float deepest = Slop;
-                        var normal = Vector2.zero;
-                        foreach (var c in pair.Value)
-                        {
-                            var shape = c.WorldShape();
-                            foreach (var solid in solids)
-                            {
-                                if (Penetration(shape, solid.WorldShape(), out var n, out var depth) && depth > deepest)
-                                {
-                                    (deepest, normal) = (depth, n);
-                                }
-                            }
-                        }
-
+                        var (deepest, normal) = Deepest(pair.Value.Select(c => c.WorldShape()), solids);
                         if (normal == Vector2.zero)
                         {
                             break;
@@ -659,19 +646,7 @@ namespace UnityEngine
                 {
                     for (int j = i + 1; j < groups.Count; j++)
                     {
-                        float deepest = Slop;
-                        var normal = Vector2.zero;
-                        foreach (var a in shapes[i])
-                        {
-                            foreach (var b in shapes[j])
-                            {
-                                if (Penetration(a, b, out var n, out var depth) && depth > deepest)
-                                {
-                                    (deepest, normal) = (depth, n);
-                                }
-                            }
-                        }
-
+                        var (deepest, normal) = Deepest(shapes[i], shapes[j]);
                         if (normal != Vector2.zero)
                         {
                             Push(groups[i].Key, groups[j].Key, normal, deepest - Slop);
@@ -703,6 +678,26 @@ namespace UnityEngine
                 a.Carry(a.velocity - normal * (closing * share));
                 b.Carry(b.velocity + normal * (closing * (1f - share)));
             }
+        }
+
+        // The deepest overlap past the slop of any shape in a with any in b, and the direction to push a
+        // out along (zero when none overlaps that far).
+        private static (float depth, Vector2 normal) Deepest(IEnumerable<Shape> a, List<Shape> b)
+        {
+            float deepest = Slop;
+            var normal = Vector2.zero;
+            foreach (var shape in a)
+            {
+                foreach (var other in b)
+                {
+                    if (Penetration(shape, other, out var n, out var depth) && depth > deepest)
+                    {
+                        (deepest, normal) = (depth, n);
+                    }
+                }
+            }
+
+            return (deepest, normal);
         }
 
         private static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
