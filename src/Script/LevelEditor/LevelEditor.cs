@@ -346,8 +346,6 @@ namespace Script.LevelEditor
 			_targetStorage[currentIndex][2] = ThreeStarPercentage;
 			
 			_levelIO.SaveLevelTargets(_targetStorage);
-			
-			_targetStorage = _levelIO.LoadLevelTargets();			
 		}
 		void stackMoved() 
 		{

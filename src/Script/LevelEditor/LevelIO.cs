@@ -117,7 +117,15 @@ namespace Script.LevelEditor
                 {
                 }
 
+                if (!string.IsNullOrEmpty(reader.error))
+                {
+                    reader.Dispose();
+                    Debug.LogError("File not found");
+                    return new LevelData_Struct();
+                }
+
                 file = reader.text;
+                reader.Dispose();
 
             }
             else
