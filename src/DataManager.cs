@@ -595,7 +595,7 @@ public class DataManager : Manager<DataManager>
             HasViewedChallenges = true;
         }
 
-        if (save.OwnedVehicles.SaveArray.Length == 0)
+        if (save.OwnedVehicles.SaveArray?.Length == 0)
             saveContainsDefaultData = true;
 
         if (saveContainsDefaultData || string.IsNullOrEmpty(save.ChallengeMaster))

@@ -1,4 +1,5 @@
 // J1 Boot and J2 Save and restore.
+using System.IO;
 using System.Linq;
 using Script.Base;
 using Script.Data;
@@ -78,6 +79,27 @@ namespace GameTests
             Assert.Equal(12, data.Stats.GetStat(Stats_SO.StatOffsets.CarsDestroyed));
             Assert.Equal(challenges, data.ChallengeMaster.Save());
             Assert.True(TimeHandler.Instance.GetTimeStamp(2).TotalMinutes > 29);
+
+            data.Stats.SaveJSON("Stats.json", JsonUtility.ToJson(data.Stats.Save()));
+            Assert.Contains("\"Record\":12", File.ReadAllText(Path.Combine(SaveFolder, "Stats.json")));
+        }
+
+        [Fact]
+        public void ASaveFromBeforeAStatWasAddedOrWithoutOwnedVehiclesStartsAndSaves()
+        {
+            Start();
+            Quit();
+            PlayerPrefs.SetString("Stats", "{\"SaveArray\":[{\"Record\":5}]}");
+            PlayerPrefs.SetString("OwnedVehicles", "{}");
+            PlayerPrefs.Save();
+
+            Start();
+            var data = DataManager.Data;
+            Assert.Equal(5, data.Stats.GetStat(Stats_SO.StatOffsets.CarsDestroyed));
+            Assert.Equal(0, data.Stats.GetStat(Stats_SO.StatOffsets.NitrosUsed));
+            Assert.True(data.OwnedVehicles.IsOwned(Vehicles.Rodge_Larger, 0));
+            Quit();
+            Assert.Equal(0, Engine.ErrorCount);
         }
     }
 }

@@ -234,7 +234,7 @@ namespace GameTests
         public void ANewPlayersFirstLevelsRunTheTutorialStages()
         {
             Start();
-            Data.NumberOfNitros = 1;
+            Assert.Equal(15, Data.NumberOfNitros);
             Tap("TitleScreen.OnSinglePlayerPressed");
             Wait(1.5f);
             Assert.Contains("\"Welcome to CrashCars.\"", Screen());

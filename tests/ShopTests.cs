@@ -165,7 +165,7 @@ namespace GameTests
             }
 
             Buy(i => i.PriceData.Type == "nitro" && i.PriceData.Quantity == 3);
-            Assert.Equal(3, data.NumberOfNitros);
+            Assert.Equal(15 + 3, data.NumberOfNitros);
             Assert.Equal(4750, data.Currency1);
             Assert.Contains("\"4750\"", Screen());
             Buy(i => i.PriceData.Type == "TNT" && i.PriceData.Quantity == 5);
@@ -189,7 +189,7 @@ namespace GameTests
 
             Quit();
             Start();
-            Assert.Equal(3, DataManager.Data.NumberOfNitros);
+            Assert.Equal(15 + 3, DataManager.Data.NumberOfNitros);
             Assert.Equal(new[] {1, 2}, DataManager.Data.OwnedRamp);
         }
 

@@ -38,6 +38,7 @@ namespace Script.Data
     private void init()
     {
       _numberOfStats = Enum.GetNames(typeof(StatOffsets)).Length;
+      _folderPath = Application.persistentDataPath + "/";
 
       _surfixLookUp = new Dictionary<StatOffsets, string>()
       {
@@ -85,7 +86,7 @@ namespace Script.Data
     public void Load(RecordsSaveDataStruct save)
     {
       int arrLength = save.SaveArray.Length;
-      _recordStorage = new int[arrLength];
+      _recordStorage = new int[Math.Max(arrLength, _numberOfStats)];
       int i = -1;
 
       while (++i != arrLength)

@@ -28,7 +28,7 @@ namespace Script.Services
             _currentSave.Currency1 = PlayerPrefs.GetInt("Currency1", 0);
             _currentSave.Currency2 = PlayerPrefs.GetInt("Currency2", 0);
             _currentSave.CurrentAvatar = PlayerPrefs.GetInt("CurrentAvatar", 0);
-            _currentSave.NumberOfNitros = PlayerPrefs.GetInt("NumberOfNitros", 0);
+            _currentSave.NumberOfNitros = PlayerPrefs.GetInt("NumberOfNitros", 15);
             _currentSave.NumberOfTNTs = PlayerPrefs.GetInt("NumberOfTNTs", 0);
             _currentSave.Ramp = PlayerPrefs.GetInt("Ramp", 1);
             _currentSave.OwnedRamp = JsonConvert.DeserializeObject<int[]>(PlayerPrefs.GetString("OwnedRamp", "[1]"));
