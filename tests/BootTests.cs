@@ -60,6 +60,7 @@ namespace GameTests
             data.OwnedVehicles.BuyVehicle(Vehicles.Rodge_Larger, 2);
             data.RecordsData.SetNewRecord(4, 88);
             data.Stats.IncStat(Stats_SO.StatOffsets.CarsDestroyed, 12);
+            data.ChallengeMaster.UpdateTierSProgress(1);
             var challenges = data.ChallengeMaster.Save();
             TimeHandler.Instance.SetTimeStamp(2);
             Quit();
@@ -78,6 +79,7 @@ namespace GameTests
             Assert.Equal(88, data.RecordsData.GetRecord(4));
             Assert.Equal(12, data.Stats.GetStat(Stats_SO.StatOffsets.CarsDestroyed));
             Assert.Equal(challenges, data.ChallengeMaster.Save());
+            Assert.Equal(1, data.ChallengeMaster.ChallengeData.ChallengeSProgress);
             Assert.True(TimeHandler.Instance.GetTimeStamp(2).TotalMinutes > 29);
 
             data.Stats.SaveJSON("Stats.json", JsonUtility.ToJson(data.Stats.Save()));

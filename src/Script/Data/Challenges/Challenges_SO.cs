@@ -44,11 +44,7 @@ namespace Script.Data.Challenges
             public Tier3 Challenge3;
             public TierS ChallengeS;
             public int Challenge1Progress, Challenge2Progress, Challenge3Progress, ChallengesProgress;
-            public int ChallengeSProgress
-            {
-                get;
-                internal set;
-            }
+            public int ChallengeSProgress;
 
             /// <summary>
             /// Each array is a shuffled permutation of 0..n-1, where n is the number of Tier1
