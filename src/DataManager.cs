@@ -571,7 +571,7 @@ public class DataManager : Manager<DataManager>
         {
             TutorialSeen = false;
         }
-        else
+        else if (CurrentTutorialStage != TutorialStages.None)
         {
             TutorialSeen = save.TutorialSeen;
         }

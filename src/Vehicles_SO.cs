@@ -66,6 +66,7 @@ public class Vehicles_SO : ScriptableObject, ISerializationCallbackReceiver, IDa
             var data = _vehicleList[i];
             data.SortingOrder = i;
             _vehicleList[i] = data;
+            _vehicleStructStorage[data.enumID] = data;
         }
     }
 

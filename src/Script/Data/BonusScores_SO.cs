@@ -29,7 +29,7 @@ namespace Script.Data
 
         public void Reset()
         {
-            LoadDataFromJson(_originalJson);
+            LoadDataFromJson(_originalJson ?? SaveDataToJson());
         }
         
         #region Implementation of IDatabaseData

@@ -39,9 +39,10 @@ namespace Script.Extensions
         
         public void Broadcast(T massage)
         {
-            for (int i = 0; i < Receivers.Count; i++)
+            var receivers = Receivers.ToArray();
+            for (int i = 0; i < receivers.Length; i++)
             {
-                var receiver = Receivers[i];
+                var receiver = receivers[i];
                 if (receiver == null)
                 {
                     Receivers.Remove(receiver);

@@ -1,4 +1,5 @@
 using System;
+using Utils;
 
 namespace Script.Services
 {
@@ -90,8 +91,8 @@ namespace Script.Services
             hashCode = (hashCode * 397) ^ OwnedVehicles.GetHashCode();
             hashCode = (hashCode * 397) ^ Stats.GetHashCode();
             hashCode = (hashCode * 397) ^ CurrentAvatar.GetHashCode();
-            hashCode = (hashCode * 397) ^ OpenedAvatars.GetHashCode();
-            hashCode = (hashCode * 397) ^ OpenedArenaItems.GetHashCode();
+            hashCode = (hashCode * 397) ^ OpenedAvatars.GetSequenceHashCode();
+            hashCode = (hashCode * 397) ^ OpenedArenaItems.GetSequenceHashCode();
             return hashCode;
         }
     }

@@ -154,6 +154,7 @@ namespace Script.Services
 
             string statsJson = JsonUtility.ToJson(_currentSave.Stats);
             PlayerPrefs.SetString("Stats", statsJson);
+            _saveHash = _currentSave.GetHashCode();
             PlayerPrefs.SetInt("SaveVersion", _saveVersion);
             PlayerPrefs.SetInt("SaveHash", _saveHash);
         }
