@@ -35,7 +35,7 @@ namespace Script.Data.Challenges
         public struct ChallengeDataStruct
         {
             /// <summary>
-            /// TodaysDate holds DateTime.Today.Day, the day of the month only. ArrayOffet is the
+            /// TodaysDate holds today as a count of days since DateTime.MinValue. ArrayOffet is the
             /// index into the jumbled arrays that picked today's challenges.
             /// </summary>
             public int TodaysDate, ArrayOffet;
@@ -111,7 +111,7 @@ namespace Script.Data.Challenges
             ChallengeData = JsonUtility.FromJson<ChallengeDataStruct>(save);
 
             // is it a new day?
-            int todaysDate = DateTime.Today.Day;
+            int todaysDate = (DateTime.Today - DateTime.MinValue).Days;
             if (todaysDate != ChallengeData.TodaysDate)
             {
                 // get the random arrays done
@@ -196,7 +196,7 @@ namespace Script.Data.Challenges
        
             // from the random arrays create random challenges and save
             ChallengeData = new ChallengeDataStruct();
-            ChallengeData.TodaysDate = DateTime.Today.Day;
+            ChallengeData.TodaysDate = (DateTime.Today - DateTime.MinValue).Days;
             ChallengeData.ArrayOffet = 0;
             ChallengeData.Challenge1 = (Tier1)t1Tier.JumbledArray[0];
             ChallengeData.Challenge2 = (Tier2)t2Tier.JumbledArray[0];
