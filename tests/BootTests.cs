@@ -1,4 +1,5 @@
 // J1 Boot and J2 Save and restore.
+using System.IO;
 using System.Linq;
 using Script.Base;
 using Script.Data;
@@ -59,6 +60,7 @@ namespace GameTests
             data.OwnedVehicles.BuyVehicle(Vehicles.Rodge_Larger, 2);
             data.RecordsData.SetNewRecord(4, 88);
             data.Stats.IncStat(Stats_SO.StatOffsets.CarsDestroyed, 12);
+            data.ChallengeMaster.UpdateTierSProgress(1);
             var challenges = data.ChallengeMaster.Save();
             TimeHandler.Instance.SetTimeStamp(2);
             Quit();
@@ -77,7 +79,29 @@ namespace GameTests
             Assert.Equal(88, data.RecordsData.GetRecord(4));
             Assert.Equal(12, data.Stats.GetStat(Stats_SO.StatOffsets.CarsDestroyed));
             Assert.Equal(challenges, data.ChallengeMaster.Save());
+            Assert.Equal(1, data.ChallengeMaster.ChallengeData.ChallengeSProgress);
             Assert.True(TimeHandler.Instance.GetTimeStamp(2).TotalMinutes > 29);
+
+            data.Stats.SaveJSON("Stats.json", JsonUtility.ToJson(data.Stats.Save()));
+            Assert.Contains("\"Record\":12", File.ReadAllText(Path.Combine(SaveFolder, "Stats.json")));
+        }
+
+        [Fact]
+        public void ASaveFromBeforeAStatWasAddedOrWithoutOwnedVehiclesStartsAndSaves()
+        {
+            Start();
+            Quit();
+            PlayerPrefs.SetString("Stats", "{\"SaveArray\":[{\"Record\":5}]}");
+            PlayerPrefs.SetString("OwnedVehicles", "{}");
+            PlayerPrefs.Save();
+
+            Start();
+            var data = DataManager.Data;
+            Assert.Equal(5, data.Stats.GetStat(Stats_SO.StatOffsets.CarsDestroyed));
+            Assert.Equal(0, data.Stats.GetStat(Stats_SO.StatOffsets.NitrosUsed));
+            Assert.True(data.OwnedVehicles.IsOwned(Vehicles.Rodge_Larger, 0));
+            Quit();
+            Assert.Equal(0, Engine.ErrorCount);
         }
     }
 }
