@@ -292,6 +292,27 @@ namespace GameTests
         }
 
         [Fact]
+        public void AShopOpenedFromTheGarageOpensAgainAfterTheWayBackToTheGame()
+        {
+            Play(4, data => data.CanViewGarage = true);
+            Tap("GameController.OnGarageSelected");
+            Wait(2f);
+            Tap("GarageScreen.OnShopPressed");
+            Wait(2f);
+            Tap("ShopScreen.BackButtonRef");
+            Wait(2f);
+            Tap("BackButton.OnPress");
+            Wait(2f);
+            Assert.NotNull(Find<GameController>());
+
+            Tap("GameController.OnGarageSelected");
+            Wait(2f);
+            Tap("GarageScreen.OnShopPressed");
+            Wait(2f);
+            Assert.True(Find<Script.UI.Shop.ShopScreen>().Canvas.enabled);
+        }
+
+        [Fact]
         public void DoorsOffCountDuringTheRunTheirBonusIsDroppedOnceCarsExplodedAndTryAgainStartsAfresh()
         {
             Play();

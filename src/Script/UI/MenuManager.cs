@@ -147,7 +147,7 @@ namespace Script.UI
         {
             DOVirtual.DelayedCall(0.5f, () =>
             {
-                _selectedScreen = UIScreens.Game;
+                GameLoaded();
                 SceneManager.LoadScene("GamePlay", LoadSceneMode.Single);
             });
         }
@@ -273,7 +273,7 @@ namespace Script.UI
             {
                 DOVirtual.DelayedCall(0.5f, () =>
                 {
-                    _selectedScreen = UIScreens.Game;
+                    GameLoaded();
                     SceneManager.LoadScene("GamePlay", LoadSceneMode.Single);
                 });
                 return;
