@@ -44,6 +44,19 @@ namespace GameTests
         }
 
         [Fact]
+        public void XPPastTwoRanksRaisesBothAndTheSixthRankPaysTheExtraNotes()
+        {
+            Start();
+            var data = DataManager.Data;
+            (data.Rank, data.XP) = (4, data.RankData.GetNextRankXP(5));
+            OpenLevelSelect(25f);
+
+            Assert.Equal(6, data.Rank);
+            Assert.Equal(2 + 5, data.Currency2);
+            Assert.Equal("6", Find<XPBarHandler>().RankNumber.text);
+        }
+
+        [Fact]
         public void TheDailyRewardIsPaidOnceADay()
         {
             Start();

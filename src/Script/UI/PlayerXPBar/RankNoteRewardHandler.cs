@@ -29,7 +29,7 @@ namespace Script.UI.PlayerXPBar
         {
             int awardAmount;
 
-            if (currentRank % ExtraAwardsEvery == 1 && ExtraAwardsEvery / 2 > 3)
+            if (currentRank % ExtraAwardsEvery == 1 && currentRank > ExtraAwardsEvery)
             {
                 awardAmount = ExtraNotesToAward;
             }

@@ -174,6 +174,11 @@ namespace Script.UI.PlayerXPBar
             }
             if (RewardHandler != null) { RewardHandler.GetRewardCount(_dataManager.Rank); }
             yield return new WaitForEndOfFrame();
+            if (_xp >= _dataManager.RankData.GetNextRankXP(_dataManager.Rank))
+            {
+                XPBar.DOFillAmount(1, 1f).SetEase(Ease.OutExpo).OnComplete(() => increaseRank());
+                yield break;
+            }
             XPBar.DOFillAmount(CalculateFill(), 1f).SetEase(Ease.OutExpo).OnComplete(SetNativeSize);
         }
 
