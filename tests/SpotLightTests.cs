@@ -1,6 +1,7 @@
 // J29 Star car (the spotlight over the game), J37 Reward ads (the respin).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Script.UI;
 using Script.UI.Ads;
 using Script.UI.SpotLight;
@@ -81,7 +82,10 @@ namespace GameTests
             int refund = (inCoins ? cost.Cost1[skin] : cost.Cost2[skin]) / 4;
             Assert.Equal(refund.ToString(), Find<ScrapPopUp>().CashAmount.text);
 
-            Tap("ScrapPopUp.OnScrapButtonPressed");
+            var buttons = UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>().Where(b => b.enabled).ToList();
+            string scrap = $"UnityEngine.UI.Button#{buttons.FindIndex(b => b.name == "ScrapButton")}.OnPointerClick";
+            Tap(scrap);
+            Tap(scrap);
             Wait(1f);
             Assert.Equal(coins + (inCoins ? refund : 0), DataManager.Data.Currency1);
             Assert.Equal(notes + (inCoins ? 0 : refund), DataManager.Data.Currency2);

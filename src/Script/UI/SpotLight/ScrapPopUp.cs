@@ -97,10 +97,10 @@ namespace Script.UI.SpotLight
             AnalyticsHandler.Instance.Log("VehicleScrapped", _currentVehicle.ToString(),
                 _currentSkin.ToString());
             
+            _canvasGroup.interactable = false;
+            _canvasGroup.blocksRaycasts = false;
             _canvasGroup.DOFade(0f, 0.2f).OnComplete(() =>
             {
-                _canvasGroup.interactable = false;
-                _canvasGroup.blocksRaycasts = false;
                 SpotLightScreen.Dispose();
             });
         }
