@@ -67,12 +67,16 @@ public class BaseDetailsPopUp : MonoBehaviour
         _describeText.Term = Icon.PriceData.Description;
         _costText.text = Icon.PurchaseText;
         
+        // The popup is reused: the earlier item's action comes off the button before this one goes on.
+        if (_shopIcon != null && _shopIcon.IconAction != null)
+        {
+            _itemButton.onClick.RemoveListener(_shopIcon.IconAction);
+        }
+
         _shopIcon = Icon;
 
         if (Icon.IconAction != null)
         {
-            // Each Setup call adds the icon action again, so calling Setup twice on one popup runs
-            // the action twice per click.
             _itemButton.onClick.AddListener(Icon.IconAction);
         }
     }
