@@ -1,4 +1,5 @@
 // J3 Play, J4 Language, J5 GDPR popup, J6 Settings, J7 Menu navigation, J8 Music.
+using System.Linq;
 using Script.GamePlay.Audio;
 using Script.UI;
 using Script.UI.Settings;
@@ -143,6 +144,26 @@ namespace GameTests
             Wait(1.5f);
             Assert.True(Find<SettingsScreen>().Canvas.enabled);
             Assert.Single(Object.FindObjectsOfType<SettingsScreen>());
+        }
+
+        [Fact]
+        public void AnotherScreensBackLeavesTheClosedSettingsAndTheCoverAlone()
+        {
+            Start();
+            DataManager.Data.AwardedStars = 1;
+            Tap("TitleScreen.OnSinglePlayerPressed");
+            Wait(3f);
+            Tap("LevelSelectScreen.OnSettingsButtonPressed");
+            Wait(1.5f);
+            Tap("BackButton.OnPress");
+            Wait(1.5f);
+            Tap("LevelSelectScreen.OnProfileButtonPressed");
+            Wait(1.5f);
+            Assert.False(CoverAllCanvas.Instance.GetComponent<Canvas>().enabled);
+
+            var backs = Object.FindObjectsOfType<BackButton>().ToList();
+            Tap($"BackButton#{backs.FindIndex(b => b.CurrentScreen == UIScreens.ProfilePage)}.OnPress");
+            Assert.False(CoverAllCanvas.Instance.GetComponent<Canvas>().enabled);
         }
 
         [Fact]

@@ -72,6 +72,7 @@ namespace Script.UI.Settings
 
         private void OnBackButtonPressed(UIScreens screenType, UIScreens callingScreen)
         {
+            if (screenType != CurrentScreen) return;
             hideScreen();
         }
 		
