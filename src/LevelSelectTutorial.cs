@@ -81,7 +81,7 @@ public class LevelSelectTutorial : MonoBehaviour
                 return;
             }
 
-            _shopHintArrow.SetActive(true);
+            _garageHintArrow.SetActive(true);
             return;
         }
 
