@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.IO;
 using I2.Loc;
 using Script.Base;
 using Script.Services;
@@ -62,9 +61,7 @@ namespace Script.UI.LevelSelect
             {
                 _data = _discountManager.CurrentDiscount;
                 _bannerImage.sprite =
-                    Resources.Load<Sprite>($"Art{Path.DirectorySeparatorChar}" +
-                                           $"Banners{Path.DirectorySeparatorChar}" +
-                                           $"{_data.DiscountDataStruct.BannerName}");
+                    Resources.Load<Sprite>($"Art/Banners/{_data.DiscountDataStruct.BannerName}");
                 _bannerImage.gameObject.SetActive(true);
                 if(_coroutine != null){ StopCoroutine(_coroutine); }
                 _coroutine = StartCoroutine(countingDownHandler());
