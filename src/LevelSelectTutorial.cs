@@ -93,8 +93,8 @@ public class LevelSelectTutorial : MonoBehaviour
 
     public void CheckDC(bool forceCheck = false)
     {
-        // Reads the garage progress and punches the garage icon, so it exits and qualifies exactly
-        // as CheckGarage does.
+        // Reads the garage progress (no DC progress is kept), so it exits and qualifies exactly as
+        // CheckGarage does.
         if (_tutorialData.GarageTutorialProgress > 1)
         {
             return;
@@ -102,7 +102,7 @@ public class LevelSelectTutorial : MonoBehaviour
 
         if (_dataManager.OwnedVehicles.UnlockedCount() > 3 || _dataManager.Rank > 1)
         {
-            PunchIcon(_garageGameObject.transform);
+            PunchIcon(_DCGameObject.transform);
 
             if (_reservedHint)
             {
