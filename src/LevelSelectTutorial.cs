@@ -129,8 +129,13 @@ public class LevelSelectTutorial : MonoBehaviour
     private void PunchIcon(Transform trans)
     {
         // Punch of 0.6 per axis for 10 seconds, with vibrato 10 and elasticity 1; the completion
-        // callback restarts it, so it loops until the tween is killed, and each call that reaches
-        // here starts another loop.
+        // callback restarts it, so it loops until the tween is killed. A call while the icon is
+        // still punching starts no second loop.
+        if (DOTween.IsTweening(trans))
+        {
+            return;
+        }
+
         trans.DOPunchScale(_punchVector3, 10, 10, 1).OnComplete(() => { PunchIcon(trans); });
     }
 }

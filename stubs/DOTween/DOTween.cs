@@ -10,6 +10,10 @@ namespace DG.Tweening
     public static class DOTween
     {
         public static Sequence Sequence() => new Sequence();
+
+        // A tween that has completed (its OnComplete running) no longer counts, as in DOTween.
+        public static bool IsTweening(object targetOrId) =>
+            TweenManager.Snapshot().Exists(t => ReferenceEquals(t.Target, targetOrId) && !t.Completed && !t.Killed);
     }
 
     public static class DOVirtual
