@@ -63,7 +63,7 @@ namespace Script.UI.PlayerXPBar
         {
             var rank = _dataManager.Rank.ToString();
             rank = rank.TrimStart('0');
-            NoteText.text = _dataManager.Rank + 1 == 0 ?"+5":"+2";
+            NoteText.text = _dataManager.Rank % 5 == 1 && _dataManager.Rank > 5 ?"+5":"+2";
                 _localize.TermSuffix = ": " + rank;
                 _localize.OnLocalize(true);
             
