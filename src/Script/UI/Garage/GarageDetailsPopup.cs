@@ -263,9 +263,9 @@ namespace Script.UI.Garage
 
         public void OnBuyButtonPressed()
         {
-            AnalyticsHandler.Instance.Log("VehicleBought", _currentVehicle.ToString(), _currentSkin.ToString());
             if (_canAfford)
             {
+                AnalyticsHandler.Instance.Log("VehicleBought", _currentVehicle.ToString(), _currentSkin.ToString());
                 Hide();
                 OnVehicleBoughtButtonPressed?.Invoke(_currentVehicle, _currentSkin, _purchasePrice, _isCurrency1);
             }
