@@ -192,6 +192,7 @@ namespace Script.UI.Shop.Arena
 			CurrencyImage.enabled = false;
 			PurchaseButtonText.text = "";
 			_alreadyBought = true;
+			_discountManager.OnDiscountChanges -= OnDiscountChanged;
 
 
 			if (!DataManager.Data.OpenedArenaItems.Contains(_itemIndex))
