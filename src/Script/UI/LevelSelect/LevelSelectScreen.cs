@@ -124,7 +124,7 @@ namespace Script.UI.LevelSelect
 				{
 					//Show New Unlocked
 					ChallengesButtonNewlyUnlocked.enabled = true;
-					ArenaButtonNewlyUnlocked.enabled = true;
+					ArenaButtonNewlyUnlocked.enabled = _dataManager.CanViewArena;
 
 					OnShowToolTip?.Invoke(ToolTipsEnum.ViewChallenges);
 				}
