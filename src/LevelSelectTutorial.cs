@@ -81,7 +81,7 @@ public class LevelSelectTutorial : MonoBehaviour
                 return;
             }
 
-            _shopHintArrow.SetActive(true);
+            _garageHintArrow.SetActive(true);
             return;
         }
 
@@ -93,8 +93,8 @@ public class LevelSelectTutorial : MonoBehaviour
 
     public void CheckDC(bool forceCheck = false)
     {
-        // Reads the garage progress and punches the garage icon, so it exits and qualifies exactly
-        // as CheckGarage does.
+        // Reads the garage progress (no DC progress is kept), so it exits and qualifies exactly as
+        // CheckGarage does.
         if (_tutorialData.GarageTutorialProgress > 1)
         {
             return;
@@ -102,7 +102,7 @@ public class LevelSelectTutorial : MonoBehaviour
 
         if (_dataManager.OwnedVehicles.UnlockedCount() > 3 || _dataManager.Rank > 1)
         {
-            PunchIcon(_garageGameObject.transform);
+            PunchIcon(_DCGameObject.transform);
 
             if (_reservedHint)
             {
@@ -129,8 +129,13 @@ public class LevelSelectTutorial : MonoBehaviour
     private void PunchIcon(Transform trans)
     {
         // Punch of 0.6 per axis for 10 seconds, with vibrato 10 and elasticity 1; the completion
-        // callback restarts it, so it loops until the tween is killed, and each call that reaches
-        // here starts another loop.
+        // callback restarts it, so it loops until the tween is killed. A call while the icon is
+        // still punching starts no second loop.
+        if (DOTween.IsTweening(trans))
+        {
+            return;
+        }
+
         trans.DOPunchScale(_punchVector3, 10, 10, 1).OnComplete(() => { PunchIcon(trans); });
     }
 }
