@@ -38,6 +38,7 @@ namespace Script.GamePlay.StackCars
         {
             LevelPlotter.OnAllStackCarsPlotted -= Init;
             Junker.OnJunkerCollision -= startTracking;
+            _alreadyListen = false;
             Junker.OnJunkerDamaged -= junkerDamaged;
             Junker.OnJunkerExploded -= junkerExploded;
 
