@@ -231,6 +231,43 @@ namespace GameTests
         }
 
         [Fact]
+        public void TryAgainPressedWhileTheResultCountsStopsTheCountAndTheLevelAddsOnlyItsLastRunsXP()
+        {
+            Start();
+            var challenges = Data.ChallengeMaster.ChallengeData;
+            (challenges.Challenge1, challenges.Challenge2, challenges.Challenge3) = (Tier1.BuyACar, Tier2.Buy2Cars, Tier3.Buy3Cars); // none the runs complete
+            Data.OwnedVehicles.DrivenBefore(Data.CurrentVehicle, Data.CurrentSkin); // every run then earns the same bonuses
+            Quit();
+
+            // The level run that many times, try again pressed a second into each result but the last: the XP next adds.
+            int XPAfterRuns(int runs)
+            {
+                Play();
+                (int xp, int crowd) = (Data.XP, Data.CrowdLevel);
+                for (int run = 1; run < runs; run++)
+                {
+                    Drive();
+                    WaitUntil(ResultShown);
+                    Wait(1f);
+                    Tap("LevelCompleteDisplayHandler.OnRestartPressed");
+                    Wait(4f);
+                    Assert.Equal(crowd, Data.CrowdLevel);
+                }
+
+                Drive();
+                WaitUntil(ResultShown);
+                Wait(6f);
+                Tap("LevelCompleteDisplayHandler.OnNextPressed");
+                Wait(3f);
+                xp = Data.XP - xp;
+                Quit();
+                return xp;
+            }
+
+            Assert.Equal(XPAfterRuns(2), XPAfterRuns(3));
+        }
+
+        [Fact]
         public void ANewPlayersFirstLevelsRunTheTutorialStages()
         {
             Start();

@@ -98,6 +98,8 @@ namespace Script.GamePlay.HUD
 
 		private int _xpToAdd;
 
+		private Tween _percentageTween;
+
 		private TimeSpan _lockedTime;
 
 		private bool _isTimeLocked;
@@ -161,6 +163,8 @@ namespace Script.GamePlay.HUD
 			_hasAwardedCash = false;
 
 			_hasAwardedStars = false;
+
+			_xpToAdd = 0;
 
 			ShareButton.SetActive(_gameController.UseGifRecorder);
 			if (ShareButton.activeSelf) ShareToolTip.gameObject.SetActive(DataManager.Data.ShouldDisplayShareToolTip);
@@ -351,6 +355,8 @@ namespace Script.GamePlay.HUD
 			}
 
 			StopAllCoroutines();
+			_canvasGroup.DOKill();
+			_percentageTween.Kill();
 
 			CheeringCrowdSFX.DOFade(0, 0.5f).OnComplete((
 				() =>
@@ -458,6 +464,8 @@ namespace Script.GamePlay.HUD
 			}
 
 			StopAllCoroutines();
+			_canvasGroup.DOKill();
+			_percentageTween.Kill();
 
 			CheeringCrowdSFX.DOFade(0, 0.5f).OnComplete((
 				() =>
@@ -505,7 +513,7 @@ namespace Script.GamePlay.HUD
 		{
 			StartCoroutine(fadeStatsIn());
 
-			DOVirtual.Float(0f, _gameResult.CompletePercentage, 2f, incPercentage).SetDelay(2f).SetEase(Ease.OutCubic).OnComplete(startStarsDisplay);
+			_percentageTween = DOVirtual.Float(0f, _gameResult.CompletePercentage, 2f, incPercentage).SetDelay(2f).SetEase(Ease.OutCubic).OnComplete(startStarsDisplay);
 
 			DOVirtual.Float(0f, _gameResult.BonusScore, 2f, incScoreWithBonus).SetDelay(1.9f).OnComplete(increaseCash);
 		}
