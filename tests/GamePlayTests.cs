@@ -2,6 +2,7 @@
 // J29 Star car (the run), J30 Quick buys, J31 Tutorial, J32 Garage from the game, J8 Music back from a level.
 using System;
 using System.Linq;
+using Script.Data;
 using Script.Data.Challenges;
 using Script.GamePlay;
 using Script.GamePlay.Audio;
@@ -70,6 +71,32 @@ namespace GameTests
             Assert.True(Stack.NumberOfCarsExploded > 0);
             Assert.Contains(UnityEngine.Object.FindObjectsOfType<Junker>(), j => !j.Door.GetComponent<Joint2D>().enabled);
             Assert.Contains("\"500\"", Screen());
+        }
+
+        [Fact]
+        public void TheRunAddsTheDistanceDrivenTheHeightFlownAndTheTopSpeedInTheChosenUnitToTheStats()
+        {
+            // The unit as the inspector sets it, before the player's Start reads it.
+            Play(1, data => SceneManager.sceneLoaded += (scene, mode) => Find<Player>()._speedDisplayType = Player.SpeedType.Speed_KPH);
+            var player = Find<Player>();
+            var body = player.Chassis.GetComponent<Rigidbody2D>();
+            Vector3 start = player.Chassis.position;
+            float farthest = start.x, highest = start.y;
+            Drive();
+            Wait(3f);
+            Assert.Equal(Player.Mode.Moving, player.CurrentMode);
+            int shown = int.Parse(Find<Speedo>().SpeedDisplay.text);
+            Assert.Equal(Mathf.RoundToInt(body.velocity.magnitude * 3.6f), shown);
+            WaitUntil(() =>
+            {
+                (farthest, highest) = (Math.Max(farthest, player.Chassis.position.x), Math.Max(highest, player.Chassis.position.y));
+                return ResultShown();
+            });
+
+            var stats = Data.Stats;
+            Assert.InRange(stats.GetStat(Stats_SO.StatOffsets.DistanceDriven), 1, farthest - start.x);
+            Assert.InRange(stats.GetStat(Stats_SO.StatOffsets.DistanceFlown), 1, highest - start.y + 1f);
+            Assert.True(stats.GetStat(Stats_SO.StatOffsets.HighestSpeed) >= shown);
         }
 
         [Fact]

@@ -762,7 +762,7 @@ namespace Script.GamePlay.Player
                 }
                 case Mode.Moving:
                     MoveVehicle();
-                    PublicCurrentSpeed = _chassisBody.velocity.magnitude * MPH;
+                    PublicCurrentSpeed = _chassisBody.velocity.magnitude * _speedMultipier;
                     _speedo.PlotData(Revs, PublicCurrentSpeed);
                     TrackDrivingDistance();
                     CheckForNotMakingItUpTheRamp();
@@ -1248,15 +1248,16 @@ namespace Script.GamePlay.Player
 
         /// <summary>
         /// Records a peak only when the chassis rises above the previous one. Each new peak adds
-        /// its rounded height to DistanceFlown; peaks at or above DefaultChasisBoost (50) go to the
-        /// challenge handler and show Rocket Man once.
+        /// its rounded rise over the last peak to DistanceFlown; peaks at or above
+        /// DefaultChasisBoost (50) go to the challenge handler and show Rocket Man once.
         /// </summary>
         private void TrackHeight()
         {
                     if (Chassis.position.y > _highestHeight)
                 {
+                    int lastPeak = Mathf.RoundToInt(_highestHeight);
                     _highestHeight = Chassis.position.y;
-                    _dataManager.Stats.IncStat(Stats_SO.StatOffsets.DistanceFlown, Mathf.RoundToInt(_highestHeight));
+                    _dataManager.Stats.IncStat(Stats_SO.StatOffsets.DistanceFlown, Mathf.RoundToInt(_highestHeight) - lastPeak);
                     
                     if (_highestHeight >= DefaultChasisBoost)
                     {
@@ -1273,14 +1274,16 @@ namespace Script.GamePlay.Player
 
         /// <summary>
         /// Called every Moving step. The distance is the chassis x minus the start x; it goes to
-        /// the challenge handler and, rounded, to the DistanceDriven stat on each call.
+        /// the challenge handler on each call, and what it grew by, rounded, to the DistanceDriven
+        /// stat.
         /// </summary>
         private void TrackDrivingDistance()
         {
+            int lastAmount = Mathf.RoundToInt(_traveledDrivingDistance);
             _traveledDrivingDistance = Chassis.position.x - _startDistance;
             ChallengeHandler.Instance.DrivingDistance(_traveledDrivingDistance);
             int roundedAmount = Mathf.RoundToInt(_traveledDrivingDistance);
-            _dataManager.Stats.IncStat(Stats_SO.StatOffsets.DistanceDriven, roundedAmount);
+            _dataManager.Stats.IncStat(Stats_SO.StatOffsets.DistanceDriven, roundedAmount - lastAmount);
 
             // Integer division happens before the cast. For example, 57 gives 57/11 = 5 and index
             // 4, while anything under 11 gives -1.
@@ -1443,6 +1446,7 @@ namespace Script.GamePlay.Player
             // peaks.
             _highestHeight = Chassis.position.y;
             _traveledDistance = 0;
+            _traveledDrivingDistance = 0;
 
             _highAccelClip.Play();
             _lowAccelClip.Play();
