@@ -1441,6 +1441,7 @@ namespace Script.GamePlay.Player
             _lastRotationPoint = 0;
             _totalRotations = 0;
             _currentRotationCount = 0;
+            FinalRotations = 0;
 
             // Starting from the current chassis y means only rises above the start point count as
             // peaks.
