@@ -713,8 +713,8 @@ namespace Script.GamePlay
                 Debug.Log("RESET");
             }
             yield return new WaitForSeconds(2f);
-            HitEnd = false;
             DestructionComplete();
+            HitEnd = false;
         }
 
         IEnumerator gifRecorderTimer()
