@@ -322,6 +322,7 @@ namespace GameTests
             Tap("PiPWindow#1.OnPress");
             Wait(3f);
             Assert.Contains("\"This is your stack. You will cause the most damage if you aim at the top!\"", Screen());
+            Assert.All(UnityEngine.Object.FindObjectsOfType<PiPWindow>(), w => Assert.Equal(w.IsVisible, w.GetComponent<UnityEngine.UI.Button>().interactable));
             Wait(3.5f);
             Tap("PiPWindow#0.OnPress");
             Wait(3f);

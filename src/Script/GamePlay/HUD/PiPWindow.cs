@@ -78,7 +78,7 @@ namespace Script.GamePlay.HUD
         private void OnWindowButtonPressed(WindowType typeOfWindow, bool IsShowingCarArg)
         {
             _button.interactable = false;
-            DOVirtual.DelayedCall(0.5f, () => { _button.interactable = true; });
+            DOVirtual.DelayedCall(0.5f, () => { _button.interactable = IsVisible; });
 
             if (typeOfWindow == Window)
             {
