@@ -2,10 +2,12 @@
 // J29 Star car (the run), J30 Quick buys, J31 Tutorial, J32 Garage from the game, J8 Music back from a level.
 using System;
 using System.Linq;
+using Cinemachine;
 using Script.Data;
 using Script.Data.Challenges;
 using Script.GamePlay;
 using Script.GamePlay.Audio;
+using Script.GamePlay.Camera;
 using Script.GamePlay.HUD;
 using Script.GamePlay.Player;
 using Script.GamePlay.Ramp;
@@ -69,8 +71,12 @@ namespace GameTests
             Assert.Equal(Player.Mode.LeavingRamp, Find<Player>().CurrentMode);
             Wait(1f);
             Assert.True(Stack.NumberOfCarsExploded > 0);
-            Assert.Contains(UnityEngine.Object.FindObjectsOfType<Junker>(), j => !j.Door.GetComponent<Joint2D>().enabled);
+            var doorsOff = UnityEngine.Object.FindObjectsOfType<Junker>().Where(j => !j.Door.GetComponent<Joint2D>().enabled).ToArray();
+            Assert.NotEmpty(doorsOff);
+            Assert.All(doorsOff, j => Assert.False(j.Door.transform.Find("Glass").GetComponent<SpriteRenderer>().enabled));
             Assert.Contains("\"500\"", Screen());
+            // The nitro's look-ahead tween stops as the car takes the ramp, and the look-ahead stays off.
+            Assert.Equal(0f, Find<CameraHandler>().vcam.GetCinemachineComponent<CinemachineFramingTransposer>().m_LookaheadTime);
         }
 
         [Fact]

@@ -29,6 +29,7 @@ namespace Script.GamePlay.Camera
         private bool _ignoreCrashZoomTween = false;
         private bool _ignoreLookAheadTween = false;
         private float _targetLookAhead = 0f;
+        private Tween _lookAheadTween;
 
         [SerializeField] private float _defaultFOV = 10f;
         [SerializeField] private float _targetFOV = 15f;
@@ -196,7 +197,7 @@ namespace Script.GamePlay.Camera
 
             if (_ignoreLookAheadTween == false) {        
                 _vcamTransposer.m_LookaheadTime = 0f;
-                DOVirtual.Float(0f, _targetLookAhead, 4f, updateLookAheadValue).SetDelay(1f);
+                _lookAheadTween = DOVirtual.Float(0f, _targetLookAhead, 4f, updateLookAheadValue).SetDelay(1f);
             }
         }
 
@@ -204,6 +205,7 @@ namespace Script.GamePlay.Camera
             _ignoreLookAheadTween = true;
             _targetLookAhead = 0f;
 
+            _lookAheadTween.Kill();
             DOVirtual.Float(_vcamTransposer.m_LookaheadTime, 0f, 0.3f, updateLookAheadValue);
         }
 

@@ -40,6 +40,7 @@ namespace Script.GamePlay.Player
         public void BreakJoint()
         {
             _joint.enabled = false;
+            OnJointBreak2D(_joint);
         }
 
         private void OnJointBreak2D(Joint2D brokenJoint)
