@@ -54,7 +54,7 @@ namespace Script.GamePlay.Player
             if(collision.relativeVelocity.magnitude > 5f)
             {
                 var pfx = GameController.Instance.PFXHandler;
-                if (collision.contacts[0].otherRigidbody.gameObject.tag == "Metal")
+                if (collision.collider.gameObject.tag == "Metal")
                 {
                     pfx.RequestSparks(collision.contacts[0].point);
                 }

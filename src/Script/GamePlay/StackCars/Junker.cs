@@ -232,7 +232,7 @@ namespace Script.GamePlay.StackCars
 
             var cp = collision.contacts[0];
             var pos = cp.point;
-            var go = cp.otherRigidbody.gameObject;
+            var go = collision.collider.gameObject;
 
             _combinedImpactForce += impactForce;
 
