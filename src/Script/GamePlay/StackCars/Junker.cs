@@ -121,7 +121,7 @@ namespace Script.GamePlay.StackCars
             
             if (Random.value < 0.25f)
             {
-                _doorSpriteOffset = Random.Range(0, Doors.Length - 1);
+                _doorSpriteOffset = Random.Range(0, Doors.Length);
             }
 
             _doorSpriteRenderer.sprite = Doors[_doorSpriteOffset];
@@ -134,7 +134,7 @@ namespace Script.GamePlay.StackCars
 
         public void SetRandomSkin()
         {
-            CurrentSkin = Random.Range(0, Chassis.Length - 1);
+            CurrentSkin = Random.Range(0, Chassis.Length);
         }
 
         public void AddToTriggerList(Junker localJunker)
@@ -315,6 +315,8 @@ namespace Script.GamePlay.StackCars
                         {
                             gameController.IncScore(Points, pos);
                             gameController.IncXP(XP);
+
+                            DataManager.Data.Stats.IncStat(Stats_SO.StatOffsets.TotalCost, Points);
                         }
                         if (OnJunkerExploded != null)
                         {
@@ -324,6 +326,10 @@ namespace Script.GamePlay.StackCars
                         if (JunkerType == Junker_Enum.ConcreteMixer)
                         {
                             ChallengeHandler.Instance.ConcreteMixerDestroyed();
+                            if (OnBonusEarned != null)
+                            {
+                                OnBonusEarned("Concrete Destruction Bonus", 1);
+                            }
                         }
                     }
                     else if (_combinedImpactForce > CumulativeImpactForceToExplode)
