@@ -107,6 +107,7 @@ namespace Script.GamePlay.HUD
 			}
 			CurrentMode = Mode.WaitingToStart;
 			DisplayStartButton(_playerController.CanControl);
+			Junker.OnJunkerCollision -= hideNitroButton;
 			Junker.OnJunkerCollision += hideNitroButton;
 		}
 
@@ -219,6 +220,7 @@ namespace Script.GamePlay.HUD
 			{
 				StartButton.gameObject.SetActive(true);
 				StartButton.enabled = true;
+				StartButton.image.DOKill();
 				StartButton.image.DOFade(1, 0.3f).SetDelay(2f);
 			}
 			else
