@@ -30,6 +30,7 @@ namespace Script.GamePlay.Camera
         private bool _ignoreLookAheadTween = false;
         private float _targetLookAhead = 0f;
         private Tween _lookAheadTween;
+        private Tween _crashZoomTween;
 
         [SerializeField] private float _defaultFOV = 10f;
         [SerializeField] private float _targetFOV = 15f;
@@ -154,7 +155,7 @@ namespace Script.GamePlay.Camera
 
             _ignoreCrashZoomTween = false;
 
-            DOVirtual.Float(15f, 10f, 10f, zoomIntoCrash).SetDelay(2f);
+            _crashZoomTween = DOVirtual.Float(15f, 10f, 10f, zoomIntoCrash).SetDelay(2f);
         }
         private void zoomIntoCrash(float value) {
             
@@ -171,6 +172,7 @@ namespace Script.GamePlay.Camera
         public void ResetCrashCam() {
 
             _ignoreCrashZoomTween = true;//stop tween later zoom
+            _crashZoomTween.Kill();
 
             vcam_crashZone.m_Lens.OrthographicSize = 15f;
             vcam_crashZone.GetCinemachineComponent<CinemachineBasicMultiChannelPerlin>().m_AmplitudeGain = 0f;

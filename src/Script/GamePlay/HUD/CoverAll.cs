@@ -18,6 +18,7 @@ namespace Script.GamePlay.HUD
 		public void FadeUp()
 		{
 			_canvas.enabled = true;
+			_canvasGroup.DOKill();
 			_canvasGroup.DOFade(1f, 0.3f);
 		}
 

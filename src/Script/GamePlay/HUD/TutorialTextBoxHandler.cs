@@ -77,6 +77,8 @@ namespace Script.GamePlay.HUD
             SurroundWithArrow.gameObject.SetActive(true);
             Holder.gameObject.SetActive(false);
             
+            _delayedCall.Kill();
+            _fadeDown.Kill();
             _canvas.enabled = true;
             _canvasGroup.DOFade(1, 0.2f);
             _delayedCall = DOVirtual.DelayedCall(8.0f,
@@ -96,6 +98,8 @@ namespace Script.GamePlay.HUD
             SurroundWithArrowStarCar.gameObject.SetActive(true);
             Holder.gameObject.SetActive(false);
             
+            _delayedCall.Kill();
+            _fadeDown.Kill();
             _canvas.enabled = true;
             _canvasGroup.DOFade(1, 0.2f);
             _delayedCall = DOVirtual.DelayedCall(3.0f,
