@@ -32,7 +32,7 @@ namespace Script.GamePlay.HUD
 			_sequence = DOTween.Sequence();
 			_sequence.Append(_textInstance.transform.DOScale(_endScale, 0.3f));
 			_sequence.Join(_textInstance.DOFade(1.0f, 0.1f));
-			_sequence.Append(_textInstance.transform.DOLocalMoveY(endPos, 1.0f, false).SetDelay(1.0f));
+			_sequence.Append(_textInstance.transform.DOMoveY(endPos, 1.0f).SetDelay(1.0f));
 			_sequence.Join(_textInstance.DOFade(0, 0.4f).SetDelay(1.5f).OnComplete(Dispose));
 		}
 

@@ -41,7 +41,8 @@ namespace Script.GamePlay.HUD
 
         public void SetButtonState(Button button, Color color, bool enable)
         {
-            button.image.color = new Color(1, 1, 1, 0.3f);
+            button.image.color = color;
+            button.enabled = enable;
         }
 
         public void Display()
