@@ -2,9 +2,12 @@
 // J29 Star car (the run), J30 Quick buys, J31 Tutorial, J32 Garage from the game, J8 Music back from a level.
 using System;
 using System.Linq;
+using Cinemachine;
+using Script.Data;
 using Script.Data.Challenges;
 using Script.GamePlay;
 using Script.GamePlay.Audio;
+using Script.GamePlay.Camera;
 using Script.GamePlay.HUD;
 using Script.GamePlay.Player;
 using Script.GamePlay.Ramp;
@@ -68,8 +71,38 @@ namespace GameTests
             Assert.Equal(Player.Mode.LeavingRamp, Find<Player>().CurrentMode);
             Wait(1f);
             Assert.True(Stack.NumberOfCarsExploded > 0);
-            Assert.Contains(UnityEngine.Object.FindObjectsOfType<Junker>(), j => !j.Door.GetComponent<Joint2D>().enabled);
+            var doorsOff = UnityEngine.Object.FindObjectsOfType<Junker>().Where(j => !j.Door.GetComponent<Joint2D>().enabled).ToArray();
+            Assert.NotEmpty(doorsOff);
+            Assert.All(doorsOff, j => Assert.False(j.Door.transform.Find("Glass").GetComponent<SpriteRenderer>().enabled));
             Assert.Contains("\"500\"", Screen());
+            // The nitro's look-ahead tween stops as the car takes the ramp, and the look-ahead stays off.
+            Assert.Equal(0f, Find<CameraHandler>().vcam.GetCinemachineComponent<CinemachineFramingTransposer>().m_LookaheadTime);
+        }
+
+        [Fact]
+        public void TheRunAddsTheDistanceDrivenTheHeightFlownAndTheTopSpeedInTheChosenUnitToTheStats()
+        {
+            // The unit as the inspector sets it, before the player's Start reads it.
+            Play(1, data => SceneManager.sceneLoaded += (scene, mode) => Find<Player>()._speedDisplayType = Player.SpeedType.Speed_KPH);
+            var player = Find<Player>();
+            var body = player.Chassis.GetComponent<Rigidbody2D>();
+            Vector3 start = player.Chassis.position;
+            float farthest = start.x, highest = start.y;
+            Drive();
+            Wait(3f);
+            Assert.Equal(Player.Mode.Moving, player.CurrentMode);
+            int shown = int.Parse(Find<Speedo>().SpeedDisplay.text);
+            Assert.Equal(Mathf.RoundToInt(body.velocity.magnitude * 3.6f), shown);
+            WaitUntil(() =>
+            {
+                (farthest, highest) = (Math.Max(farthest, player.Chassis.position.x), Math.Max(highest, player.Chassis.position.y));
+                return ResultShown();
+            });
+
+            var stats = Data.Stats;
+            Assert.InRange(stats.GetStat(Stats_SO.StatOffsets.DistanceDriven), 1, farthest - start.x);
+            Assert.InRange(stats.GetStat(Stats_SO.StatOffsets.DistanceFlown), 1, highest - start.y + 1f);
+            Assert.True(stats.GetStat(Stats_SO.StatOffsets.HighestSpeed) >= shown);
         }
 
         [Fact]
@@ -231,6 +264,43 @@ namespace GameTests
         }
 
         [Fact]
+        public void TryAgainPressedWhileTheResultCountsStopsTheCountAndTheLevelAddsOnlyItsLastRunsXP()
+        {
+            Start();
+            var challenges = Data.ChallengeMaster.ChallengeData;
+            (challenges.Challenge1, challenges.Challenge2, challenges.Challenge3) = (Tier1.BuyACar, Tier2.Buy2Cars, Tier3.Buy3Cars); // none the runs complete
+            Data.OwnedVehicles.DrivenBefore(Data.CurrentVehicle, Data.CurrentSkin); // every run then earns the same bonuses
+            Quit();
+
+            // The level run that many times, try again pressed a second into each result but the last: the XP next adds.
+            int XPAfterRuns(int runs)
+            {
+                Play();
+                (int xp, int crowd) = (Data.XP, Data.CrowdLevel);
+                for (int run = 1; run < runs; run++)
+                {
+                    Drive();
+                    WaitUntil(ResultShown);
+                    Wait(1f);
+                    Tap("LevelCompleteDisplayHandler.OnRestartPressed");
+                    Wait(4f);
+                    Assert.Equal(crowd, Data.CrowdLevel);
+                }
+
+                Drive();
+                WaitUntil(ResultShown);
+                Wait(6f);
+                Tap("LevelCompleteDisplayHandler.OnNextPressed");
+                Wait(3f);
+                xp = Data.XP - xp;
+                Quit();
+                return xp;
+            }
+
+            Assert.Equal(XPAfterRuns(2), XPAfterRuns(3));
+        }
+
+        [Fact]
         public void ANewPlayersFirstLevelsRunTheTutorialStages()
         {
             Start();
@@ -258,6 +328,7 @@ namespace GameTests
             Tap("PiPWindow#1.OnPress");
             Wait(3f);
             Assert.Contains("\"This is your stack. You will cause the most damage if you aim at the top!\"", Screen());
+            Assert.All(UnityEngine.Object.FindObjectsOfType<PiPWindow>(), w => Assert.Equal(w.IsVisible, w.GetComponent<UnityEngine.UI.Button>().interactable));
             Wait(3.5f);
             Tap("PiPWindow#0.OnPress");
             Wait(3f);

@@ -29,6 +29,8 @@ namespace Script.GamePlay.Camera
         private bool _ignoreCrashZoomTween = false;
         private bool _ignoreLookAheadTween = false;
         private float _targetLookAhead = 0f;
+        private Tween _lookAheadTween;
+        private Tween _crashZoomTween;
 
         [SerializeField] private float _defaultFOV = 10f;
         [SerializeField] private float _targetFOV = 15f;
@@ -153,7 +155,7 @@ namespace Script.GamePlay.Camera
 
             _ignoreCrashZoomTween = false;
 
-            DOVirtual.Float(15f, 10f, 10f, zoomIntoCrash).SetDelay(2f);
+            _crashZoomTween = DOVirtual.Float(15f, 10f, 10f, zoomIntoCrash).SetDelay(2f);
         }
         private void zoomIntoCrash(float value) {
             
@@ -170,6 +172,7 @@ namespace Script.GamePlay.Camera
         public void ResetCrashCam() {
 
             _ignoreCrashZoomTween = true;//stop tween later zoom
+            _crashZoomTween.Kill();
 
             vcam_crashZone.m_Lens.OrthographicSize = 15f;
             vcam_crashZone.GetCinemachineComponent<CinemachineBasicMultiChannelPerlin>().m_AmplitudeGain = 0f;
@@ -196,7 +199,7 @@ namespace Script.GamePlay.Camera
 
             if (_ignoreLookAheadTween == false) {        
                 _vcamTransposer.m_LookaheadTime = 0f;
-                DOVirtual.Float(0f, _targetLookAhead, 4f, updateLookAheadValue).SetDelay(1f);
+                _lookAheadTween = DOVirtual.Float(0f, _targetLookAhead, 4f, updateLookAheadValue).SetDelay(1f);
             }
         }
 
@@ -204,6 +207,7 @@ namespace Script.GamePlay.Camera
             _ignoreLookAheadTween = true;
             _targetLookAhead = 0f;
 
+            _lookAheadTween.Kill();
             DOVirtual.Float(_vcamTransposer.m_LookaheadTime, 0f, 0.3f, updateLookAheadValue);
         }
 
