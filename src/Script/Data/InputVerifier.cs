@@ -18,9 +18,9 @@ namespace Script.Data
         #endregion
         public static InputVerifier CreateInstance()
         {
-            var ac = CreateInstance<InputVerifier>();
-            ac.init();
-            return ac;
+            var verifier = CreateInstance<InputVerifier>();
+            verifier.init();
+            return verifier;
         }
         
         public bool IsValid(string userInput)
