@@ -35,7 +35,7 @@ namespace Script.Services
             set => Holder.anchoredPosition = Vector3.up * value;
         }
 
-        private bool _breakStrife;
+        private bool _breakStrafe;
 
         protected override void Init(Context context)
         {
@@ -61,7 +61,7 @@ namespace Script.Services
         private void PrepareScoreboard()
         {
             RootHolder.SetActive(false);
-            _breakStrife = true;
+            _breakStrafe = true;
 
             if (_currentLines!=null)
             {
@@ -114,7 +114,7 @@ namespace Script.Services
 
         private void Update()
         {
-            if (_currentLines.IsNullOrEmpty() || _breakStrife) return;
+            if (_currentLines.IsNullOrEmpty() || _breakStrafe) return;
 
             if (-CurrentHolderPosition > _currentLines.First().RectTransform.anchoredPosition.y)
                 StrafeToUp();
