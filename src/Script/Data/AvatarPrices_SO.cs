@@ -48,8 +48,7 @@ namespace Script.Data
 
         public string SaveDataToJson()
         {
-            var json = JsonConvert.SerializeObject(_avatarCostList);
-            return json;
+            return JsonConvert.SerializeObject(_avatarCostList);
         }
 
         public void SetDefaultFromEditor()

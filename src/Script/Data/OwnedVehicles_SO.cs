@@ -23,8 +23,7 @@ namespace Script.Data
         list.Add(data.Value);
       }
 
-      VehicleOwnedSaveDataStruct save = new VehicleOwnedSaveDataStruct() { SaveArray = list.ToArray() };
-      return save;
+      return new VehicleOwnedSaveDataStruct() { SaveArray = list.ToArray() };
     }
 
     public bool IsUnlocked(Vehicles vehicle, int currentSkin)

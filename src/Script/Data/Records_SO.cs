@@ -71,11 +71,10 @@ namespace Script.Data
         };
       }
 
-      RecordsSaveDataStruct save = new RecordsSaveDataStruct
+      return new RecordsSaveDataStruct
       {
         SaveArray = dataStructs
       };
-      return save;
     }
   }
 }

@@ -126,11 +126,10 @@ namespace Script.Data
         };
       }
 
-      RecordsSaveDataStruct save = new RecordsSaveDataStruct
+      return new RecordsSaveDataStruct
       {
         SaveArray = dataStructs
       };
-      return save;
     }
 
     public void SaveJSON(string fileName, string jsonArg)

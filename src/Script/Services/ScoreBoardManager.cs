@@ -89,12 +89,11 @@ namespace Script.Services
             }
 
 
-            var item = new ScoreboardLineData()
+            return new ScoreboardLineData()
             {
                 Line = line,
                 RectTransform = line.GetComponent<RectTransform>()
             };
-            return item;
         }
 
         private IList<ScoreboardLineData> GetCurrentArray()
