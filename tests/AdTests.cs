@@ -1,4 +1,4 @@
-// J37 Reward ads.
+// Reward ads.
 using System.Linq;
 using Script.UI.Ads;
 using Script.UI.LevelSelect;

@@ -1,4 +1,4 @@
-// J1 Boot and J2 Save and restore.
+// Boot and Save and restore.
 using System.IO;
 using System.Linq;
 using Script.Base;

@@ -1,4 +1,4 @@
-// J33 Level editor, J34 Licence screen, J35 Cheat panel, J36 FPS counter, Scaler, highlight,
+// Level editor, Licence screen, Cheat panel, FPS counter, Scaler, highlight,
 // force shield, grid relayout, touch area.
 using System;
 using System.IO;

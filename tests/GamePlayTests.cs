@@ -1,5 +1,5 @@
-// J12 Daily challenges (progress from play), J25 Run, J26 Ramp tuning, J27 Result, J28 Failed run,
-// J29 Star car (the run), J30 Quick buys, J31 Tutorial, J32 Garage from the game, J8 Music back from a level.
+// Daily challenges (progress from play), Run, Ramp tuning, Result, Failed run,
+// Star car (the run), Quick buys, Tutorial, Garage from the game, Music back from a level.
 using System;
 using System.Linq;
 using Cinemachine;

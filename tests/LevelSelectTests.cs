@@ -1,5 +1,5 @@
-// J9 XP bar and rank-up, J10 Daily reward, J11 Currency display, J12 Daily challenges,
-// J13 Level list, J14 Level popup and play, J15 Locked buttons and tooltips, J16 Discounts.
+// XP bar and rank-up, Daily reward, Currency display, Daily challenges,
+// Level list, Level popup and play, Locked buttons and tooltips, Discounts.
 using System.Linq;
 using Script;
 using Script.Base;

@@ -1,4 +1,4 @@
-// J3 Play, J4 Language, J5 GDPR popup, J6 Settings, J7 Menu navigation, J8 Music.
+// Play, Language, GDPR popup, Settings, Menu navigation, Music.
 using System.Linq;
 using Script.GamePlay.Audio;
 using Script.UI;

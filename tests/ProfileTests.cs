@@ -1,4 +1,4 @@
-// J22 Profile, J23 Avatars, J24 Scoreboard, J38 Sign-in.
+// Profile, Avatars, Scoreboard, Sign-in.
 using System.Linq;
 using Assets.Script.UI.Avatar;
 using Script;

@@ -1,4 +1,4 @@
-// J17 Vehicle lists, J18 Inspect, select, buy, J19 Boosts, J20 Arena shop, J21 Currency and promos pages.
+// Vehicle lists, Inspect, select, buy, Boosts, Arena shop, Currency and promos pages.
 using System;
 using System.Linq;
 using GameHost;

@@ -1,4 +1,4 @@
-// J29 Star car (the spotlight over the game), J37 Reward ads (the respin).
+// Star car (the spotlight over the game), Reward ads (the respin).
 using System;
 using System.Collections.Generic;
 using System.Linq;
