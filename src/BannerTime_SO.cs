@@ -26,12 +26,12 @@ public class BannerTime_SO : ScriptableObject, ISerializationCallbackReceiver, I
     
     public bool CurrentBanner(out BannerTimeDataStruct bannerTime)
     {
-        var flag = false;
-        // Find stops on the first match, so flag ends true only then; with no match or an empty
+        var found = false;
+        // Find stops on the first match, so found ends true only then; with no match or an empty
         // list it is false and bannerTime is default. Bounds are exclusive.
-        bannerTime = _bannerTimeList.Find(pd => flag = Constants.Date1970.AddSeconds(pd.StartDate) < DateTime.UtcNow 
+        bannerTime = _bannerTimeList.Find(pd => found = Constants.Date1970.AddSeconds(pd.StartDate) < DateTime.UtcNow 
                                                        && Constants.Date1970.AddSeconds(pd.EndDate) > DateTime.UtcNow);
-        return flag;
+        return found;
     }
 
     public void LoadDataFromJson(string json)
