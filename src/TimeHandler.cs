@@ -87,13 +87,11 @@ public class TimeHandler : MonoBehaviour
 
     private void loadData()
     {
-        DateTime dateTimeUTC = DateTime.UtcNow;
         int i = -1;
 
         while (++i != _maxLevels)
         {
-            dateTimeUTC = PlayerPrefsUtility.GetDateTime("Level" + i);
-            TimeStorage[i] = dateTimeUTC;
+            TimeStorage[i] = PlayerPrefsUtility.GetDateTime("Level" + i);
         }
     }
 
