@@ -693,9 +693,7 @@ namespace Script.GamePlay
 
         public float linearToDecibel(float linear)
         {
-            float linearValue = linear;
-
-            return linearValue != 0f ? 20.0f * Mathf.Log10(linearValue) : -144.0f;
+            return linear != 0f ? 20.0f * Mathf.Log10(linear) : -144.0f;
         }
         
         System.Collections.IEnumerator waitForReset()
