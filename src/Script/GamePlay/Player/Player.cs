@@ -577,9 +577,9 @@ namespace Script.GamePlay.Player
             {
                 SkidSFX.Play();
                 Wheel[] wheels = _vehicleReference.gameObject.GetComponentsInChildren<Wheel>();
-                foreach (var i in wheels)
+                foreach (var wheel in wheels)
                 {
-                    i.SlippyWheels();
+                    wheel.SlippyWheels();
                 }
 
                 // The car is already Moving during this second wait, with its wheels slippy and
@@ -587,9 +587,9 @@ namespace Script.GamePlay.Player
                 _speedHolder.SetActive(true);
                 yield return new WaitForSeconds(3f);
 
-                foreach (var i in wheels)
+                foreach (var wheel in wheels)
                 {
-                    i.DefaultWheels();
+                    wheel.DefaultWheels();
                 }
 
                 OnPlayerAccelerating?.Invoke();
