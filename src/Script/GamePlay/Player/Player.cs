@@ -236,7 +236,7 @@ namespace Script.GamePlay.Player
         /// Base push on the chassis in ApplyDrive. SetEngineData sets it to 50 plus the top speed,
         /// and HightRevsPenalty lowers it for a time.
         /// </summary>
-        private float _chasisPowerBoost = 50f;
+        private float _chasisPowerBoost = DefaultChasisBoost;
 
         /// <summary>
         /// Kept as a float so gear fractions such as 1 / _numberOfGears divide without integer
