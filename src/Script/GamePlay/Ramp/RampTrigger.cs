@@ -6,7 +6,7 @@ namespace Script.GamePlay.Ramp
     public class RampTrigger : MonoBehaviour
     {
         private BoxCollider2D _trigger;
-        private bool flying = false;
+        private bool _awaitingLaunch = false;
 
         private void Awake()
         {
@@ -26,14 +26,14 @@ namespace Script.GamePlay.Ramp
         private void reset()
         {
             _trigger.enabled = true;
-            flying = true;
+            _awaitingLaunch = true;
         }
 
         private void OnTriggerEnter2D(Collider2D other)
         {
-            if (flying)
+            if (_awaitingLaunch)
             {
-                flying = false;
+                _awaitingLaunch = false;
                 GameController.Instance.PlayerLaunchedOffRamp();
                 Debug.Log("Hit Trigger");
                 _trigger.enabled = false;
