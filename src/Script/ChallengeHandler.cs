@@ -99,7 +99,7 @@ namespace Script
         // Start is called before the first frame update
         void Start()
         {
-            populateTierS();
+            populateTiers();
             populateSocialTier();
             setFlags();
         }
@@ -868,7 +868,7 @@ namespace Script
             _TierSComplete = TierSProgress >= TierSTarget;
         }
 
-        private void populateTierS()
+        private void populateTiers()
         {
             _tier1Text = new List<string>();
             _tier1Text.Add("Earn 3 different bonuses");
