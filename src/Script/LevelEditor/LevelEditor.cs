@@ -286,10 +286,10 @@ namespace Script.LevelEditor
 			}
 
 
-			VehicleSave_Struct[] farr = dat.Vehicles;
-			for(int i=0;i<farr.Length;++i)
+			VehicleSave_Struct[] savedVehicles = dat.Vehicles;
+			for(int i=0;i<savedVehicles.Length;++i)
 			{
-				_vehiclePlotter.CreateLoadedVehicle(farr[i]);	
+				_vehiclePlotter.CreateLoadedVehicle(savedVehicles[i]);	
 			}
 
 						
