@@ -92,7 +92,7 @@ namespace Script.Base
         bool _notificationStarted, _notificationReceived;
         float _focusPause;
         
-        int _indefinerNotification
+        int _returnNotificationIndex
         {
             get => PlayerPrefs.GetInt("ReturnNotificationIndex");
             set => PlayerPrefs.SetInt("ReturnNotificationIndex", value);
