@@ -18,7 +18,7 @@ namespace Script.UI.SpotLight
 
         private Vehicles _currentVehicle;
         private int _currentSkin;
-        private int _percentageToRefund;
+        private int _refundAmount;
         private bool _usingCurrency2;
         private CanvasGroup _canvasGroup;
 
@@ -62,16 +62,16 @@ namespace Script.UI.SpotLight
                 CashAmountImage.sprite = CoinsImage;
             }
             
-            _percentageToRefund = vehicleCost / 4;
+            _refundAmount = vehicleCost / 4;
 
             if (vehicleCost <= 0)
             {
                 _usingCurrency2 = false;
-                _percentageToRefund = 125;
+                _refundAmount = 125;
                 CashAmountImage.sprite = CoinsImage;
             }
             
-            CashAmount.text = _percentageToRefund.ToString();
+            CashAmount.text = _refundAmount.ToString();
 
             _canvasGroup.interactable = true;
             _canvasGroup.blocksRaycasts = true; 
@@ -87,11 +87,11 @@ namespace Script.UI.SpotLight
             
             if (_usingCurrency2)
             {
-                Data.SoftPurchaseHandler.Instance.IncreaseCurrency2(_percentageToRefund);
+                Data.SoftPurchaseHandler.Instance.IncreaseCurrency2(_refundAmount);
             }
             else
             {
-                Data.SoftPurchaseHandler.Instance.IncreaseCurrency1(_percentageToRefund);
+                Data.SoftPurchaseHandler.Instance.IncreaseCurrency1(_refundAmount);
             }
 
             AnalyticsHandler.Instance.Log("VehicleScrapped", _currentVehicle.ToString(),
