@@ -43,7 +43,7 @@ namespace Script.UI.Shop
 
 		public void DiscountAction()
 		{
-			_active = GetCarDiscount();
+			_active = GetDiscount();
 
 			if(_active)
 			{
@@ -53,7 +53,7 @@ namespace Script.UI.Shop
 			gameObject.SetActive(_active);
 		}
 
-		private bool GetCarDiscount()
+		private bool GetDiscount()
 		{
 			switch (_discountType)
 			{
