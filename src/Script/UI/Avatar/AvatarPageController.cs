@@ -112,11 +112,10 @@ namespace Script.UI.Avatar
 
             foreach (var avatarData in avatarsToPopulate.Values)
             {
-                AvatarData temp = avatarData;
-                bool isSoft = temp.Cost.Cost1 > 0;
+                bool isSoft = avatarData.Cost.Cost1 > 0;
                 var sprite = isSoft ? _softIcon : _hardIcon;
-                var text = isSoft ? temp.Cost.Cost1.ToString() : temp.Cost.Cost2.ToString();
-                _avatarButtons[temp.Cost.SkinID].SetCost(text, sprite);
+                var text = isSoft ? avatarData.Cost.Cost1.ToString() : avatarData.Cost.Cost2.ToString();
+                _avatarButtons[avatarData.Cost.SkinID].SetCost(text, sprite);
             }
 
             _deckSetuped = true;
