@@ -11,14 +11,14 @@ namespace Script.UI.Garage
         public GarageVehicleButton TopVehicle,BtmVehicle;
 
         //methods
-        public void InitTopButton(Vehicles type1, int type1Skin)
+        public void InitTopButton(Vehicles vehicle, int skin)
         {
-            TopVehicle.Init(GarageSpriteReferences,type1, type1Skin);
+            TopVehicle.Init(GarageSpriteReferences,vehicle, skin);
         }
 
-        public void InitBtmButton(Vehicles type2, int type2Skin)
+        public void InitBtmButton(Vehicles vehicle, int skin)
         {
-            BtmVehicle.Init(GarageSpriteReferences,type2, type2Skin);
+            BtmVehicle.Init(GarageSpriteReferences,vehicle, skin);
         }
 
         public void SetActive()

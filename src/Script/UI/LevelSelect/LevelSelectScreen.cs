@@ -361,10 +361,10 @@ namespace Script.UI.LevelSelect
 			int maxLevel = _dataManager.MaxLevel;
 
 			//grab quantity per level
-			int levelPerTarget = LevelSelectRowMaster.NumberOfButtonsPerRow;
+			int levelsPerRow = LevelSelectRowMaster.NumberOfButtonsPerRow;
 			
 			//grab spawn group total
-			int spawnGroupCount = Mathf.RoundToInt(maxLevel / levelPerTarget);
+			int spawnGroupCount = Mathf.RoundToInt(maxLevel / levelsPerRow);
 
 			//grab numberToSpawn
 			_rowStorage = new LevelSelectRow[spawnGroupCount + 1];

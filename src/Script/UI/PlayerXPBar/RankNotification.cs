@@ -72,14 +72,14 @@ namespace Script.UI.PlayerXPBar
        
         }
 
-        private void ShowNotification(Transform transformRemoved, Canvas canvas)
+        private void ShowNotification(Transform notificationTransform, Canvas canvas)
         {
             var pos = _startPos;
             pos.x = -Screen.width / 3;
-            transformRemoved.position = pos;
+            notificationTransform.position = pos;
             canvas.enabled = true;
-            transformRemoved.DOMoveX(_startPos.x, 1f).SetEase(Ease.InExpo).OnComplete(()=>{
-                removeNotification(transformRemoved,canvas);
+            notificationTransform.DOMoveX(_startPos.x, 1f).SetEase(Ease.InExpo).OnComplete(()=>{
+                removeNotification(notificationTransform,canvas);
             });
         }
 

@@ -67,14 +67,14 @@ namespace Script.UI.PlayerXPBar
             XPBar.fillAmount = 0f;
             Debug.Log("starting increaseRank");
             _dataManager.Rank++;
-            int intTemp = _dataManager.Rank;
-            RankNumber.text = intTemp.ToString();
+            int newRank = _dataManager.Rank;
+            RankNumber.text = newRank.ToString();
             RankNumber.transform.DOPunchScale(new Vector3(1.2f, 1.2f, 1.2f), 0.5f, 10, 1f).OnComplete(() =>
             {
                 completeXPIncrease();
-                RankMassageSend(intTemp);
+                RankMassageSend(newRank);
             });
-            if(RewardHandler != null) { RewardHandler.RankIncreased(intTemp); }
+            if(RewardHandler != null) { RewardHandler.RankIncreased(newRank); }
         }
 
         public void RankMassageSend(int rank) {

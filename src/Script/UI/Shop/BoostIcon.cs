@@ -62,12 +62,12 @@ namespace Script.UI.Shop
         private DiscountManager _discountManager;
         private RankIncreaseReceiver _rankIncreaseReceiver;
 
-        public void Init(PriceData arg, BoostsScreen ownerRef)
+        public void Init(PriceData priceData, BoostsScreen ownerRef)
         {
             _dataManager = Context.Instance.Get<DataManager>();
             _discountManager = Context.Instance.Get<DiscountManager>();
 
-            _priceData = arg;
+            _priceData = priceData;
             _boostsScreen = ownerRef;
 
             _usingCoins = (_priceData.Coins != 0);
@@ -184,10 +184,10 @@ namespace Script.UI.Shop
             {
                 if (!_dataManager.OwnedRamp.Contains(_priceData.Quantity))
                 {
-                    var stack = new System.Collections.Generic.Queue<int>(_dataManager.OwnedRamp);
-                    stack.Enqueue(_priceData.Quantity);
+                    var ownedRamps = new System.Collections.Generic.Queue<int>(_dataManager.OwnedRamp);
+                    ownedRamps.Enqueue(_priceData.Quantity);
 
-                    _dataManager.OwnedRamp = stack.ToArray();
+                    _dataManager.OwnedRamp = ownedRamps.ToArray();
 
                     CurrencyImage.enabled = false;
                     PurchaseButtonText.text = "";

@@ -42,16 +42,16 @@ namespace Script.UI.Shop
 
             for (int i = 0; i < priceData.Length; i++)
             {
-                GameObject obj = Object.Instantiate(master);
-                obj.transform.SetParent(parent, true);
-                obj.transform.localScale = Vector3.one;
+                GameObject icon = Object.Instantiate(master);
+                icon.transform.SetParent(parent, true);
+                icon.transform.localScale = Vector3.one;
 
                 if (priceData[i].ProductID == "Ramp 3")
                 {
                     ++i;
                 }
 
-                obj.GetComponent<BoostIcon>().Init(priceData[i],this);
+                icon.GetComponent<BoostIcon>().Init(priceData[i],this);
             }
 
             _detailsPopUp.Init(this);

@@ -85,15 +85,15 @@ namespace Script.UI.Shop.Arena
 			get { return CurrencyImage.sprite; }
 		}
 
-		public void Init(PriceData arg, ArenaShopScreen ownerRef)
+		public void Init(PriceData priceData, ArenaShopScreen ownerRef)
 		{
-			_priceData = arg;
+			_priceData = priceData;
 			_arenaShopScreen = ownerRef;
 			_discountManager = Context.Instance.Get<DiscountManager>();
 
 			_usingCoins = (_priceData.Coins != 0);
 
-			_itemIndex = _arenaShopScreen.ArenaItemBank.ArenaItemDictionary.FirstOrDefault(e => e.Value == arg.ProductID).Key;
+			_itemIndex = _arenaShopScreen.ArenaItemBank.ArenaItemDictionary.FirstOrDefault(e => e.Value == priceData.ProductID).Key;
 
 			CheckLock();
 
